@@ -22,7 +22,7 @@ using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.FileIO;
 using TorroTec;
 using TorroTec.ASIARS_Net_To_CALNEVIO;
-using TorroTec.dBASE_Library;
+using static TorroTec.dBASE_Library;
 
 namespace BacLink
 {

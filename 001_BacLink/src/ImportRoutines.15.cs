@@ -16,14 +16,14 @@ using static BacLink.modMain;
 
 namespace BacLink
 {
-    internal static class ImportRoutines
+    internal static partial class ImportRoutines
     {
         /// <summary>
         /// Holds one static method per source layout, and each method only writes into the shared
         /// globals. The methods share no state with each other, so a layout's defaults are just
         /// whatever that method assigns.
         /// </summary>
-        private class FileFormatDefaultConfigurations
+        private partial class FileFormatDefaultConfigurations
         {
             public static void InFARM()
             {

@@ -36,7 +36,7 @@ namespace BacLink
     /// Stateless helpers: the only shared state they touch lives in Globals and the list boxes
     /// passed in.
     /// </summary>
-    internal static class ImportRoutines
+    internal static partial class ImportRoutines
     {
         /// <summary>
         /// Passed to MainModule.SystemErrorHandler so reported errors name this module.

@@ -17,7 +17,7 @@ using System.Text;
 using Microsoft.VisualBasic;
 using TorroTec;
 using TorroTec.DataManipulation;
-using TorroTec.dBASE_Library;
+using static TorroTec.dBASE_Library;
 using static System.Math;
 using static TorroTec.CommonFields;
 using static TorroTec.String_Ext;

@@ -17,7 +17,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;
 using System.Windows.Forms;
-using static dBASE_Library.Schema;
+using static TorroTec.dBASE_Library.Schema;
 using TorroTec.DataManipulation;
 using TorroTec.TorroTec_Resources;
 

@@ -248,9 +248,9 @@ namespace TorroTec
                     Separator = canUseNativeSeparator ? DELIMITER[0] : (char?)null,
                     HasHeader = false,
                     SkipEmptyLines = false,
-                    Mode = CHECKQUOTES ? CsvMode.RFC4180 : CsvMode.NoEscape,
-                    MalformedData = CsvMalformedDataHandling.Ignore,
-                    MissingField = CsvMissingFieldHandling.Ignore,
+                    Mode = CHECKQUOTES ? CsvMode.Rfc4180 : CsvMode.NoEscape,
+                    MalformedData = CsvMalformedDataHandling.Recover,
+                    MissingField = CsvMissingFieldHandling.ReturnEmpty,
                 };
 
                 if (!parserSafe && canUseNativeSeparator)

@@ -7,7 +7,7 @@
  * rows. Listing exports write one event line per isolate per mapped column. Summary exports write
  * aggregate lines keyed by period, org unit and option combinations.
  */
-using AMRIE.Library.Extensions;
+using static AMRIE.Library.Extensions;
 using Jil;
 using System;
 using System.Collections.Generic;
