@@ -86,7 +86,7 @@ namespace BacLink
 				// All three date columns are read with the M/D/Y pattern and a length of 8; a
 				// source file in day-first order would need this string changed here and on the
 				// next two date fields.
-				modDatabaseRoutines.DefineBacLinkField(argX12, ref Globals.BacLinkFields, "Date_collected", "Specimen date", Specimen.SpecimenDate, "DATE", 8, "M/D/Y", ref D, ref E, true, true, "", "");
+				modDatabaseRoutines.DefineBacLinkField(argX12, ref Globals.BacLinkFields, "Date_collected", "Specimen date", CommonFields.Specimen.SpecimenDate, "DATE", 8, "M/D/Y", ref D, ref E, true, true, "", "");
 				int argX13 = PlusPlus(ref argCounter);
 				modDatabaseRoutines.DefineBacLinkField(argX13, ref Globals.BacLinkFields, "Date_cultured", "Date_cultured", "DATE_CULT", "DATE", 8, "M/D/Y", ref D, ref E, true, true, "", "");
 				int argX14 = PlusPlus(ref argCounter);
@@ -297,7 +297,7 @@ namespace BacLink
 				int X4 = PlusPlus(ref A);
 				string argLocalFieldName3 = "Sample Registration Date";
 				string argExcelFieldName3 = "Date received";
-				string argdbFieldName3 = Specimen.DateReceived;
+				string argdbFieldName3 = CommonFields.Specimen.DateReceived;
 				// The received date is read with a full date-and-time pattern, while its declared
 				// length stays 8 like the other date fields.
 				modDatabaseRoutines.DefineBacLinkField(X4, ref Globals.BacLinkFields, argLocalFieldName3, argExcelFieldName3, argdbFieldName3, "DATE", 8, "YYYY-MM-DD HH:mm:ss", ref C, ref D, true, true, "", "");

@@ -26,6 +26,7 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using TorroTec;
 using TorroTec.TorroTec_Resources;
+using TorroTec.DataManipulation;
 
 namespace BacLink
 {

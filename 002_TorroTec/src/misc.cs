@@ -14,6 +14,7 @@ using System.Text.RegularExpressions;
 using System.Data;
 using CsvHelper;
 using TorroTec.Extensions;
+using TorroTec.DataManipulation;
 
 namespace TorroTec
 {
