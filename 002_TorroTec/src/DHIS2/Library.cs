@@ -477,7 +477,7 @@ namespace TorroTec.DHIS2
         /// into the events file. It uses only columns that received a data element, and only
         /// org-unit codes the first pass produced.
         /// </summary>
-        public static void IsolateListingExport(System.Data.SQLite.SQLiteConnection connection, string tableName, Options dhis2Options, TorroTec.DataManipulation.DataField[] g_LabDataFields)
+        public static void IsolateListingExport(System.Data.SQLite.SQLiteConnection connection, string tableName, Options dhis2Options, TorroTec.DataField[] g_LabDataFields)
         {
             // produce metadata and events data file for isolate listing export.
             s_specimenDescriptionLookup.Clear();
@@ -1577,7 +1577,7 @@ namespace TorroTec.DHIS2
         /// program and stage UIDs and with field definitions from databaseFields. Its metadata
         /// replaces the programs and stages in the loaded file with the alert ones.
         /// </summary>
-        public static void IsolateAlertListingExport(System.Data.SQLite.SQLiteConnection connection, string tableName, Options dhis2Options, TorroTec.DataManipulation.DataField[] databaseFields)
+        public static void IsolateAlertListingExport(System.Data.SQLite.SQLiteConnection connection, string tableName, Options dhis2Options, TorroTec.DataField[] databaseFields)
         {
             s_specimenDescriptionLookup.Clear();
             s_specimenLocalCodeToNumericMap.Clear();
