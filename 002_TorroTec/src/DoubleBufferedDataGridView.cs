@@ -1,0 +1,50 @@
+/*
+ * A DataGridView drawn through a back buffer, so large grids do not flicker while they scroll or
+ * resize, and which tells its resize handlers how wide the cell area really is.
+ */
+using System;
+using System.Windows.Forms;
+
+namespace TorroTec
+{
+    /// <summary>
+    /// Double-buffered grid used by the forms; <see cref="GetUsableGridWidth"/> gives the width
+    /// that the columns can share.
+    /// </summary>
+    public class DoubleBufferedDataGridView : DataGridView
+    {
+        /// <summary>
+        /// Creates the grid with double buffering on.
+        /// </summary>
+        public DoubleBufferedDataGridView()
+        {
+            DoubleBuffered = true;
+        }
+
+        /// <summary>
+        /// The width left for the columns: the client width less the border, the row headers
+        /// and the vertical scroll bar when they are shown; never below zero.
+        /// </summary>
+        public int GetUsableGridWidth()
+        {
+            int width = ClientSize.Width;
+            if (BorderStyle == BorderStyle.FixedSingle)
+            {
+                width -= 2 * SystemInformation.BorderSize.Width;
+            }
+            else if (BorderStyle == BorderStyle.Fixed3D)
+            {
+                width -= 2 * SystemInformation.Border3DSize.Width;
+            }
+            if (RowHeadersVisible)
+            {
+                width -= RowHeadersWidth;
+            }
+            if (VerticalScrollBar.Visible)
+            {
+                width -= VerticalScrollBar.Width;
+            }
+            return Math.Max(width, 0);
+        }
+    }
+}
