@@ -81,15 +81,15 @@ namespace TorroTec.DatabaseVisualizerFiltering
             this.EndDatePicker.TabIndex = 1;
 
             //DateSearchDialog
-            this.ClientSize = new Size(260, 267);
             this.FilterPanel.Controls.Add(this.StartDateLabel);
             this.FilterPanel.Controls.Add(this.StartDatePicker);
             this.FilterPanel.Controls.Add(this.EndDateLabel);
             this.FilterPanel.Controls.Add(this.EndDatePicker);
-            this.MinimumSize = new Size(240, 260);
             this.Name = "DateSearchDialog";
             this.FilterPanel.ResumeLayout(false);
             this.ResumeLayout(false);
+            this.MinimumSize = new Size(240, 260);
+            this.ClientSize = new Size(260, 267);
         }
 
         /// <summary>
