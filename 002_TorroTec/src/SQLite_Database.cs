@@ -1,7 +1,7 @@
 /*
  * SQLite chores over System.Data.SQLite: connection strings, creating a database file, defining a
  * table from a field list (CALNEVIO DataField rows or dBASE_Field pairs), listing tables, reading a
- * table's columns back as field descriptions, LIKE filters with their escape character, VACUUM,
+ * table's columns back in either form, LIKE filters with their escape character, VACUUM,
  * and the limits that callers size their batches by.
  */
 using System;
@@ -68,6 +68,17 @@ namespace TorroTec
         }
 
         /// <summary>
+        /// Defines table tableName in databaseFile (the file is made if missing) from CALNEVIO
+        /// field definitions, used one-based: empty slots such as slot 0 are skipped. A table of
+        /// that name is dropped first, indexed fields get an index, and the row-index column
+        /// becomes the INTEGER PRIMARY KEY. Returns false when SQLite refuses.
+        /// </summary>
+        public static bool CreateSQLiteTableDef(string databaseFile, string tableName, DataField[] fields)
+        {
+            return CreateTable(databaseFile, tableName, fields.Select(f => new ColumnDefinition(f.dbName, SQLiteTypeOf(f), f.Indexed)));
+        }
+
+        /// <summary>
         /// Drops and creates the table with the given columns, and an index for each indexed one,
         /// in one transaction.
         /// </summary>
@@ -129,6 +140,28 @@ namespace TorroTec
             return ReadColumns(connection, tableName, excludeRowIndex)
                 .Select(c => new KeyValuePair<string, dBASE_Field>(c.Name, FieldOf(c.SQLiteType)))
                 .ToList();
+        }
+
+        /// <summary>
+        /// The columns of a table as CALNEVIO field definitions, one-based (slot 0 empty): dbName,
+        /// a dbType among FieldTypes, and dbLength for text. With excludeRowIndex the internal
+        /// row-index column is left out. An unknown table gives just the empty slot.
+        /// </summary>
+        public static DataField[] GetTableSchema_DataField(SQLiteConnection connection, string tableName, bool excludeRowIndex = false)
+        {
+            var fields = new List<DataField> { new DataField() };
+            foreach (ColumnDefinition column in ReadColumns(connection, tableName, excludeRowIndex))
+            {
+                dBASE_Field field = FieldOf(column.SQLiteType);
+                fields.Add(new DataField
+                {
+                    dbName = column.Name,
+                    dbType = FieldTypeNameOf(field.FieldType),
+                    dbLength = (int)field.MaxStringLength,
+                    Description = column.Name
+                });
+            }
+            return fields.ToArray();
         }
 
         /// <summary>
@@ -228,6 +261,49 @@ namespace TorroTec
                     : "NUMERIC";
             if (type == typeof(byte[])) return "BLOB";
             return "TEXT";
+        }
+
+        /// <summary>
+        /// The declared SQLite type for a CALNEVIO field type; text types carry their length.
+        /// </summary>
+        private static string SQLiteTypeOf(DataField field)
+        {
+            string type = (field.dbType ?? string.Empty).Trim().ToUpperInvariant();
+            switch (type)
+            {
+                case "":
+                case FieldTypes.Text:
+                case FieldTypes.Antibiotic:
+                case FieldTypes.Memo:
+                    return field.dbLength > 0 ? "TEXT(" + field.dbLength.ToString(CultureInfo.InvariantCulture) + ")" : "TEXT";
+                case FieldTypes.Byte_:
+                case FieldTypes.Integer_:
+                case FieldTypes.Long_:
+                    return "INTEGER";
+                case FieldTypes.Double_:
+                case FieldTypes.Single_:
+                    return "REAL";
+                case FieldTypes.Currency:
+                    return "NUMERIC";
+                case FieldTypes.OLE:
+                    return "BLOB";
+                default:
+                    return type;
+            }
+        }
+
+        /// <summary>
+        /// The CALNEVIO field type name for a column's CLR type.
+        /// </summary>
+        private static string FieldTypeNameOf(Type type)
+        {
+            if (type == typeof(DateTime)) return FieldTypes.Date_;
+            if (type == typeof(bool)) return FieldTypes.Boolean_;
+            if (type == typeof(long)) return FieldTypes.Integer_;
+            if (type == typeof(double)) return FieldTypes.Double_;
+            if (type == typeof(decimal)) return FieldTypes.Numeric;
+            if (type == typeof(byte[])) return FieldTypes.OLE;
+            return FieldTypes.Text;
         }
 
         /// <summary>

@@ -97,35 +97,47 @@ namespace BacLink.Tests
         }
 
         [Fact]
-        public void SQLiteTableIsDefinedListedAndReadBack()
+        public void SQLiteTablesAreDefinedListedAndReadBack()
         {
-            string database = Path.Combine(folder, "codes.sqlite");
+            string database = Path.Combine(folder, "session.sqlite");
             SQLite_Database.CreateDatabase(database);
-            var fields = new List<KeyValuePair<string, dBASE_Field>>
+            // As the program fills them: one-based, slot 0 left empty, the row index first.
+            var exportFields = new DataField[4];
+            exportFields[1] = new DataField { dbName = DatabaseHelper.RowIndexColumnName, dbType = "INTEGER" };
+            exportFields[2] = new DataField { dbName = "ORGANISM", dbType = "TEXT", dbLength = 20, Indexed = true };
+            exportFields[3] = new DataField { dbName = "SPEC_DATE", dbType = "DATE" };
+            Assert.True(SQLite_Database.CreateSQLiteTableDef(database, "ExportFile", exportFields));
+            // Defining it again, as the next conversion of a session does, replaces the table.
+            Assert.True(SQLite_Database.CreateSQLiteTableDef(database, "ExportFile", exportFields));
+            var dictionaryFields = new List<KeyValuePair<string, dBASE_Field>>
             {
-                new KeyValuePair<string, dBASE_Field>(DatabaseHelper.RowIndexColumnName, new dBASE_Field(typeof(long), 0, 0, 0)),
-                new KeyValuePair<string, dBASE_Field>("CALNEVIO code", new dBASE_Field(typeof(string), 20, 0, 0)),
+                new KeyValuePair<string, dBASE_Field>("CALNEVIO code", new dBASE_Field(typeof(string), 6, 0, 0)),
                 new KeyValuePair<string, dBASE_Field>("Share", new dBASE_Field(typeof(decimal), 0, 8, 2)),
             };
-            Assert.True(SQLite_Database.CreateSQLiteTableDef(database, "ORGANISM", fields));
-            // Defining it again replaces the table rather than failing.
-            Assert.True(SQLite_Database.CreateSQLiteTableDef(database, "ORGANISM", fields));
+            Assert.True(SQLite_Database.CreateSQLiteTableDef(database, "ORG", dictionaryFields));
 
             using (var connection = new SQLiteConnection(SQLite_Database.GetSQLiteConnectionString(database)))
             {
                 connection.Open();
-                Assert.Equal(new[] { "ORGANISM" }, SQLite_Database.GetTables(connection));
-                var schema = SQLite_Database.GetTableSchema(connection, "ORGANISM");
-                Assert.Equal(new[] { DatabaseHelper.RowIndexColumnName, "CALNEVIO code", "Share" }, schema.Select(f => f.Key));
-                Assert.Equal(typeof(string), schema[1].Value.FieldType);
-                Assert.Equal(20, schema[1].Value.MaxStringLength);
-                Assert.Equal(2, schema[2].Value.DecimalScale);
-                Assert.Equal(2, SQLite_Database.GetTableSchema(connection, "ORGANISM", true).Count);
+                Assert.Equal(new[] { "ExportFile", "ORG" }, SQLite_Database.GetTables(connection));
+                DataField[] readBack = SQLite_Database.GetTableSchema_DataField(connection, "ExportFile", false);
+                Assert.Equal(new[] { null, DatabaseHelper.RowIndexColumnName, "ORGANISM", "SPEC_DATE" }, readBack.Select(f => f.dbName));
+                Assert.Equal(new[] { null, "INTEGER", "TEXT", "DATE" }, readBack.Select(f => f.dbType));
+                Assert.Equal(20, readBack[2].dbLength);
+                var schema = SQLite_Database.GetTableSchema(connection, "ORG");
+                Assert.Equal(new[] { typeof(string), typeof(decimal) }, schema.Select(f => f.Value.FieldType));
+                Assert.Equal(6, schema[0].Value.MaxStringLength);
+                Assert.Equal(2, schema[1].Value.DecimalScale);
+                Assert.Equal(new[] { "ORGANISM", "SPEC_DATE" }, SQLite_Database.GetTableSchema(connection, "ExportFile", true).Select(f => f.Key));
+                using (var indexes = new SQLiteCommand("SELECT COUNT(1) FROM sqlite_master WHERE type = 'index' AND tbl_name = 'ExportFile'", connection))
+                {
+                    Assert.Equal(1L, DatabaseHelper.NullSafeLong(indexes.ExecuteScalar()));
+                }
 
                 // The row index numbers itself; a LIKE filter finds % and _ literally.
                 foreach (string code in new[] { "50%", "500", "a_b", "axb" })
                 {
-                    using (var insert = new SQLiteCommand("INSERT INTO [ORGANISM] ([CALNEVIO code]) VALUES (@code)", connection))
+                    using (var insert = new SQLiteCommand("INSERT INTO [ExportFile] ([ORGANISM]) VALUES (@code)", connection))
                     {
                         insert.Parameters.AddWithValue("@code", code);
                         insert.ExecuteNonQuery();
@@ -135,7 +147,7 @@ namespace BacLink.Tests
                 {
                     string escapeChar = "";
                     Assert.True(SQLite_Database.LikeEscapeRequired(search.Item1, ref escapeChar));
-                    using (var select = new SQLiteCommand($"SELECT [{DatabaseHelper.RowIndexColumnName}], [CALNEVIO code] FROM [ORGANISM] WHERE [CALNEVIO code] LIKE @findValue ESCAPE @escapeChar", connection))
+                    using (var select = new SQLiteCommand($"SELECT [{DatabaseHelper.RowIndexColumnName}], [ORGANISM] FROM [ExportFile] WHERE [ORGANISM] LIKE @findValue ESCAPE @escapeChar", connection))
                     {
                         select.Parameters.AddWithValue("@findValue", SQLite_Database.FormatLikeFilter(search.Item1, ref escapeChar));
                         select.Parameters.AddWithValue("@escapeChar", escapeChar);
