@@ -115,7 +115,18 @@ namespace BacLink
 
                 string dictionaryFile = theDictionary.DictFilePath + theDictionary.DictFileName;
                 if (!File.Exists(dictionaryFile) && !CreateMissingDictionary(ref theDictionary))
+                {
+                    // A dBASE file not made yet has the columns CodeFileLibrary gives a new one,
+                    // which the dictionary editor opens empty.
+                    if (theDictionary.DictFileFormat == DictionaryFileFormats.DBASE)
+                    {
+                        theDictionaryHeaders = theCodeListOrDictionary == CodeListDictionaryConfiguration.FormModes.CodeDictionary
+                            ? new[] { null, "WHONETCODE", "LOCALCODE", "DESCRPTION" }
+                            : new[] { null, "WHONETCODE", "DESCRPTION" };
+                    }
+
                     return;
+                }
 
                 string fileFormat = theDictionary.DictFileFormat ?? "";
                 if (fileFormat == DictionaryFileFormats.SQLite || fileFormat == DictionaryFileFormats.DBASE)
