@@ -18,5 +18,7 @@ namespace TorroTec.DataManipulation
       DecimalPrecision = decimalPrecision_;
       DecimalScale = decimalScale_;
     }
+
+    public dBASE_Field(System.Type t, long maxStringLength_) : this(t, maxStringLength_, 0, 0) { }
   }
 }
