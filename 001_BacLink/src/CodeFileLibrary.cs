@@ -21,6 +21,7 @@ using static Microsoft.VisualBasic.Conversion;
 using Microsoft.VisualBasic.Logging;
 using Microsoft.VisualBasic.MyServices;
 using TorroTec;
+using TorroTec_Resources = TorroTec.TorroTec_Resources;
 using TorroTec.DataManipulation;
 using static TorroTec.Misc;
 using static TorroTec.String_Ext;

@@ -21,7 +21,7 @@ namespace BacLink
 	/// <summary>
 	/// All state is static, so every caller in the process shares the same four cached tables.
 	/// </summary>
-	public class CodeLookup
+	public class CodeLookup : TorroTec.CodeLookup
 	{
 
 		#region Constants

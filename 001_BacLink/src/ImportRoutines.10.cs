@@ -15,6 +15,7 @@ using System.Globalization;
 using System.Linq;
 using System.Threading;
 using TorroTec;
+using TorroTec_Resources = TorroTec.TorroTec_Resources;
 
 namespace BacLink
 {

@@ -21,6 +21,7 @@ using ExcelDataReader;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.FileIO;
 using TorroTec;
+using TorroTec_Resources = TorroTec.TorroTec_Resources;
 using TorroTec.ASIARS_Net_To_CALNEVIO;
 using static TorroTec.dBASE_Library;
 

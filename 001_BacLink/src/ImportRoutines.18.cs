@@ -77,7 +77,7 @@ namespace BacLink
 				int argX8 = PlusPlus(ref argCounter);
 				modDatabaseRoutines.DefineBacLinkField(argX8, ref Globals.BacLinkFields, "Genus", "Genus", "GENUS", "TEXT", 20, "", ref D, ref E, true, true, "", "");
 				int argX9 = PlusPlus(ref argCounter);
-				modDatabaseRoutines.DefineBacLinkField(argX9, ref Globals.BacLinkFields, "Species", "Animal species", AnimalSpecies, "TEXT", 30, "", ref D, ref E, true, true, "", "");
+				modDatabaseRoutines.DefineBacLinkField(argX9, ref Globals.BacLinkFields, "Species", "Animal species", VetFields.AnimalSpecies, "TEXT", 30, "", ref D, ref E, true, true, "", "");
 				int argX10 = PlusPlus(ref argCounter);
 				modDatabaseRoutines.DefineBacLinkField(argX10, ref Globals.BacLinkFields, "Serotype", "Serotype", Microbiology.Serotype, "TEXT", 30, "", ref D, ref E, true, true, "", "");
 				int argX11 = PlusPlus(ref argCounter);

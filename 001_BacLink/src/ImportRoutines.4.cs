@@ -17,6 +17,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using TorroTec;
+using Microsoft.VisualBasic;
 using TorroTec.TorroTec_Resources;
 using static Microsoft.VisualBasic.Conversion;
 using static Microsoft.VisualBasic.CompilerServices.Conversions;

@@ -18,6 +18,7 @@ using BacLink;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
 using TorroTec;
+using TorroTec_Resources = TorroTec.TorroTec_Resources;
 using static BacLink.CodeLookup;
 using static BacLink.Globals;
 using static BacLink.MainModule;

@@ -16,6 +16,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using TorroTec;
+using TorroTec_Resources = TorroTec.TorroTec_Resources;
 using static TorroTec.Criteria;
 using Microsoft.VisualBasic;            // needed because we now have Microsoft.VisualBasic references in the code
 

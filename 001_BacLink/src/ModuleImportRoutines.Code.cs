@@ -12,6 +12,7 @@ using System;
 using Microsoft.VisualBasic;
 using System.Windows.Forms;
 using System.Collections.Generic;
+using TorroTec;
 
 namespace BacLink
 {
