@@ -21,7 +21,7 @@ namespace TorroTec
     /// <summary>
     /// Provides utility methods for formatting CALNEVIO numeric fields and antibiotic codes.
     /// </summary>
-    public static class Misc
+    public static partial class Misc
     {
         #region Local Constant Declarations
         /// <summary>
