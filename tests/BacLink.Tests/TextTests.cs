@@ -106,5 +106,16 @@ namespace BacLink.Tests
             Assert.Equal("", CodeLookup.DetermineInitialSearchString("XYZ", organisms,
                 CodeLookup.OrganismColumns.OrgCode.ColumnName, CodeLookup.OrganismColumns.Organism.ColumnName));
         }
+
+        [Fact]
+        public void CodeDerivedUidsAreStableAndKeptApartByKind()
+        {
+            // The DHIS2 exports hash each code to its UID, so metadata and data rows must agree.
+            string uid = TorroTec.DHIS2.Library.GenerateUIDFromCode("sau", TorroTec.DHIS2.Library.CodeTypes.CategoryOption);
+            Assert.Matches(TorroTec.DHIS2.Library.ValidUidRegex, uid);
+            Assert.Equal(uid, TorroTec.DHIS2.Library.GenerateUIDFromCode("sau", TorroTec.DHIS2.Library.CodeTypes.CategoryOption));
+            Assert.NotEqual(uid, TorroTec.DHIS2.Library.GenerateUIDFromCode("sau", TorroTec.DHIS2.Library.CodeTypes.DataElement));
+            Assert.NotEqual(uid, TorroTec.DHIS2.Library.GenerateUIDFromCode("eco", TorroTec.DHIS2.Library.CodeTypes.CategoryOption));
+        }
     }
 }
