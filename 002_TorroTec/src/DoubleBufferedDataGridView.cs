@@ -1,6 +1,7 @@
 /*
  * A DataGridView drawn through a back buffer, so large grids do not flicker while they scroll or
- * resize, and which tells its resize handlers how wide the cell area really is.
+ * resize, and which tells its resize handlers how wide the cell area really is. A hidden grid gets
+ * its handle when it is bound, so that Mono keeps the columns the form sets up after binding.
  */
 using System;
 using System.Windows.Forms;
@@ -19,6 +20,21 @@ namespace TorroTec
         public DoubleBufferedDataGridView()
         {
             DoubleBuffered = true;
+        }
+
+        /// <summary>
+        /// Creates the handle of a hidden grid when it is bound on a form that has one. Mono's
+        /// grid binds again, regenerating its columns, when its handle is created, which for a
+        /// hidden grid happens only once it is shown; the column settings a form makes right
+        /// after binding would then be lost.
+        /// </summary>
+        protected override void OnDataSourceChanged(EventArgs e)
+        {
+            if (!IsHandleCreated && Parent != null && Parent.IsHandleCreated)
+            {
+                CreateHandle();
+            }
+            base.OnDataSourceChanged(e);
         }
 
         /// <summary>
