@@ -145,6 +145,29 @@ namespace BacLink.Tests
             Assert.False(StaticTranslations.EnableLanguage("fr-FR", folder));
         }
 
+        [Fact]
+        public void SettingsTransactionSavesAndReloadsValues()
+        {
+            string value = Guid.NewGuid().ToString("N");
+            var settings = new TestSettings();
+            SettingsTransaction.LoadLocked(settings);
+            settings.Folder = value;
+            SettingsTransaction.SaveLocked(settings, settings.Save);
+
+            // A second instance, as another process would, reads what was saved; the untouched
+            // default stays its default after the save.
+            var other = new TestSettings();
+            SettingsTransaction.LoadLocked(other);
+            Assert.Equal(value, other.Folder);
+            Assert.Equal("en-US", other.Culture);
+
+            // The update sees the stored value even when this instance still holds an older one.
+            SettingsTransaction.UpdateLocked(settings, s => s.Folder += "+", settings.Save);
+            SettingsTransaction.UpdateLocked(other, s => s.Folder += "+", other.Save);
+            SettingsTransaction.LoadLocked(settings);
+            Assert.Equal(value + "++", settings.Folder);
+        }
+
         /// <summary>
         /// A small user settings class like the program's.
         /// </summary>
