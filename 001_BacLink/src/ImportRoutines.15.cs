@@ -60,7 +60,7 @@ namespace BacLink
                 Globals.BacLinkFields[fn.TestGuideline].ImportField.LocalFieldName = "GUIDELINE";
                 // The local alias is used both for the column name and for the code list and
                 // dictionary assignments that follow.
-                var ImpExpField_LocationType = Globals.BacLinkFields[fn.LocationType];
+                ref var ImpExpField_LocationType = ref Globals.BacLinkFields[fn.LocationType];
                 ImpExpField_LocationType.ImportField.LocalFieldName = "ORIGIN";
                 var FormMode = CodeListDictionaryConfiguration.FormModes.CodeList;
                 // The code list is built inside the argument list: the result of
@@ -77,7 +77,7 @@ namespace BacLink
 
                 // Specimen reason follows the same list-then-dictionary pair, built from the
                 // REASON column.
-                var ImpExpField_SpecimenReason = Globals.BacLinkFields[fn.SpecimenReason];
+                ref var ImpExpField_SpecimenReason = ref Globals.BacLinkFields[fn.SpecimenReason];
                 ImpExpField_SpecimenReason.ImportField.LocalFieldName = "REASON"; //this is not a standard test field, but included for information
                 FormMode = CodeListDictionaryConfiguration.FormModes.CodeList;
                 CodeFileLibrary.SaveUserCodesToTempFile(FormMode, Globals.BacLinkFields, CommonFields.Specimen.Reason,
@@ -88,7 +88,7 @@ namespace BacLink
 
                 // Serotype comes from a separate column, MICROORG_SEROTYPE, and gets its own list
                 // and dictionary pair.
-                var ImpExpField_Serotype = Globals.BacLinkFields[fn.Serotype];
+                ref var ImpExpField_Serotype = ref Globals.BacLinkFields[fn.Serotype];
                 ImpExpField_Serotype.ImportField.LocalFieldName = "MICROORG_SEROTYPE";
                 FormMode = CodeListDictionaryConfiguration.FormModes.CodeList;
                 CodeFileLibrary.SaveUserCodesToTempFile(FormMode, Globals.BacLinkFields, CommonFields.Microbiology.Serotype,
@@ -102,7 +102,7 @@ namespace BacLink
                 {
                     // Only the display and export flags are cleared. The entries stay in the
                     // array, so every index in fn still points at the same field.
-                    var fld = Globals.BacLinkFields[i].ImportField;
+                    ref var fld = ref Globals.BacLinkFields[i].ImportField;
                     fld.IncludeInDisplay = false;
                     fld.IncludeInExport = false;
                 }

@@ -230,7 +230,7 @@ namespace BacLink
                     // = 218. The last group is therefore FIELD 218 to FIELD 220, and FIELD 40
                     // stays free for the dates above.
                     int DrugOffset = 41 + (i - 1) * 3; // Offset from FIELD 41, each antibiotic usses 3 fields
-                    Type_ImportAntibioticFields drug = Globals.ImportFileDrugs[i];
+                    ref Type_ImportAntibioticFields drug = ref Globals.ImportFileDrugs[i];
                     // The drug name is the first column of each three-column group, for example
                     // "FIELD 44" when i = 2.
                     drug.DrugNameField = "FIELD " + DrugOffset.ToInvariant();

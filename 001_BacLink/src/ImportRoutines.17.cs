@@ -74,7 +74,7 @@ namespace BacLink
                 Globals.BacLinkFields[sf.SpecimenNumber].ExportField.dbLength = 15;
                 Globals.BacLinkFields[sf.Location].ExportField.dbLength = 10;
 
-                Type_ImportAntibioticFields ia = Globals.ImportFileDrugs[1];
+                ref Type_ImportAntibioticFields ia = ref Globals.ImportFileDrugs[1];
                 ia.DrugNameField = "TEST_NAME";
                 ia.DrugResultField = "MEASUREMENT";
                 ia.DrugQualResultField = "INTERPRETATION";
@@ -269,7 +269,7 @@ namespace BacLink
                     int loopTo = Information.UBound(Globals.ImportFileDrugs);
                     for (col = 1; col <= loopTo; col++)
                     {
-                        Type_ImportAntibioticFields ia = Globals.ImportFileDrugs[col];
+                        ref Type_ImportAntibioticFields ia = ref Globals.ImportFileDrugs[col];
                         // The | operator evaluates both sides. A slot is taken if it has a code or
                         // if every slot is to be initialized. With InitializeAntibiotics true, all
                         // 32 pass; otherwise the first slot without a code ends the loop, and

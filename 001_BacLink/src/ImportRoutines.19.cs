@@ -205,7 +205,7 @@ namespace BacLink
                 // The global drug layout is replaced with a new two-slot array, and only slot 1 is
                 // filled here. The drug is named by the value in a column, not by one column per
                 // drug.
-                var drugFields = Globals.ImportFileDrugs[1];
+                ref var drugFields = ref Globals.ImportFileDrugs[1];
                 drugFields.DrugNameField = "ANTIBIOTIC";
                 // RESULT SENTENCE is the main result column and SECOND RESULT SENTENCE the
                 // qualitative one, both read next to the ANTIBIOTIC column.

@@ -224,7 +224,7 @@ namespace BacLink
         /// dictionary settings.
         /// </summary>
         public static void DefineBacLinkField(int TheNumber, ref Type_ImportExportFields[] TheFieldDefinitions, string TheLocalFieldName, string TheDescription, string TheNewFieldName,
-        string TheFieldType, int TheFieldLength, string TheDateFormat, ref DictionaryInfo TheCodeListInfo, ref DictionaryInfo TheDictionaryInfo, bool TheIncludeInDisplay, bool TheIncludeInExport,
+        string TheFieldType, int TheFieldLength, string TheDateFormat, ref DictionaryInfo TheCodeListInfo, ref DictionaryInfo TheDictionaryInfo, bool showOnForm, bool availableToUser,
         string FieldNameTwo = "", string FieldNameThree = "")
         {
             ref var withBlock = ref TheFieldDefinitions[TheNumber];
@@ -241,8 +241,8 @@ namespace BacLink
             withBlock1.LocalFieldTwoName = FieldNameTwo;
             withBlock1.LocalFieldThreeName = FieldNameThree;
             withBlock1.CalnevioDescription = TheDescription;
-            withBlock1.IncludeInDisplay = TheIncludeInDisplay;
-            withBlock1.IncludeInExport = TheIncludeInExport;
+            withBlock1.IncludeInDisplay = showOnForm;
+            withBlock1.IncludeInExport = availableToUser;
             // Here we assume that we need the field format so we can
             // maybe want to read the date with the format defined.
 
