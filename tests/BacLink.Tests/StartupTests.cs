@@ -99,7 +99,7 @@ namespace BacLink.Tests
                 {
                     DataRow drug = antibiotics.Select($"[CALNEVIO_ABX_CODE] = '{code.Substring(0, 3)}' AND [GUIDELINES] = '{guideline}'").Single();
                     string potency = drug["POTENCY"].ToString();
-                    Assert.Equal(code, code.Substring(0, 3) + (int.TryParse(potency, out _) ? potency : string.Empty));
+                    Assert.Equal(code, code.Substring(0, 3) + Misc.MakeShortPotency(ref potency));
                 }
             }
         }
