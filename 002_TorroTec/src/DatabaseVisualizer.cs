@@ -400,7 +400,7 @@ namespace TorroTec
             this.NextPageLinkLabel.TabIndex = 7;
             this.NextPageLinkLabel.TabStop = true;
             this.NextPageLinkLabel.Text = "Next page";
-            this.NextPageLinkLabel.TextAlign = ContentAlignment.TopRight;
+            //Left-aligned text: Mono draws right-aligned LinkLabel text outside the control
             this.NextPageLinkLabel.VisitedLinkColor = Color.Blue;
             this.NextPageLinkLabel.LinkClicked += this.NextPageLinkLabel_LinkClicked;
 
@@ -462,7 +462,7 @@ namespace TorroTec
             this.LastPageLinkLabel.TabIndex = 8;
             this.LastPageLinkLabel.TabStop = true;
             this.LastPageLinkLabel.Text = "Last page";
-            this.LastPageLinkLabel.TextAlign = ContentAlignment.TopRight;
+            //Left-aligned text: Mono draws right-aligned LinkLabel text outside the control
             this.LastPageLinkLabel.VisitedLinkColor = Color.Blue;
             this.LastPageLinkLabel.LinkClicked += this.LastPageLinkLabel_LinkClicked;
 
