@@ -356,10 +356,10 @@ namespace BacLink
 
                 ConversionMessage?.Invoke(TorroTec_Resources.Resources.ConversionInProgress);
 
-                // Output columns start with the export name of every mapped field whose import
-                // category is Resistance; entry 0 of BacLinkFields is skipped, as everywhere else
-                // in the file.
-                List<string> antibioticFields = Globals.BacLinkFields.Skip(1).Where(x => x.ImportField.FieldCategory == TorroTec.Type_ImportExportFields.FieldCategoryEnum.Resistance)
+                // Output columns start with the export name of every field written to the
+                // session table (IncludeInExport, as DefineExportFileFields defines it); entry 0
+                // of BacLinkFields is skipped, as everywhere else in the file.
+                List<string> antibioticFields = Globals.BacLinkFields.Skip(1).Where(x => x.ImportField.IncludeInExport)
                           .Select(x => x.ExportField.dbName)
                           .ToList();
 

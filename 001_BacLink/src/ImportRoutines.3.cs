@@ -277,9 +277,10 @@ namespace BacLink
 
         /// <summary>
         /// Finds the first criterion whose field exports to the Age column and converts its
-        /// StartAge and EndAge text into fractional years in the two ref arguments. Only a unit
-        /// suffix of m, d or w (in either case) assigns a value. A bound with no such suffix leaves
-        /// the ref argument as the caller passed it.
+        /// StartAge and EndAge text into fractional years in the two ref arguments. A unit suffix
+        /// of m, d or w (in either case) gives months, days or weeks; any other bound is in years,
+        /// as the criteria form stores it ("0" to "150").
+        /// When no Age criterion exists, the ref arguments are left as the caller passed them.
         /// </summary>
         private static void CalculateStartEndAge(TorroTec.Criteria[] theCriteria,
             TorroTec.Type_ImportExportFields[] theBacLinkFields, ref float theStartAge, ref float theEndAge)
@@ -322,6 +323,12 @@ namespace BacLink
                                     theStartAge = tempInt / 52f;
                                     break;
                                 }
+
+                            default:
+                                {
+                                    theStartAge = tempInt;
+                                    break;
+                                }
                         }
 
                         // The upper bound uses the same unit rules. For example, "2d" gives 2 /
@@ -346,6 +353,12 @@ namespace BacLink
                                     theEndAge = tempInt / 52f;
                                     break;
                                 }
+
+                            default:
+                                {
+                                    theEndAge = tempInt;
+                                    break;
+                                }
                         }
 
                         exitFor = true;
@@ -361,7 +374,7 @@ namespace BacLink
 
         // Checks the values of Text and Date fields
         // to see if they meet the criteria 
-        private static void CheckTextAndDateCriteria(TorroTec.Criteria[] theCriteria, bool theOrCriteria, TorroTec.Type_ImportExportFields[] theDataFields, bool ifMeetsTextAndDateCriteria, float theAgeStartValue, float theAgeEndValue)
+        private static void CheckTextAndDateCriteria(TorroTec.Criteria[] theCriteria, bool theOrCriteria, TorroTec.Type_ImportExportFields[] theDataFields, ref bool ifMeetsTextAndDateCriteria, float theAgeStartValue, float theAgeEndValue)
         {
             // @in holds the record's value for the current criterion, and importColOffset records
             // whether that value matched the criterion. Both are reset for every criterion from
@@ -678,6 +691,8 @@ namespace BacLink
                     break;
                 }
             }
+
+            ifMeetsTextAndDateCriteria = meetsCriteria;
         }
 
         #endregion

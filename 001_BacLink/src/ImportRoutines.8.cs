@@ -357,9 +357,9 @@ namespace BacLink
                 s_masterOrganismDictionaryEntries = new DictionaryInfoEntry[1];
                 s_masterAntibioticDictionaryEntries = new DictionaryInfoEntry[1];
 
-                // The master antibiotic lookup is emptied here, before the master antibiotic file
-                // is loaded again below.
-                MasterAntibioticLookup?.Clear();
+                // The master antibiotic lookup is dropped here, so it is built again from the
+                // master antibiotic file loaded below.
+                MasterAntibioticLookup = null;
 
                 if (System.IO.File.Exists(Globals.ApplicationMachinePath + "CodeDict_Specimen_Master.txt"))
                 {

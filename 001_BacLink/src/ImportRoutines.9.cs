@@ -651,7 +651,7 @@ namespace BacLink
                 localValue = true;
                 // The criteria check is given the import criteria, the filter-or setting, all
                 // fields and the age range held in s_ageStartValue and s_ageEndValue.
-                CheckTextAndDateCriteria(s_importCriteria, Globals.BaclinkConfig.ExportFile.FilterOrCriteria, Globals.BacLinkFields, localValue, s_ageStartValue, s_ageEndValue);
+                CheckTextAndDateCriteria(s_importCriteria, Globals.BaclinkConfig.ExportFile.FilterOrCriteria, Globals.BacLinkFields, ref localValue, s_ageStartValue, s_ageEndValue);
                 if (localValue == true)
                 {
                     string[] splitArrOrgValue;

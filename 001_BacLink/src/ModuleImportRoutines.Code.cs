@@ -397,11 +397,11 @@ namespace BacLink
 							localCodeFound = false;
 							break;
 						default:
-							// Fields that have a DictListType are not matched in this branch and
-							// stay unmatched. The others look up the trimmed code in the code
-							// dictionary stored under the field's database name, and a missing
-							// dictionary counts as no match.
-							if (string.IsNullOrWhiteSpace(Globals.BacLinkFields[theFieldNumber].ExportField.CodeDictionary.DictListType))
+							// Fields whose code dictionary is a table or a file look up the
+							// trimmed code in that dictionary, stored under the field's database
+							// name; a missing dictionary counts as no match. Fields without a
+							// dictionary stay unmatched.
+							if (!string.IsNullOrWhiteSpace(Globals.BacLinkFields[theFieldNumber].ExportField.CodeDictionary.DictListType))
 							{
 								localCodeFound = s_codeDictionaries.ContainsKey(Globals.BacLinkFields[theFieldNumber].ExportField.dbName)
 								? s_codeDictionaries[Globals.BacLinkFields[theFieldNumber].ExportField.dbName].ContainsKey(theLocalCode)
