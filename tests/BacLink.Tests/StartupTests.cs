@@ -99,7 +99,7 @@ namespace BacLink.Tests
                 {
                     DataRow drug = antibiotics.Select($"[CALNEVIO_ABX_CODE] = '{code.Substring(0, 3)}' AND [GUIDELINES] = '{guideline}'").Single();
                     string potency = drug["POTENCY"].ToString();
-                    Assert.Equal(code, code.Substring(0, 3) + (int.TryParse(potency, out _) ? potency : string.Empty));
+                    Assert.Equal(code, code.Substring(0, 3) + Misc.MakeShortPotency(ref potency));
                 }
             }
         }
@@ -143,6 +143,29 @@ namespace BacLink.Tests
             Assert.Contains(languages.Values, l => l.Item1 == StaticTranslations.DefaultCultureCode);
             Assert.True(StaticTranslations.EnableLanguage(StaticTranslations.DefaultCultureCode, folder));
             Assert.False(StaticTranslations.EnableLanguage("fr-FR", folder));
+        }
+
+        [Fact]
+        public void SettingsTransactionSavesAndReloadsValues()
+        {
+            string value = Guid.NewGuid().ToString("N");
+            var settings = new TestSettings();
+            SettingsTransaction.LoadLocked(settings);
+            settings.Folder = value;
+            SettingsTransaction.SaveLocked(settings, settings.Save);
+
+            // A second instance, as another process would, reads what was saved; the untouched
+            // default stays its default after the save.
+            var other = new TestSettings();
+            SettingsTransaction.LoadLocked(other);
+            Assert.Equal(value, other.Folder);
+            Assert.Equal("en-US", other.Culture);
+
+            // The update sees the stored value even when this instance still holds an older one.
+            SettingsTransaction.UpdateLocked(settings, s => s.Folder += "+", settings.Save);
+            SettingsTransaction.UpdateLocked(other, s => s.Folder += "+", other.Save);
+            SettingsTransaction.LoadLocked(settings);
+            Assert.Equal(value + "++", settings.Folder);
         }
 
         /// <summary>
