@@ -20,16 +20,21 @@ namespace BacLink
     {
         /// <summary>
         /// Converts and writes the isolate collected so far, then starts the next one. In a
-        /// hierarchical file nothing is collected before the first isolate (firstIsolate), and the
-        /// patient and specimen values stay for the next isolate, as its rows do not repeat them;
-        /// in a flat file every isolate starts empty. localDrugCount (the filled antibiotic slots),
+        /// hierarchical file nothing is collected before the first isolate (firstIsolate) or
+        /// before an organism or result follows the last one, and the patient and specimen values
+        /// stay for the next isolate, as its rows do not repeat them; in a flat file every isolate
+        /// starts empty. localDrugCount (the filled antibiotic slots),
         /// the record's test method and its guideline start again from nothing.
         /// </summary>
         private static void CheckProcessIsolate(bool recordHierarchy, bool firstIsolate, ref bool newPatient, ref bool newSpecimen,
                                                 ref int localDrugCount, ref int recordTestMethod, ref string recordTestGuideline,
                                                 ref bool cancelConversion, SQLiteCommand insertCommand)
         {
-            if (recordHierarchy && firstIsolate)
+            // A hierarchical file calls here at every patient, specimen and organism row; an
+            // isolate is pending only once an organism or a result has been read since the last one.
+            int organismField = Globals.FieldNumber.Organism;
+            bool isolatePending = localDrugCount > 0 || (organismField > 0 && !string.IsNullOrEmpty(Globals.BacLinkFields[organismField].ImportField.CurrentLocalValue));
+            if (recordHierarchy && (firstIsolate || !isolatePending))
             {
                 return;
             }
