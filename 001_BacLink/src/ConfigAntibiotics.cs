@@ -144,9 +144,9 @@ namespace BacLink
             HasAntibioticResultsCheckBox.CheckedChanged += EnableQuestions;
 
             // GuidelinesLabel, GuidelinesComboBox, ConfigureGuidelinesButton
+            GuidelinesLabel.AutoSize = true;
             GuidelinesLabel.Location = new Point(12, 75);
             GuidelinesLabel.Name = "GuidelinesLabel";
-            GuidelinesLabel.Size = new Size(250, 13);
             GuidelinesLabel.Text = "Guidelines";
             GuidelinesComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
             GuidelinesComboBox.Location = new Point(268, 72);
@@ -163,9 +163,9 @@ namespace BacLink
             ConfigureGuidelinesButton.Click += ConfigureGuidelinesButton_Click;
 
             // TestMethodsLabel and the three method check boxes
+            TestMethodsLabel.AutoSize = true;
             TestMethodsLabel.Location = new Point(12, 106);
             TestMethodsLabel.Name = "TestMethodsLabel";
-            TestMethodsLabel.Size = new Size(250, 13);
             TestMethodsLabel.Text = "Test methods";
             CheckBox[] methods = { DiskCheckBox, MicCheckBox, EtestCheckBox };
             string[] methodNames = { "Disk diffusion", "MIC", "Etest" };

@@ -202,9 +202,9 @@ namespace BacLink
             InstructionsLabel.Text = "Define the relationship between your data fields and CALNEVIO data fields";
 
             // DataFileFieldsLabel
+            DataFileFieldsLabel.AutoSize = true;
             DataFileFieldsLabel.Location = new Point(12, 32);
             DataFileFieldsLabel.Name = "DataFileFieldsLabel";
-            DataFileFieldsLabel.Size = new Size(200, 13);
             DataFileFieldsLabel.Text = "Data file";
 
             // DataFileFieldsListBox
@@ -259,9 +259,9 @@ namespace BacLink
 
             // AntibioticsLabel
             AntibioticsLabel.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
+            AntibioticsLabel.AutoSize = true;
             AntibioticsLabel.Location = new Point(220, 361);
             AntibioticsLabel.Name = "AntibioticsLabel";
-            AntibioticsLabel.Size = new Size(300, 13);
             AntibioticsLabel.Text = "Antibiotics";
 
             // AntibioticButton

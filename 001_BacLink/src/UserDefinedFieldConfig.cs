@@ -97,9 +97,9 @@ namespace BacLink
             string[] texts = { "Field name", "Description", "Field type", "Field length", "Date format" };
             for (int i = 0; i < labels.Length; i++)
             {
+                labels[i].AutoSize = true;
                 labels[i].Location = new Point(12, 15 + 26 * i);
                 labels[i].Name = names[i] + "Label";
-                labels[i].Size = new Size(120, 13);
                 labels[i].Text = texts[i];
                 entries[i].Location = new Point(138, 12 + 26 * i);
                 entries[i].Name = names[i] + entries[i].GetType().Name;

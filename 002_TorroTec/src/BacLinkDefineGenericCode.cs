@@ -177,9 +177,9 @@ namespace TorroTec
             LocalCodesDataGrid.TabStop = false;
 
             // SearchLabel
+            SearchLabel.AutoSize = true;
             SearchLabel.Location = new Point(12, 113);
             SearchLabel.Name = "SearchLabel";
-            SearchLabel.Size = new Size(80, 13);
             SearchLabel.TabIndex = 5;
             SearchLabel.Text = "Search";
 

@@ -122,9 +122,9 @@ namespace TorroTec
             string[] names = { "LocalCode", "LocationCode", "Description", "Institution", "Department", "LocationType" };
             for (int i = 0; i < labels.Length; i++)
             {
+                labels[i].AutoSize = true;
                 labels[i].Location = new Point(12, 15 + 26 * i);
                 labels[i].Name = names[i] + "Label";
-                labels[i].Size = new Size(150, 13);
                 labels[i].TabIndex = 2 * i;
                 entries[i].Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
                 entries[i].Location = new Point(168, 12 + 26 * i);

@@ -138,7 +138,8 @@ namespace TorroTec
             // 
             this.TableDisplayGrid.AllowUserToResizeRows = false;
             this.TableDisplayGrid.Anchor = (System.Windows.Forms.AnchorStyles)(System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right);
-            this.TableDisplayGrid.AutoSizeColumnsMode = System.Windows.Forms.DataGridViewAutoSizeColumnsMode.DisplayedCells;
+            // Not sized by cells: Mono cannot bind a table with rows to such a grid; GridResized sets the widths.
+            this.TableDisplayGrid.AutoSizeColumnsMode = System.Windows.Forms.DataGridViewAutoSizeColumnsMode.None;
             this.TableDisplayGrid.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
             this.TableDisplayGrid.EditMode = System.Windows.Forms.DataGridViewEditMode.EditOnEnter;
             this.TableDisplayGrid.Location = new System.Drawing.Point(12, 39);
