@@ -317,7 +317,8 @@ namespace BacLink
                 if (FormHelper.ShowModalChild(this, languageForm) == DialogResult.OK)
                 {
                     ApplyTranslations();
-                    ShowConfiguration();
+                    ShowTableNames();
+                    ShowCriteria();
                 }
             }
         }

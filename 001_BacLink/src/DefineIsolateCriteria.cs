@@ -1036,7 +1036,7 @@ namespace BacLink
 						// A non-empty first item means the field has a code list, so the search
 						// box, its label and the instructions are shown. Otherwise the code box
 						// moves left into the code label's place and searching is hidden.
-						if (Conversions.ToBoolean(Operators.ConditionalCompareObjectNotEqual(TextValuesListBox.Items[0], string.Empty, false)))
+						if (TextValuesListBox.Items.Count > 0 && Conversions.ToBoolean(Operators.ConditionalCompareObjectNotEqual(TextValuesListBox.Items[0], string.Empty, false)))
 						{
 							lblInstructions.Visible = true;
 							lblCode.Visible = true;
@@ -1073,7 +1073,7 @@ namespace BacLink
                 // frame (top 0, height 403) and a 32-pixel button, the top is about 403 + 16 = 419
                 // pixels, allowing for twips rounding.
                 withBlock3.Top = Utils.ConvertTwipsToYPixels(g, Utils.ConvertPixelsToYTwips(g, currentFrame.Top) + Utils.ConvertPixelsToYTwips(g, currentFrame.Height) + Utils.ConvertPixelsToYTwips(g, OkButton.Height) / 2);
-                withBlock3.Left = Utils.ConvertPixelsToXTwips(g, Utils.ConvertPixelsToXTwips(g, currentFrame.Left) + Utils.ConvertPixelsToXTwips(g, currentFrame.Width) - Utils.ConvertPixelsToXTwips(g, withBlock3.Width));
+                withBlock3.Left = Utils.ConvertTwipsToXPixels(g, Utils.ConvertPixelsToXTwips(g, currentFrame.Left) + Utils.ConvertPixelsToXTwips(g, currentFrame.Width) - Utils.ConvertPixelsToXTwips(g, withBlock3.Width));
             }
             // Puts OK to the left of Cancel with a gap of a quarter of OK's width. With a width of
             // 152, OK's left is about Cancel's left minus 190.
@@ -1166,7 +1166,7 @@ namespace BacLink
 										// by an exact, case-sensitive match on the code part of
 										// each list item. If none matches, the code itself is used
 										// as the description.
-										if (Conversions.ToBoolean(Operators.ConditionalCompareObjectNotEqual(TextValuesListBox.Items[0], string.Empty, false)))
+										if (TextValuesListBox.Items.Count > 0 && Conversions.ToBoolean(Operators.ConditionalCompareObjectNotEqual(TextValuesListBox.Items[0], string.Empty, false)))
 										{
 											string ListBoxDescription = values[k];
 											{
