@@ -23,6 +23,11 @@ internal sealed class AccessColumnType
     private static readonly Dictionary<string, KeyValuePair<OleDbType, Type>> Types = new Dictionary<string, KeyValuePair<OleDbType, Type>>(StringComparer.OrdinalIgnoreCase);
 
     /// <summary>
+    /// The long text (memo) type names, whose length is given as 0.
+    /// </summary>
+    private static readonly HashSet<string> LongText = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { "LONGTEXT", "MEMO", "NOTE", "LONGCHAR", "NTEXT", "CLOB" };
+
+    /// <summary>
     /// A declared type: its name and the one or two sizes in brackets.
     /// </summary>
     private static readonly Regex DeclaredType = new Regex(@"^\s*(?<name>[A-Za-z_][A-Za-z_0-9 ]*?)\s*(\(\s*(?<size>\d+)\s*(,\s*(?<scale>\d+)\s*)?\))?\s*$", RegexOptions.CultureInvariant);
@@ -93,8 +98,7 @@ internal sealed class AccessColumnType
         long? size = match.Groups["size"].Success ? long.Parse(match.Groups["size"].Value, CultureInfo.InvariantCulture) : (long?)null;
         if (type.Value == typeof(string))
         {
-            bool longText = name.StartsWith("LONG", StringComparison.OrdinalIgnoreCase) || Regex.IsMatch(name, "^(MEMO|NOTE|NTEXT|CLOB)$", RegexOptions.IgnoreCase);
-            columnType.MaxLength = longText ? 0 : size ?? 255;
+            columnType.MaxLength = LongText.Contains(name) ? 0 : size ?? 255;
         }
         else if (type.Key == OleDbType.Numeric)
         {
