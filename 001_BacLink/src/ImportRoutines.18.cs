@@ -119,7 +119,7 @@ namespace BacLink
 				modDatabaseRoutines.DefineBacLinkField(argX26, ref Globals.BacLinkFields, "TESTTYPE", "TESTTYPE", Microbiology.TestMethod, "TEXT", 1, "", ref D, ref E, false, false, "", "");
 				// Slot 0 of ImportFileDrugs is not touched; the preset's one drug mapping goes
 				// through index 1.
-				Type_ImportAntibioticFields argImportFileDrug = ImportFileDrugs[1];
+				ref Type_ImportAntibioticFields argImportFileDrug = ref ImportFileDrugs[1];
 				argImportFileDrug.DrugNameField = "TEST";
 				argImportFileDrug.DrugResultField = "RSLT";
 				argImportFileDrug.DrugQualResultField = "CONCL";
@@ -169,7 +169,7 @@ namespace BacLink
 				System.Array.Resize(ref Globals.BacLinkFields, A + C + 1);
 				// Preload some standard input=>output values for pre-configured import formats
 				Globals.ImportFileDrugs = new Type_ImportAntibioticFields[1 + 1];
-				Type_ImportAntibioticFields argImportFileDrug = ImportFileDrugs[1];
+				ref Type_ImportAntibioticFields argImportFileDrug = ref ImportFileDrugs[1];
 				argImportFileDrug.DrugNameField = "LIMSSubstanceName";
 				argImportFileDrug.DrugResultField = "ASTValue";
 				argImportFileDrug.DrugQualResultField = "ASTResult";
@@ -220,7 +220,7 @@ namespace BacLink
 				System.Array.Resize(ref Globals.BacLinkFields, A + C + 1);
 				// Preload some standard input=>output values for pre-configured import formats
 				Globals.ImportFileDrugs = new Type_ImportAntibioticFields[1 + 1];
-				Type_ImportAntibioticFields argImportFileDrug = ImportFileDrugs[1];
+				ref Type_ImportAntibioticFields argImportFileDrug = ref ImportFileDrugs[1];
 				argImportFileDrug.DrugNameField = "Nom de l'antibiotique";
 				argImportFileDrug.DrugResultField = "Method value";
 				argImportFileDrug.DrugQualResultField = "Resultat d'antibiotique";
@@ -303,7 +303,7 @@ namespace BacLink
 				modDatabaseRoutines.DefineBacLinkField(X4, ref Globals.BacLinkFields, argLocalFieldName3, argExcelFieldName3, argdbFieldName3, "DATE", 8, "YYYY-MM-DD HH:mm:ss", ref C, ref D, true, true, "", "");
 				// Preload some standard input=>output values for pre-configured import formats
 				Globals.ImportFileDrugs = new Type_ImportAntibioticFields[1 + 1];
-				Type_ImportAntibioticFields argImportFileDrug = ImportFileDrugs[1];
+				ref Type_ImportAntibioticFields argImportFileDrug = ref ImportFileDrugs[1];
 				argImportFileDrug.DrugNameField = "Antibiotic";
 				argImportFileDrug.DrugResultField = "Measurement";
 				argImportFileDrug.DrugQualResultField = "Interpretation";
