@@ -942,6 +942,12 @@ namespace BacLink
                                     localvalue = new string[Information.UBound((Array)Globals.BacLinkFields, 1) + 1];
                                     MatchDataFieldNamesWithHeader(localImportFields);
                                 }
+                                else
+                                {
+                                    // Without a header the fields are found by their names:
+                                    // "FIELD n" for delimited text, "COLUMNS a-b" for fixed width.
+                                    MatchDataFieldNamesWithoutHeader();
+                                }
 
                                 {
                                     bool localKeepGoing = true, showMessage = true;
