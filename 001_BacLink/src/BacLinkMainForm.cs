@@ -66,7 +66,7 @@ namespace BacLink
 
         protected override void ApplyTranslations()
         {
-            Text = MainModule.GetSoftwareTitle();
+            Text = TorroTec.Properties.Resources.NonTranslatedResources.BacLink_SoftwareTitle;
             ConfigurationGroupBox.Text = Resources.ConfigurationFile;
             NewConfigurationButton.Text = Resources.New1;
             OpenConfigurationButton.Text = Resources.Open1;
