@@ -1,13 +1,15 @@
 /*
  * The built-in laboratory formats as the program joins them: choosing a format in the input-file
- * structure form (J5) loads that format's preset, and a file in a preset layout is converted by
- * the batch command line (J1, J4) into the output database.
+ * structure form (J5) loads that format's preset, and files in preset layouts are converted by the
+ * batch command line (J1, J4) into the output database, a Vitek Observa export after its rows are
+ * put in isolate order.
  */
 using System;
+using System.Collections.Generic;
 using System.Data.SQLite;
 using System.Diagnostics;
 using System.IO;
-using System.Windows.Forms;
+using System.Text;
 using TorroTec;
 using Xunit;
 
@@ -43,6 +45,42 @@ namespace BacLink.Tests
             }
         }
 
+        /// <summary>
+        /// Saves the configuration, writes the input lines and converts them with the batch
+        /// command line; returns the PATIENT_ID column and the named columns of the isolates, in
+        /// order.
+        /// </summary>
+        private List<object[]> Convert(string inputName, string[] lines, params string[] columns)
+        {
+            BacLinkConfigurationLibrary.SaveConfigurationFile(Globals.BaclinkConfig, Globals.BacLinkFields, Globals.Criteria, Globals.ImportFileDrugs, folder + "lab.cfg");
+            File.WriteAllLines(folder + inputName, lines, Encoding.UTF8);
+            string arguments = string.Join(" ", Path.Combine(AppContext.BaseDirectory, "BacLink.exe"), folder + "lab.cfg", folder + inputName, folder + "out.sqlite");
+            var start = new ProcessStartInfo("mono", arguments) { UseShellExecute = false, RedirectStandardError = true, WorkingDirectory = folder };
+            using (Process process = Process.Start(start))
+            {
+                string errors = process.StandardError.ReadToEnd();
+                process.WaitForExit(120000);
+                Assert.True(process.ExitCode == 0, errors);
+            }
+
+            var rows = new List<object[]>();
+            using (var connection = new SQLiteConnection("Data Source=" + folder + "out.sqlite"))
+            using (var command = new SQLiteCommand("SELECT [PATIENT_ID], [" + string.Join("], [", columns) + "] FROM [Isolates] ORDER BY [ROW_INDEX]", connection))
+            {
+                connection.Open();
+                using (SQLiteDataReader reader = command.ExecuteReader())
+                {
+                    while (reader.Read())
+                    {
+                        var row = new object[reader.FieldCount];
+                        reader.GetValues(row);
+                        rows.Add(row);
+                    }
+                }
+            }
+            return rows;
+        }
+
         [Fact]
         public void ChoosingAFormatLoadsItsPreset()
         {
@@ -60,42 +98,36 @@ namespace BacLink.Tests
         public void BlisExportIsConverted()
         {
             ChooseFormat("BLIS");
-            Assert.Equal("Antibiotic", Globals.ImportFileDrugs[1].DrugNameField);
-            BacLinkConfigurationLibrary.SaveConfigurationFile(Globals.BaclinkConfig, Globals.BacLinkFields, Globals.Criteria, Globals.ImportFileDrugs, folder + "lab.cfg");
-            File.WriteAllLines(folder + "blis.csv", new[]
+            List<object[]> isolates = Convert("blis.csv", new[]
             {
                 "Patient ID,Name,Sex,Specimen ID,Sample Collection Date,Specimen Type,Organism,Method,Antibiotic,Measurement,Interpretation",
                 "P1,Ann Lee,F,S1,15/03/2024,Blood,E. coli,DISK,AMP,12,R",
                 "P1,Ann Lee,F,S1,15/03/2024,Blood,E. coli,DISK,AK,20,S",
                 "P2,Bob Ray,M,S2,16/03/2024,Urine,S. aureus,DISK,AMP,30,S"
-            });
+            }, "ORGANISM", "AMP_ND10", "AMK_ND30");
 
-            var start = new ProcessStartInfo("mono", string.Join(" ", "\"" + Path.Combine(AppContext.BaseDirectory, "BacLink.exe") + "\"", "\"" + folder + "lab.cfg\"", "\"" + folder + "blis.csv\"", "\"" + folder + "out.sqlite\""))
-            {
-                UseShellExecute = false,
-                RedirectStandardError = true,
-                WorkingDirectory = folder
-            };
-            using (Process process = Process.Start(start))
-            {
-                string errors = process.StandardError.ReadToEnd();
-                process.WaitForExit(120000);
-                Assert.True(process.ExitCode == 0, errors);
-            }
+            Assert.Equal(2, isolates.Count);
+            Assert.Equal(new object[] { "P1", "eco", "12", "20" }, isolates[0]);
+            Assert.Equal(new object[] { "P2", "sau", "30", DBNull.Value }, isolates[1]);
+        }
 
-            using (var connection = new SQLiteConnection("Data Source=" + folder + "out.sqlite"))
+        [Fact]
+        public void ObservaRowsOfOneIsolateAreJoined()
+        {
+            ChooseFormat("Vitek (Observa)");
+            List<object[]> isolates = Convert("observa.txt", new[]
             {
-                connection.Open();
-                using (var command = new SQLiteCommand("SELECT [PATIENT_ID], [ORGANISM], [AMP_ND10], [AMK_ND30] FROM [Isolates] ORDER BY [PATIENT_ID]", connection))
-                using (SQLiteDataReader reader = command.ExecuteReader())
-                {
-                    Assert.True(reader.Read());
-                    Assert.Equal(new object[] { "P1", "eco", "12", "20" }, new[] { reader[0], reader[1], reader[2], reader[3] });
-                    Assert.True(reader.Read());
-                    Assert.Equal(new object[] { "P2", "sau", "30" }, new[] { reader[0], reader[1], reader[2] });
-                    Assert.False(reader.Read());
-                }
-            }
+                "Patient ID\tAccession Number\tIsolate Number\tOrganism Name\tDate Collected\tTest Type\tAntibiotic Name\tFinal MIC\tFinal Category",
+                "P2\tA2\t1\tS. aureus\t16/03/2024\tMIC\tAMP\t0.5\tS",
+                "P1\tA1\t1\tE. coli\t15/03/2024\tMIC\tAMP\t8\tR",
+                "P2\tA2\t2\tE. coli\t16/03/2024\tMIC\tAMP\t4\tS",
+                "P1\tA1\t1\tE. coli\t15/03/2024\tMIC\tCIP\t0.25\tS"
+            }, "ISOL_NUM", "AMP_NM", "CIP_NM");
+
+            Assert.Equal(3, isolates.Count);
+            Assert.Equal(new object[] { "P1", "1", "8", "0.25" }, isolates[0]);
+            Assert.Equal(new object[] { "P2", "1", "0.5", DBNull.Value }, isolates[1]);
+            Assert.Equal(new object[] { "P2", "2", "4", DBNull.Value }, isolates[2]);
         }
     }
 }

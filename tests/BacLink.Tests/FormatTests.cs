@@ -32,8 +32,8 @@ namespace BacLink.Tests
             Assert.Equal(new[]
             {
                 "PATIENT_ID,SPEC_DATE,ORGANISM,COMMENT,ANTIBIOTIC,TEST_METHOD,RESULT",
-                "P1,2024-01-02,eco,\"a, b\",AMP_ND10,DISK,6",
-                "P1,2024-01-02,eco,\"a, b\",CIP_NM,MIC,0.5",
+                "P1,2024-01-02,eco,\"a, b\",AMP,DISK,6",
+                "P1,2024-01-02,eco,\"a, b\",CIP,MIC,0.5",
                 "P2,2024-01-03,sau,,,,"
             }, File.ReadAllLines(output));
         }

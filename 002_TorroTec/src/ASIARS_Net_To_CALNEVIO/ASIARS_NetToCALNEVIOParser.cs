@@ -3,8 +3,9 @@
  * antibiotic result, into the layout the conversion reads for that format: one row per result,
  * with the isolate's own columns repeated and the antibiotic, its test method and the result in
  * three added columns. Antibiotic columns are those named as antibiotic result fields
- * (Misc.IsAntibioticField, such as AMP_ND10 or CIP_NM); the test method is the method letter of
- * that name. An isolate without any result is kept as one row with the three columns empty.
+ * (Misc.IsAntibioticField, such as AMP_ND10 or CIP_NM): the antibiotic is the code before the
+ * underscore, which the antibiotic dictionaries know, and the test method is the method letter.
+ * An isolate without any result is kept as one row with the three columns empty.
  */
 using System.Collections.Generic;
 using System.IO;
@@ -19,7 +20,7 @@ namespace TorroTec.ASIARS_Net_To_CALNEVIO
     /// </summary>
     public static class ASIARS_NetToCALNEVIOParser
     {
-        /// <summary>The added column holding the antibiotic field name.</summary>
+        /// <summary>The added column holding the antibiotic code, such as AMP.</summary>
         public const string AntibioticColumn = "ANTIBIOTIC";
 
         /// <summary>The added column holding the test method: DISK, MIC or ETEST.</summary>
@@ -70,7 +71,7 @@ namespace TorroTec.ASIARS_Net_To_CALNEVIO
                     }
                     foreach (int i in results)
                     {
-                        WriteRow(writer, isolate.Concat(new[] { header[i], TestMethod(header[i]), values[i].Trim() }));
+                        WriteRow(writer, isolate.Concat(new[] { header[i].Substring(0, 3), TestMethod(header[i]), values[i].Trim() }));
                     }
                 }
             }
