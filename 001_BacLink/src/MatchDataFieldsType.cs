@@ -62,6 +62,11 @@ namespace BacLink
         private readonly DataTable _drugsTable = new DataTable();
 
         /// <summary>
+        /// The test methods, by their number in Type_ImportAntibioticFields.DrugTestMethod.
+        /// </summary>
+        private readonly string[] _methodNames = { LibraryResources.DiskDiffusion, LibraryResources.MIC, LibraryResources.Etest };
+
+        /// <summary>
         /// The grid that last had the focus, which a double-clicked data file column goes to.
         /// </summary>
         private DataGridView _lastGrid;
@@ -81,10 +86,11 @@ namespace BacLink
             LoadFields();
             _fieldsTable.ColumnChanged += FieldChanged;
             FieldsDataGrid.DataSource = _fieldsTable;
-            FieldsDataGrid.Columns[NumberColumn].Visible = false;
-            // Only a date field takes a date format
+            // Set on each binding, which makes the columns anew: the number is not shown, and only
+            // a date field takes a date format
             FieldsDataGrid.DataBindingComplete += (s, e) =>
             {
+                FieldsDataGrid.Columns[NumberColumn].Visible = false;
                 foreach (DataGridViewRow r in FieldsDataGrid.Rows)
                 {
                     r.Cells[DateFormatColumn].ReadOnly = r.Cells[DateFormatColumn].Value == DBNull.Value;
@@ -97,11 +103,11 @@ namespace BacLink
             _drugsTable.Columns.Add(NameFieldColumn, typeof(string));
             _drugsTable.Columns.Add(ResultFieldColumn, typeof(string));
             _drugsTable.Columns.Add(InterpretationFieldColumn, typeof(string));
-            _drugsTable.Columns.Add(MethodColumn, typeof(int));
+            _drugsTable.Columns.Add(MethodColumn, typeof(string));
             for (int i = 1; i < (Globals.ImportFileDrugs?.Length ?? 0); i++)
             {
                 Type_ImportAntibioticFields drug = Globals.ImportFileDrugs[i];
-                _drugsTable.Rows.Add(drug, drug.DrugCalnevioCode, drug.DrugCalnevioPotency, drug.DrugNameField, drug.DrugResultField, drug.DrugQualResultField, drug.DrugTestMethod < 0 ? (object)DBNull.Value : drug.DrugTestMethod);
+                _drugsTable.Rows.Add(drug, drug.DrugCalnevioCode, drug.DrugCalnevioPotency, drug.DrugNameField, drug.DrugResultField, drug.DrugQualResultField, drug.DrugTestMethod >= 0 && drug.DrugTestMethod < _methodNames.Length ? _methodNames[drug.DrugTestMethod] : null);
             }
             _drugsTable.AcceptChanges();
             _drugsTable.RowChanged += (s, e) => SaveDrugs();
@@ -112,14 +118,8 @@ namespace BacLink
                 new DataGridViewTextBoxColumn { Name = NameFieldColumn, DataPropertyName = NameFieldColumn },
                 new DataGridViewTextBoxColumn { Name = ResultFieldColumn, DataPropertyName = ResultFieldColumn },
                 new DataGridViewTextBoxColumn { Name = InterpretationFieldColumn, DataPropertyName = InterpretationFieldColumn },
-                new DataGridViewComboBoxColumn
-                {
-                    Name = MethodColumn,
-                    DataPropertyName = MethodColumn,
-                    DisplayMember = "Item2",
-                    ValueMember = "Item1",
-                    DataSource = new[] { Tuple.Create(0, LibraryResources.DiskDiffusion), Tuple.Create(1, LibraryResources.MIC), Tuple.Create(2, LibraryResources.Etest) }
-                });
+                new DataGridViewComboBoxColumn { Name = MethodColumn, DataPropertyName = MethodColumn });
+            ((DataGridViewComboBoxColumn)AntibioticsDataGrid.Columns[MethodColumn]).Items.AddRange(_methodNames);
             AntibioticsDataGrid.DataSource = _drugsTable;
 
             // In a variable sequence the antibiotic is named in a column of each record; in a
@@ -386,14 +386,20 @@ namespace BacLink
                 return;
             }
 
+            string value = DataFileFieldsListBox.SelectedItem.ToString();
             _lastGrid.EndEdit();
             if (_lastGrid.CurrentRow.IsNewRow)
             {
-                _drugsTable.Rows.Add();
-                _lastGrid.CurrentCell = _lastGrid.Rows[_drugsTable.Rows.Count - 1].Cells[cell.ColumnIndex];
+                // On the empty last row the column starts a new antibiotic
+                ((CurrencyManager)BindingContext[_lastGrid.DataSource]).CancelCurrentEdit();
+                DataRow newRow = _drugsTable.NewRow();
+                newRow[column] = value;
+                _drugsTable.Rows.Add(newRow);
+                return;
             }
-            ((DataRowView)_lastGrid.CurrentRow.DataBoundItem)[column] = DataFileFieldsListBox.SelectedItem.ToString();
-            ((DataRowView)_lastGrid.CurrentRow.DataBoundItem).EndEdit();
+            var view = (DataRowView)_lastGrid.CurrentRow.DataBoundItem;
+            view[column] = value;
+            view.EndEdit();
         }
 
         #endregion Data file
@@ -522,12 +528,15 @@ namespace BacLink
         }
 
         /// <summary>
-        /// Rebuilds Globals.ImportFileDrugs, one-based, from the antibiotic rows, keeping the
-        /// members of each entry that the grid does not show.
+        /// Rebuilds Globals.ImportFileDrugs, one-based, from the antibiotic rows that name a column,
+        /// keeping the members of each entry that the grid does not show.
         /// </summary>
         private void SaveDrugs()
         {
-            DataRow[] rows = _drugsTable.Rows.Cast<DataRow>().Where(r => r.RowState != DataRowState.Deleted).ToArray();
+            // A row that names no data file column yet is not an antibiotic of the file
+            DataRow[] rows = _drugsTable.Rows.Cast<DataRow>()
+                .Where(r => r.RowState != DataRowState.Deleted && (DatabaseHelper.NullSafeString(r[NameFieldColumn]) + DatabaseHelper.NullSafeString(r[ResultFieldColumn])).Length > 0)
+                .ToArray();
             var drugs = new Type_ImportAntibioticFields[rows.Length + 1];
             for (int i = 0; i < rows.Length; i++)
             {
@@ -538,7 +547,7 @@ namespace BacLink
                 drug.DrugNameField = DatabaseHelper.NullSafeString(r[NameFieldColumn]);
                 drug.DrugResultField = DatabaseHelper.NullSafeString(r[ResultFieldColumn]);
                 drug.DrugQualResultField = DatabaseHelper.NullSafeString(r[InterpretationFieldColumn]);
-                drug.DrugTestMethod = r[MethodColumn] is int method ? method : -1;
+                drug.DrugTestMethod = Array.IndexOf(_methodNames, DatabaseHelper.NullSafeString(r[MethodColumn]));
                 drugs[i + 1] = drug;
             }
             Globals.ImportFileDrugs = drugs;
