@@ -1,8 +1,10 @@
 /*
- * The code dictionary editor (J8) with its mapping dialogs (J9 and its siblings), run under Xvfb as
- * a user runs them: a dictionary file is opened in the editor, a row is selected, Edit opens the
- * dialog of the dictionary's kind, the dialog is answered, and Save writes the file. A timer on the
- * UI thread answers each modal dialog and the save message as they appear.
+ * The configuration forms, run under Xvfb as a user runs them, with a timer on the UI thread that
+ * answers each modal dialog and closes each message box as they appear. The code dictionary editor
+ * (J8) with its mapping dialogs (J9 and its siblings): a dictionary file is opened, a row is
+ * selected, Edit opens the dialog of the dictionary's kind, the dialog is answered, and Save writes
+ * the file. The input-file structure (J5) with its antibiotic questions and field mapping, the
+ * field list (J6), the code validation of a field (J7) and the guideline codes (J10).
  */
 using System;
 using System.Collections.Generic;
@@ -12,6 +14,7 @@ using System.Text;
 using System.Windows.Forms;
 using TorroTec;
 using Xunit;
+using LibraryResources = TorroTec.TorroTec_Resources.Resources;
 
 namespace BacLink.Tests
 {
@@ -30,7 +33,38 @@ namespace BacLink.Tests
         }
 
         /// <summary>
-        /// Opens the editor on a dictionary file, selects the row of localCode, clicks Edit while
+        /// Runs act while a timer on the UI thread closes each message box and passes each other
+        /// form that opens to answer, once; returns the number of message boxes.
+        /// </summary>
+        private static int WithDialogs(Action act, Action<Form> answer = null)
+        {
+            var known = new HashSet<Form>(Application.OpenForms.Cast<Form>());
+            int messages = 0;
+            using (var timer = new Timer { Interval = 50 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Visible && known.Add(f)).ToList())
+                    {
+                        if (f.GetType().Name.Contains("MessageBox"))
+                        {
+                            messages++;
+                            f.Close();
+                        }
+                        else
+                        {
+                            answer?.Invoke(f);
+                        }
+                    }
+                };
+                timer.Start();
+                act();
+            }
+            return messages;
+        }
+
+        /// <summary>
+        /// Opens the editor on a dictionary file, selects the cell of localCode, clicks Edit while
         /// answer handles the dialog of type T, clicks Save, and returns the saved lines.
         /// </summary>
         private string[] EditAndSave<T>(string fileName, string format, string dictionaryName, string[] lines, string localCode, Action<T> answer,
@@ -41,33 +75,21 @@ namespace BacLink.Tests
             var dictionary = new DictionaryInfo { DictFileFormat = format, DictFilePath = _folder, DictFileName = fileName, DictFieldName = dictionaryName };
             using (var editor = new CodeDictionaryEditor(dictionary, new Dictionary<string, bool>(), _folder, _folder, lines[0].Split('\t'), Encoding.UTF8,
                 config, fields, null, fieldNumbers, organisms, specimens))
-            using (var timer = new Timer { Interval = 50 })
             {
-                bool answered = false;
-                timer.Tick += (s, e) =>
-                {
-                    // The save message is closed at once; the dialog is answered once it shows.
-                    foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name.Contains("MessageBox")).ToList())
-                    {
-                        f.Close();
-                    }
-                    T dialog = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
-                    if (dialog != null && !answered)
-                    {
-                        answered = true;
-                        answer(dialog);
-                    }
-                };
-                timer.Start();
                 editor.Show();
                 Application.DoEvents();
 
-                var grid = (DataGridView)editor.Controls.Find("TableDisplayGrid", true)[0];
+                var grid = (DataGridView)Find(editor, "TableDisplayGrid");
                 // The user clicks the local code to be mapped
                 grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().SelectMany(r => r.Cells.Cast<DataGridViewCell>()).First(c => Equals(c.Value, localCode));
-                ((Button)editor.Controls.Find("EditButton", true)[0]).PerformClick();
+                bool answered = false;
+                WithDialogs(() => ((Button)Find(editor, "EditButton")).PerformClick(), f =>
+                {
+                    answered = true;
+                    answer((T)f);
+                });
                 Assert.True(answered);
-                ((Button)editor.Controls.Find("SaveChangesButton", true)[0]).PerformClick();
+                Assert.Equal(1, WithDialogs(() => ((Button)Find(editor, "SaveChangesButton")).PerformClick()));
             }
             return File.ReadAllLines(_folder + fileName);
         }
@@ -146,6 +168,136 @@ namespace BacLink.Tests
                 specimens: specimens);
 
             Assert.Equal("ur\t5\tURINE\tUrine", saved[1]);
+        }
+
+        /// <summary>
+        /// Starts a new configuration as the main form does, in this test's folder.
+        /// </summary>
+        private void NewConfiguration()
+        {
+            Globals.ApplicationPath = MainModule.FixPath(AppContext.BaseDirectory);
+            Globals.ApplicationCodePath = Globals.ApplicationPath + "Codes" + Path.DirectorySeparatorChar;
+            Globals.TemporaryFilesPath = _folder;
+            Globals.ConfigurationStatus = "CONFIGURATION";
+            Globals.BaclinkConfig = new Type_BacLinkConfiguration { ConfigurationFilePath = _folder, ConfigurationFileName = "lab.cfg", CountryCode = "XXX", LaboratoryCode = "LAB" };
+            Globals.BaclinkConfig.ImportFile.Initialize();
+            Globals.BaclinkConfig.ExportFile.Initialize();
+            ImportRoutines.DefineStandardImportFields();
+            ImportRoutines.FindStandardExportFields();
+            Globals.Criteria = new Criteria[1];
+        }
+
+        [Fact]
+        public void AnsweredAntibioticQuestionsOpenTheFieldMapping()
+        {
+            NewConfiguration();
+            File.WriteAllLines(_folder + "lab.csv", new[] { "PATID,SPECDATE,ORG,AMP", "1,01/02/2024,sau,12" });
+            using (var form = new SourceFileStructure())
+            {
+                form.Show();
+                form.cmbFileStructure.SelectedIndex = form.cmbFileStructure.Items.IndexOf(LibraryResources.Text + " (" + LibraryResources.Delimited + ")");
+                ref Type_ImportFileStructure file = ref Globals.BaclinkConfig.ImportFile;
+                file.DataFileLocation = _folder;
+                file.DataFileName = "lab.csv";
+                file.FieldDelimiter = ",";
+                file.Header = true;
+
+                // The data fields wait for the antibiotic questions
+                Assert.Equal(1, WithDialogs(() => form.cmdFieldConfiguration.PerformClick(), f => f.Close()));
+
+                WithDialogs(() => form.cmdAntibioticConfiguration.PerformClick(), f =>
+                {
+                    var questions = (ConfigAntibiotics)f;
+                    questions.HasAntibioticResultsCheckBox.Checked = true;
+                    questions.MicCheckBox.Checked = true;
+                    questions.VariableSequenceRadioButton.Checked = true;
+                    questions.OkButton.PerformClick();
+                });
+                Assert.True(file.HasAntibioticResults);
+                Assert.Equal(new[] { false, true, false }, file.MethodTested);
+                Assert.True(file.VariableSequence);
+
+                // Then the mapping opens on the data file's columns; a column typed for a field is stored
+                string[] columns = null;
+                Assert.Equal(0, WithDialogs(() => form.cmdFieldConfiguration.PerformClick(), f =>
+                {
+                    var mapping = (MatchDataFieldsType)f;
+                    columns = mapping.DataFileFieldsListBox.Items.Cast<string>().ToArray();
+                    mapping.FieldsDataGrid.Rows.Cast<DataGridViewRow>().First(r => Equals(r.Cells["Number"].Value, Globals.FieldNumber.Organism)).Cells["LocalField"].Value = "ORG";
+                    mapping.OkButton.PerformClick();
+                }));
+                Assert.Equal(new[] { "PATID", "SPECDATE", "ORG", "AMP" }, columns);
+                Assert.Equal("ORG", Globals.BacLinkFields[Globals.FieldNumber.Organism].ImportField.LocalFieldName);
+            }
+        }
+
+        [Fact]
+        public void ARequiredFieldStaysInTheFieldList()
+        {
+            NewConfiguration();
+            CodeLookup.LoadDataFields(Globals.ApplicationCodePath, "FIELDLST.txt", ref Globals.FieldListTable);
+            CodeLookup.LoadDistinctModules(Globals.FieldListTable, ref Globals.DistinctModulesTable);
+            using (var form = new ModifyFieldListForm())
+            {
+                form.Show();
+                int organism = Globals.FieldNumber.Organism - 1;
+                int comment = Array.FindIndex(Globals.BacLinkFields, f => f.ExportField.dbName == CommonFields.Other.Comment) - 1;
+                int count = form.lstLocalDataFields.Items.Count;
+
+                // Removing the organism is refused with a message; another field goes
+                form.lstLocalDataFields.SelectedIndex = organism;
+                Assert.Equal(1, WithDialogs(() => form.cmdMoveLeft.PerformClick()));
+                Assert.Equal(count, form.lstLocalDataFields.Items.Count);
+
+                form.lstLocalDataFields.SelectedIndex = comment;
+                form.cmdMoveLeft.PerformClick();
+                Assert.Equal(count - 1, form.lstLocalDataFields.Items.Count);
+                form.cmdOK.PerformClick();
+            }
+            Assert.Contains(Globals.BacLinkFields, f => f.ExportField.dbName == CommonFields.Microbiology.Organism);
+            Assert.DoesNotContain(Globals.BacLinkFields, f => f.ExportField.dbName == CommonFields.Other.Comment);
+        }
+
+        [Fact]
+        public void CodesTypedForAFieldAreReadBackFromTheConfiguration()
+        {
+            NewConfiguration();
+            int sex = Array.FindIndex(Globals.BacLinkFields, f => f.ExportField.dbName == CommonFields.Origin.Sex);
+            using (var form = new CodeListDictionaryConfiguration(CodeListDictionaryConfiguration.FormModes.CodeList, sex))
+            {
+                form.Show();
+                form.UseCodesFromTheTableBelowRadioButton.Checked = true;
+                var codes = (System.Data.DataTable)form.CodeTableDataGridView.DataSource;
+                codes.Rows.Add("Male", "m");
+                codes.Rows.Add("Female", "f");
+                form.OkButton.PerformClick();
+            }
+
+            var userCodes = Array.Empty<DictionaryInfoEntry>();
+            string path = Globals.TemporaryFilesPath, file = Globals.ValidEntriesTempFile;
+            bool importCodes = true, codeConfiguration = false;
+            Globals.BacLinkFields[sex].ExportField.CodeList = default;
+            CodeFileLibrary.RetrieveUserCodes(sex, CodeListDictionaryConfiguration.FormModes.CodeList, ref path, ref file, ref userCodes, ref importCodes, ref codeConfiguration);
+
+            Assert.Equal("TABLE", Globals.BacLinkFields[sex].ExportField.CodeList.DictListType);
+            Assert.Equal(new[] { "m:Male", "f:Female" }, userCodes.Skip(1).Select(c => c.DictCalnevioCode + ":" + c.DictFullText));
+        }
+
+        [Fact]
+        public void GuidelineCodesAreParsedWithoutBlanksOrRepeats()
+        {
+            NewConfiguration();
+            Globals.BaclinkConfig.CLSI_GuidelineCodes.Add("OLD");
+            using (var form = new GuidelineConfigurationForm())
+            {
+                form.Show();
+                Assert.Equal("OLD", form.CLSI_CodesTextBox.Text);
+                form.CLSI_CodesTextBox.Text = "C1, ,C2, C1";
+                form.EUCAST_CodesTextBox.Text = "\"E,1\",E2";
+                form.OK_Button.PerformClick();
+            }
+            Assert.Equal(new[] { "C1", "C2" }, Globals.BaclinkConfig.CLSI_GuidelineCodes);
+            Assert.Equal(new[] { "E,1", "E2" }, Globals.BaclinkConfig.EUCAST_GuidelineCodes);
         }
     }
 }
