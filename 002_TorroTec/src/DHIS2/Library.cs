@@ -563,10 +563,10 @@ namespace TorroTec.DHIS2
                             // event UIDs.
                             string eventUid = GenerateRandomUID();
 
-                            // The row's country and lab values are formatted again and used as the
-                            // key into countryLabUids, which the DISTINCT query filled from
-                            // trimmed, upper-cased values.
-                            string countryLabCode = FormatCountryLabCode(DatabaseHelper.NullSafeString(reader[CommonFields.Hidden.Country_A]), DatabaseHelper.NullSafeString(reader[CommonFields.Hidden.Laboratory]));
+                            // The row's country and lab values are trimmed of spaces, as the
+                            // DISTINCT query trimmed them, then formatted again and used as the key
+                            // into countryLabUids.
+                            string countryLabCode = FormatCountryLabCode(DatabaseHelper.NullSafeString(reader[CommonFields.Hidden.Country_A]).Trim(' '), DatabaseHelper.NullSafeString(reader[CommonFields.Hidden.Laboratory]).Trim(' '));
                             // A missing specimen date comes back as DateTime.MinValue, and such a
                             // row writes no lines at all.
                             System.DateTime isolateDate = DatabaseHelper.NullSafeDate(reader[CommonFields.Specimen.SpecimenDate]);
@@ -1522,9 +1522,10 @@ namespace TorroTec.DHIS2
                             if (lab_export)
                             {
                                 // In lab exports the unit code pairs this row's country column
-                                // with its lab column. It has to equal a code built earlier from
+                                // with its lab column, trimmed of spaces as the distinct query
+                                // trimmed it. It has to equal a code built earlier from
                                 // countryCode and the distinct labs.
-                                string tempOrgUnitCode = FormatCountryLabCode(DatabaseHelper.NullSafeString(fd_reader[CommonFields.Hidden.Country_A]), DatabaseHelper.NullSafeString(fd_reader[labCodeVariable.Item1]));
+                                string tempOrgUnitCode = FormatCountryLabCode(DatabaseHelper.NullSafeString(fd_reader[CommonFields.Hidden.Country_A]), DatabaseHelper.NullSafeString(fd_reader[labCodeVariable.Item1]).Trim(' '));
                                 countryLabUid = organisationUnits[tempOrgUnitCode];
                             }
 
@@ -1542,11 +1543,12 @@ namespace TorroTec.DHIS2
 
                                     Dictionary<string, Tuple<string, string>> catOptsTemp = new Dictionary<string, Tuple<string, string>>();
                                     // The attribute combination code is rebuilt from this row's
-                                    // organism and row-variable columns exactly as the metadata
-                                    // pass built it, so the lookup finds that combination's UID.
+                                    // organism and row-variable columns, trimmed of spaces, exactly
+                                    // as the metadata pass built it, so the lookup finds that
+                                    // combination's UID.
                                     foreach (Tuple<string, string> j in temp)
                                     {
-                                        string rowValue = DatabaseHelper.NullSafeString(fd_reader[j.Item1]);
+                                        string rowValue = DatabaseHelper.NullSafeString(fd_reader[j.Item1]).Trim(' ');
                                         catOptsTemp.Add(j.Item2, new Tuple<string, string>(rowValue, string.Empty));
                                     }
 
@@ -1641,7 +1643,7 @@ namespace TorroTec.DHIS2
                         while (reader.Read())
                         {
                             string eventUid = GenerateRandomUID();
-                            string countryLabCode = FormatCountryLabCode(DatabaseHelper.NullSafeString(reader[CommonFields.Hidden.Country_A]), DatabaseHelper.NullSafeString(reader[CommonFields.Hidden.Laboratory]));
+                            string countryLabCode = FormatCountryLabCode(DatabaseHelper.NullSafeString(reader[CommonFields.Hidden.Country_A]).Trim(' '), DatabaseHelper.NullSafeString(reader[CommonFields.Hidden.Laboratory]).Trim(' '));
                             System.DateTime isolateDate = DatabaseHelper.NullSafeDate(reader[CommonFields.Specimen.SpecimenDate]);
                             if (isolateDate == System.DateTime.MinValue)
                             {
