@@ -364,8 +364,8 @@ namespace BacLink
                           .ToList();
 
                 // ABX1 through ABX105 are always appended after the resistance fields. Example:
-                // with resistance fields AMP and CIP the column list becomes "AMP, CIP, ABX1, …,
-                // ABX105".
+                // with resistance fields AMP and CIP the column list becomes "[AMP], [CIP], [ABX1],
+                // …, [ABX105]"; the brackets let a field be named like a keyword (NARMS's SET).
                 for (int i5 = 1; i5 <= 105; i5++)
                 {
                     antibioticFields.Add($"ABX{i5}");
@@ -374,7 +374,7 @@ namespace BacLink
                 // Each parameter is the column name with "@" in front, so the same name list
                 // builds both lists and they stay in the same order; ProcessGeneric and
                 // CheckProcessIsolate fill the parameters of the single command built here.
-                string antibioticColumns = string.Join(", ", antibioticFields.Select(x => $"{x}"));
+                string antibioticColumns = string.Join(", ", antibioticFields.Select(x => $"[{x}]"));
                 string antibioticParameters = string.Join(", ", antibioticFields.Select(x => $"@{x}"));
 
                 string commandText =
@@ -420,6 +420,7 @@ namespace BacLink
                                     // share system, study, year, section, sample and isolate, so
                                     // each isolate is read as one contiguous run.
                                     theInputTableName = "_CalnevioExport";
+                                    localSelectThisQuery = $"SELECT COUNT(1) FROM [{theInputTableName}]";
                                     localSQLString = $"SELECT * FROM [{theInputTableName}] ORDER BY System, Study, Year, Lab_section, Sample_number, Isolate_number";
                                     var loopTo1 = Information.UBound((Array)Globals.BacLinkFields, 1);
                                     // Searches the mapped fields for local names GENUS, SPECIES
@@ -504,6 +505,7 @@ namespace BacLink
                                         Dictionary<string, object> localGetRecord = sr.GetNextRecord(true, null, false);
                                         while (localGetRecord is not null)
                                         {
+                                            importSomeRecordsFlag = true;
                                             localDataValuesList.Clear();
                                             var loopTo3 = sr.Fields.Count() - 1;
                                             // The row's values are collected in field order, by

@@ -14,7 +14,7 @@ using Xunit;
 
 namespace BacLink.Tests
 {
-    public class ImportTests : IDisposable
+    public partial class ImportTests : IDisposable
     {
         private static readonly string s_app = MainModule.FixPath(AppDomain.CurrentDomain.BaseDirectory);
         private readonly string folder = MainModule.FixPath(Path.Combine(Path.GetTempPath(), "baclink-import-" + Guid.NewGuid().ToString("N")));
