@@ -2,8 +2,8 @@
  * The program's configuration and code dictionaries as a conversion and the code list forms use
  * them: a tab-delimited laboratory dictionary and a dBASE code file read through
  * ImportRoutines.ImportCodesFromFile into their columns, the unmatched-code log of CodeLogging
- * summing a code seen in two runs, and a bad or missing configuration refused through
- * ReadBaclinkConfigurationFile's cantRead flag.
+ * keeping one row for a code in any letter case and deleting it, and a bad or missing
+ * configuration refused through ReadBaclinkConfigurationFile's cantRead flag.
  */
 using System;
 using System.Data.SQLite;
@@ -104,7 +104,7 @@ namespace BacLink.Tests
         }
 
         [Fact]
-        public void UnmatchedCodeLoggedInTwoRunsIsCountedForBoth()
+        public void UnmatchedCodeInOtherLetterCaseSharesItsLogRowAndIsDeletedFromIt()
         {
             Globals.ApplicationPath = folder;
             int organism = Globals.FieldNumber.Organism;
@@ -115,7 +115,8 @@ namespace BacLink.Tests
             patients[organism] = new[] { null, "P1" };
             specimens[organism] = new[] { null, "S1" };
 
-            // Two conversions, each starting the log as ImportMain does; the code differs in case.
+            // Two conversions, each starting the log as ImportMain does (BatchTests counts a code
+            // over two runs through ImportMain); here the second run sees it in lower case.
             foreach (var (code, isolates) in new[] { ("QQQ", 3), ("qqq", 2) })
             {
                 CodeLogging.CreateBacLinkLogFile();
