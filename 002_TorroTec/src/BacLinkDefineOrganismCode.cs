@@ -776,6 +776,9 @@ namespace TorroTec
             int matches = 0;
             // Any SelectionChanged raised while rows are hidden or shown is ignored by RowSelected
             // while this flag is set.
+            // A bound grid refuses to hide the row at its currency manager's position unless binding is suspended
+            BindingManagerBase organisms = OrganismsDataGrid.BindingContext[OrganismsDataGrid.DataSource];
+            organisms.SuspendBinding();
             lock (_syncObject)
             {
                 _blockRowUpdates = true;
@@ -819,6 +822,7 @@ namespace TorroTec
                 }
                 _blockRowUpdates = false;
             }
+            organisms.ResumeBinding();
 
             // Scrolls so the first remaining row is at the top; with no match, the scroll position
             // is left alone.

@@ -1,7 +1,9 @@
 /*
  * A DataGridView drawn through a back buffer, so large grids do not flicker while they scroll or
  * resize, and which tells its resize handlers how wide the cell area really is. A hidden grid gets
- * its handle when it is bound, so that Mono keeps the columns the form sets up after binding.
+ * its handle when it is bound, so that Mono keeps the columns the form sets up after binding, and
+ * rows of a bound grid can be hidden while its binding is suspended; a grid made read-only keeps
+ * no cell in edit mode.
  */
 using System;
 using System.Windows.Forms;
@@ -35,6 +37,41 @@ namespace TorroTec
                 CreateHandle();
             }
             base.OnDataSourceChanged(e);
+        }
+
+        /// <summary>
+        /// Drops the edit of the current cell when the grid becomes read-only. Mono leaves a cell
+        /// that went into edit mode on binding (EditOnEnter) editing, and its editing control would
+        /// later write the old value back over whatever the form put in that cell.
+        /// </summary>
+        protected override void OnReadOnlyChanged(EventArgs e)
+        {
+            if (ReadOnly && IsCurrentCellInEditMode)
+            {
+                CancelEdit();
+            }
+            base.OnReadOnlyChanged(e);
+        }
+
+        /// <summary>
+        /// The binding context, or none while the currency manager of the bound list is
+        /// suspended. A bound grid refuses to hide the row at the currency manager's position
+        /// unless binding is suspended, but Mono's grid checks that position even then; without a
+        /// context for that time its check is left out, as the framework's is.
+        /// </summary>
+        public override BindingContext BindingContext
+        {
+            get
+            {
+                // Mono also reports an empty list as suspended
+                BindingContext context = base.BindingContext;
+                BindingManagerBase manager = context != null && DataSource != null ? context[DataSource, DataMember] : null;
+                return manager != null && manager.Count > 0 && manager.IsBindingSuspended ? null : context;
+            }
+            set
+            {
+                base.BindingContext = value;
+            }
         }
 
         /// <summary>

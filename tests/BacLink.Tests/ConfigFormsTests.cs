@@ -64,7 +64,7 @@ namespace BacLink.Tests
         }
 
         /// <summary>
-        /// Opens the editor on a dictionary file, selects the cell of localCode, clicks Edit while
+        /// Opens the editor on a dictionary file, selects the cell of localCode (if given), clicks Edit while
         /// answer handles the dialog of type T, clicks Save, and returns the saved lines.
         /// </summary>
         private string[] EditAndSave<T>(string fileName, string format, string dictionaryName, string[] lines, string localCode, Action<T> answer,
@@ -80,8 +80,11 @@ namespace BacLink.Tests
                 Application.DoEvents();
 
                 var grid = (DataGridView)Find(editor, "TableDisplayGrid");
-                // The user clicks the local code to be mapped
-                grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().SelectMany(r => r.Cells.Cast<DataGridViewCell>()).First(c => Equals(c.Value, localCode));
+                // The user clicks the local code to be mapped, or keeps the first cell that the editor opens on
+                if (localCode != null)
+                {
+                    grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().SelectMany(r => r.Cells.Cast<DataGridViewCell>()).First(c => Equals(c.Value, localCode));
+                }
                 bool answered = false;
                 WithDialogs(() => ((Button)Find(editor, "EditButton")).PerformClick(), f =>
                 {
@@ -113,7 +116,8 @@ namespace BacLink.Tests
                 "STAAUR",
                 dialog =>
                 {
-                    // Selecting an organism matches it to the local code
+                    // The search hides the first listed organism; selecting one matches it to the local code
+                    Find(dialog, "SearchTextBox").Text = "aur";
                     var organismGrid = (DataGridView)Find(dialog, "OrganismsDataGrid");
                     organismGrid.Rows.Cast<DataGridViewRow>().First(r => Equals(r.Cells["OrgCode"].Value, "sau")).Selected = true;
                     ((Button)Find(dialog, "OkButton")).PerformClick();
@@ -158,7 +162,7 @@ namespace BacLink.Tests
             };
             string[] saved = EditAndSave<BacLinkDefineGenericCode>("CodeDict_Specimen_LAB1.txt", DictionaryFileFormats.Text_Tab, CommonFields.Specimen.SpecimenType,
                 new[] { "CALNEVIO Specimen Code\tCALNEVIO Specimen Number\tLocal Specimen Code\tSpecimen Name", "\t\tURINE\t" },
-                "URINE",
+                null,
                 dialog =>
                 {
                     // The search leaves one specimen type, which is then chosen
