@@ -774,11 +774,11 @@ namespace TorroTec
 
             int firstMatch = -1;
             int matches = 0;
-            // Any SelectionChanged raised while rows are hidden or shown is ignored by RowSelected
-            // while this flag is set.
             // A bound grid refuses to hide the row at its currency manager's position unless binding is suspended
             BindingManagerBase organisms = OrganismsDataGrid.BindingContext[OrganismsDataGrid.DataSource];
             organisms.SuspendBinding();
+            // Any SelectionChanged raised while rows are hidden or shown is ignored by RowSelected
+            // while this flag is set.
             lock (_syncObject)
             {
                 _blockRowUpdates = true;
