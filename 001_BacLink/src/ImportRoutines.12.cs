@@ -715,8 +715,11 @@ namespace BacLink
                             }
 
                             // Registers the code-page encodings so ExcelDataReader can decode
-                            // workbooks that use a legacy code page.
-                            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+                            // workbooks that use a legacy code page. Mono has these code pages
+                            // built in, and there the provider breaks GetEncoding(0) for the
+                            // dictionaries read later, so it is registered on Windows only.
+                            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                                Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
 
                             using (Stream stream = File.Open(Path.Combine(theInputFilePath, theInputFileName), FileMode.Open, FileAccess.Read))
                             {

@@ -209,7 +209,7 @@ namespace BacLink.Tests
 
         private Type_BacLinkConfiguration NewConfiguration(string format, bool singleRows)
         {
-            var config = new Type_BacLinkConfiguration { CountryCode = "GBR", LaboratoryCode = "LAB", MaleCodes = "M", FemaleCodes = "F", DictionaryFileCodePage = 65001 };
+            var config = new Type_BacLinkConfiguration { CountryCode = "GBR", LaboratoryCode = "LAB", MaleCodes = "M", FemaleCodes = "F" };
             config.ImportFile.Initialize();
             config.ImportFile.FileFormat = format;
             config.ImportFile.FieldDelimiter = ",";
