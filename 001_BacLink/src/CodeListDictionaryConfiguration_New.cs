@@ -602,7 +602,7 @@ namespace BacLink
                                 {
                                     string line = file.ReadLine();
                                     int LinePosition = default;
-                                    Misc.ParseDelimitedLine(line, delimiter, true, ref LinePosition, ref fields, 0);
+                                    Misc.ParseDelimitedLine(line, delimiter, true, ref LinePosition, ref fields);
                                     // A text file counts as valid only if its first line parses
                                     // into more than two entries. An empty file is not valid.
                                     validFile = fields.Count() > 2;

@@ -363,8 +363,8 @@ namespace BacLink
                           .Select(x => x.ExportField.dbName)
                           .ToList();
 
-                // ABX1 through ABX105 are always appended after the resistance fields. Example:
-                // with resistance fields AMP and CIP the column list becomes "[AMP], [CIP], [ABX1],
+                // ABX1 through ABX105 are always appended after these fields. Example: with
+                // fields PATIENT_ID and SET the column list becomes "[PATIENT_ID], [SET], [ABX1],
                 // …, [ABX105]"; the brackets let a field be named like a keyword (NARMS's SET).
                 for (int i5 = 1; i5 <= 105; i5++)
                 {

@@ -65,9 +65,6 @@ namespace BacLink
         /// <summary>A local code that matched nothing, with the specimen and patient it came with.</summary>
         public static event NewCodeEventHandler NewCode;
 
-        /// <summary>Asks the main form to show the progress form.</summary>
-        public static event ShowConversionProgressFormEventEventHandler ShowConversionProgressFormEvent;
-
         #endregion
 
         #region Run state

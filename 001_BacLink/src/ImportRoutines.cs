@@ -261,7 +261,7 @@ namespace BacLink
                             {
                                 HeaderLine = false;
                                 int escapeCharacter = 0;
-                                TorroTec.Misc.ParseDelimitedLine(line, ",", true, ref escapeCharacter, ref TheFields, 0);
+                                TorroTec.Misc.ParseDelimitedLine(line, ",", qualifiersPresent: true, ref escapeCharacter, ref TheFields);
                                 for (int I = 1, loopTo = Information.UBound(TheFields, 1); I <= loopTo; I++)
                                 {
                                     // Only a header value equal to CALNEVIO ANTIBIOTIC CODE is
@@ -283,7 +283,7 @@ namespace BacLink
                             else
                             {
                                 int escapeCharacter = 0;
-                                TorroTec.Misc.ParseDelimitedLine(line, ",", true, ref escapeCharacter, ref TheFields2, 0);
+                                TorroTec.Misc.ParseDelimitedLine(line, ",", qualifiersPresent: true, ref escapeCharacter, ref TheFields2);
                                 // Blank lines and lines whose field count differs from the
                                 // header's are left out of the output, and they do not advance
                                 // ValidCounter.
@@ -423,7 +423,7 @@ namespace BacLink
                             }
 
                             int escapeCharacter = 0;
-                            TorroTec.Misc.ParseDelimitedLine(line, delimiter, true, ref escapeCharacter, ref TheFields, 0);
+                            TorroTec.Misc.ParseDelimitedLine(line, delimiter, qualifiersPresent: true, ref escapeCharacter, ref TheFields);
 
                             for (int I = 1, loopTo = Information.UBound(TheFields, 1); I <= loopTo; I++)
                             {

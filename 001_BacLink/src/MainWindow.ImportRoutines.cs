@@ -70,7 +70,7 @@ namespace BacLink
 
                     // The header parse sets theDictionaryNumFields, which later sizes the parse of
                     // every data line.
-                    Misc.ParseDelimitedLine(sLine, dictionaryDelimiter, true, ref theDictionaryNumFields, ref theDictionaryHeaders, 0);
+                    Misc.ParseDelimitedLine(sLine, dictionaryDelimiter, true, ref theDictionaryNumFields, ref theDictionaryHeaders);
                     FindCodeFields(theDictionaryHeaders, ref theDictionary, theCodeListOrDictionary, theDictionaryNumFields, ref badDictionary, ref ifUpdateDictionary);
                     theDictionary.DictNumFields = theDictionaryNumFields;
 
@@ -145,7 +145,7 @@ namespace BacLink
                                                 }
                                                 else
                                                 {
-                                                    Misc.ParseDelimitedLine(fields[theDictionary.DictFieldNumCalnevioCode], "^", true, ref m, ref subfields, 0);
+                                                    Misc.ParseDelimitedLine(fields[theDictionary.DictFieldNumCalnevioCode], "^", true, ref m, ref subfields);
                                                     calnevioCode = "";
                                                     for (x = 1; x <= Information.UBound(subfields, 1); x++)
                                                     {

@@ -649,7 +649,6 @@ namespace TorroTec
             WriteValue(writer, "CALNEVIO description", import.CalnevioDescription);
             WriteValue(writer, "Include in display", import.IncludeInDisplay);
             WriteValue(writer, "Include in export", import.IncludeInExport);
-            WriteValue(writer, "Field category", import.FieldCategory.ToString());
             var date = import.DateField;
             WriteValue(writer, "Date format", date.DateFormat);
             WriteValue(writer, "Date delimiter", date.DateDelimiter);
@@ -683,7 +682,6 @@ namespace TorroTec
             import.CalnevioDescription = section.Text("CALNEVIO description");
             import.IncludeInDisplay = section.Flag("Include in display");
             import.IncludeInExport = section.Flag("Include in export");
-            Enum.TryParse(section.Text("Field category"), true, out import.FieldCategory);
             ref var date = ref import.DateField;
             date.DateFormat = section.Text("Date format");
             date.DateDelimiter = section.Text("Date delimiter");

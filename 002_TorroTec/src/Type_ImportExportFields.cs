@@ -13,18 +13,6 @@ namespace TorroTec
     /// </summary>
     public struct Type_ImportExportFields
     {
-        /// <summary>
-        /// The kinds of data a field can hold.
-        /// </summary>
-        public enum FieldCategoryEnum
-        {
-            /// <summary>A patient, specimen or isolate value; the default.</summary>
-            Standard = 0,
-
-            /// <summary>An antibiotic resistance result; its output column joins the antibiotic columns.</summary>
-            Resistance = 1
-        }
-
         /// <summary>How the field is read from the input file and the values of the current record.</summary>
         public Type_ImportNormalFields ImportField;
 
@@ -73,9 +61,6 @@ namespace TorroTec
 
         /// <summary>True when the field is written to the output.</summary>
         public bool IncludeInExport;
-
-        /// <summary>The kind of data the field holds.</summary>
-        public Type_ImportExportFields.FieldCategoryEnum FieldCategory;
 
         /// <summary>The date layout of a DATE field.</summary>
         public Type_ImportDate DateField;

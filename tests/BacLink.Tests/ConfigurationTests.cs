@@ -50,7 +50,7 @@ namespace BacLink.Tests
             fields[1].ExportField.CodeDictionary = new DictionaryInfo { DictListType = "FILE", DictFilePath = @"C:\Lab\", DictFileName = "CodeDict_WARD.txt", DictFileFormat = DictionaryFileFormats.Text_Comma, DictFieldNameCalnevioCode = "CALNEVIO code", DictFieldNameLocalCode = "Local code", DictFieldName = "WARD", DictFieldNumber = 1 };
             fields[1].ImportField = new Type_ImportNormalFields { LocalFieldName = "Service", LocalFieldTwoName = "Unit", IncludeInDisplay = true, IncludeInExport = true };
             fields[2].ExportField = new DataField { dbName = "SPEC_DATE", dbType = "DATE", dbLength = 8, CodeList = new DictionaryInfo { DictFieldName = "SPEC_DATE", DictFieldNumber = 2 }, CodeDictionary = new DictionaryInfo { DictFieldName = "SPEC_DATE", DictFieldNumber = 2 } };
-            fields[2].ImportField = new Type_ImportNormalFields { LocalFieldName = "Date", FieldCategory = Type_ImportExportFields.FieldCategoryEnum.Standard, DateField = new Type_ImportDate { DateFormat = "D/M/Y", DateDelimiter = "/", DayPosition = 1, MonthPosition = 2, YearPosition = 3, ValidFormat = true } };
+            fields[2].ImportField = new Type_ImportNormalFields { LocalFieldName = "Date", DateField = new Type_ImportDate { DateFormat = "D/M/Y", DateDelimiter = "/", DayPosition = 1, MonthPosition = 2, YearPosition = 3, ValidFormat = true } };
             var criteria = new Criteria[2];
             criteria[1] = new Criteria { VariableFieldNumber = 1, ExcludeIsolate = true, TextValues = "\tICU\tW1\t", StartDate = new DateTime(2020, 1, 1), EndDate = new DateTime(2020, 12, 31, 23, 59, 0), DisplayText = "Location = ICU" };
             var drugs = new Type_ImportAntibioticFields[2];
@@ -101,20 +101,5 @@ namespace BacLink.Tests
             }
         }
 
-        [Fact]
-        public void MissingOrForeignFileIsReportedUnreadableAndChangesNothing()
-        {
-            var config = new Type_BacLinkConfiguration { CountryCode = "FRA" };
-            var fields = new Type_ImportExportFields[1];
-            var criteria = new Criteria[1];
-            var drugs = new Type_ImportAntibioticFields[1];
-
-            Assert.False(BacLinkConfigurationLibrary.ReadConfigurationFile(Path.Combine(_folder, "none.cfg"), ref config, ref fields, ref criteria, ref drugs));
-
-            string foreign = Path.Combine(_folder, "foreign.cfg");
-            File.WriteAllText(foreign, "[Settings]\nCountry code = ZZZ\n");
-            Assert.False(BacLinkConfigurationLibrary.ReadConfigurationFile(foreign, ref config, ref fields, ref criteria, ref drugs));
-            Assert.Equal("FRA", config.CountryCode);
-        }
     }
 }

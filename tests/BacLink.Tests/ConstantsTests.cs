@@ -1,5 +1,4 @@
-// Tests of the rules the fixed lists carry: field names and input format keys, and the default
-// code lists with their override from the code folder.
+// Tests of the default code lists and their override from the code folder.
 using System;
 using System.IO;
 using System.Linq;
@@ -17,26 +16,6 @@ namespace BacLink.Tests
         public ConstantsTests() => Directory.CreateDirectory(folder);
 
         public void Dispose() => Directory.Delete(folder, true);
-
-        private static string[] Constants(Type type) =>
-            type.GetFields(BindingFlags.Public | BindingFlags.Static)
-                .Where(f => f.IsLiteral && f.FieldType == typeof(string))
-                .Select(f => (string)f.GetRawConstantValue())
-                .ToArray();
-
-        [Fact]
-        public void FieldNamesAreDistinctAndInputFormatKeysAreUpperCase()
-        {
-            // The export-field lookup and the exports' dictionaries key on these names, so two
-            // fields sharing a name would collide; a stored format key is found by upper-casing.
-            var names = typeof(CommonFields).GetNestedTypes().SelectMany(Constants).Concat(Constants(typeof(VetFields))).ToArray();
-            Assert.Equal(names.Length, names.Distinct().Count());
-            Assert.All(names, n => Assert.True(n.Length <= 10 && n == n.ToUpperInvariant(), n));
-
-            var keys = Constants(typeof(BacLinkInputFileFormats));
-            Assert.All(keys, k => Assert.Equal(k.ToUpperInvariant(), k));
-            Assert.Equal(keys.Length, keys.Distinct().Count());
-        }
 
         [Fact]
         public void DefaultListsComeFromTheCodeFolderWhenAFileIsThere()

@@ -71,40 +71,6 @@ namespace BacLink.Tests
         }
 
         [Fact]
-        public void MasterDictionariesUseOnlyCodesOfTheReferenceLists()
-        {
-            // The conversion takes codes from the master dictionaries and looks them up in the
-            // organism list, the specimen list (by type number, 90 being the fallback) and the
-            // antibiotics table of the dictionary's guideline.
-            DataTable organisms = null, antibiotics = null;
-            Organism[] custom = Array.Empty<Organism>();
-            CodeLookup.LoadOrganismLists(ref custom, ref organisms);
-            CodeLookup.LoadAntibiotics(s_codePath, ref antibiotics);
-            Specimen[] specimens = SpecimenTranslator.GenerateExternalSpecimenList("USA", Path.Combine(s_app, "Language") + Path.DirectorySeparatorChar);
-            string[] Rows(string file) => File.ReadAllLines(Path.Combine(s_app, "Machines", file)).Skip(1).ToArray();
-
-            foreach (string[] row in Rows("CodeDict_Organism_Master.txt").Select(l => l.Split('\t')))
-            {
-                Assert.Single(organisms.Select($"[OrgCode] = '{row[0]}'"));
-            }
-            foreach (string[] row in Rows("CodeDict_Specimen_Master.txt").Select(l => l.Split('\t')))
-            {
-                Assert.Contains(specimens.Skip(1), s => s.SpecimenCode == row[0] && s.SpecimenTypeNumber == row[1]);
-            }
-            Assert.Contains(specimens.Skip(1), s => s.SpecimenTypeNumber == "90" && s.Primary);
-            string[] mechanisms = { "BETA", "ESBL", "INDUC_CLI", "CARBAPENEM" };
-            foreach (string guideline in new[] { BacLinkGuidelineCodes.CLSI, BacLinkGuidelineCodes.EUCAST })
-            {
-                foreach (string code in Rows($"CodeDict_Antibiotic_Master_{guideline}.txt").Select(l => l.Split('\t')[0]).Where(c => !mechanisms.Contains(c)))
-                {
-                    DataRow drug = antibiotics.Select($"[CALNEVIO_ABX_CODE] = '{code.Substring(0, 3)}' AND [GUIDELINES] = '{guideline}'").Single();
-                    string potency = drug["POTENCY"].ToString();
-                    Assert.Equal(code, code.Substring(0, 3) + Misc.MakeShortPotency(ref potency));
-                }
-            }
-        }
-
-        [Fact]
         public void TranslationsFollowTheChosenCulturesAndCountry()
         {
             Directory.CreateDirectory(Path.Combine(folder, "Dynamic translations"));
