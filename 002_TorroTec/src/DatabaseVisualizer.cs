@@ -1672,6 +1672,7 @@ namespace TorroTec
             if (this.Initialized)
             {
                 //Set sort/filter satus of columns
+                foreach (DataGridViewColumn column in this.VisualizerDataGrid.Columns) { column.HeaderCell.SortGlyphDirection = SortOrder.None; } //Clear glyphs of columns no longer sorted (e.g. after a reset)
                 foreach (Tuple<string, string> entry in this.Sorting.Where(v => (v.Item2 ?? "") != (DatabaseVisualizer.SortOptions.NotSorted ?? "")))
                 {
                     // Columns in Sorting with ASC or DESC get the matching header glyph.

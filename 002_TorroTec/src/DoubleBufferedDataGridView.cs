@@ -1,9 +1,12 @@
 /*
  * A DataGridView drawn through a back buffer, so large grids do not flicker while they scroll or
  * resize, and which tells its resize handlers how wide the cell area really is. A hidden grid gets
- * its handle when it is bound, so that Mono keeps the columns the form sets up after binding.
+ * its handle when it is bound, so that Mono keeps the columns the form sets up after binding, and
+ * under Mono hidden columns are kept behind the shown ones, so that the last columns can be
+ * scrolled into view.
  */
 using System;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace TorroTec
@@ -14,6 +17,11 @@ namespace TorroTec
     /// </summary>
     public class DoubleBufferedDataGridView : DataGridView
     {
+        /// <summary>
+        /// True when running under Mono, whose grid needs the column order below.
+        /// </summary>
+        private static readonly bool s_mono = Type.GetType("Mono.Runtime") != null;
+
         /// <summary>
         /// Creates the grid with double buffering on.
         /// </summary>
@@ -35,6 +43,27 @@ namespace TorroTec
                 CreateHandle();
             }
             base.OnDataSourceChanged(e);
+        }
+
+        /// <summary>
+        /// Under Mono, moves hidden columns behind the shown ones. Mono's grid counts a hidden
+        /// column's width when it works out how far it can scroll sideways, so with a hidden column
+        /// among the shown ones the last columns stay out of reach. Hiding a column raises no event
+        /// there, only a repaint, so the order is checked on each invalidation. Mono sorts the
+        /// columns by display index and numbers them afresh after each change, so a display index
+        /// past the last one puts the column last without a tie.
+        /// </summary>
+        protected override void OnInvalidated(InvalidateEventArgs e)
+        {
+            base.OnInvalidated(e);
+            if (s_mono)
+            {
+                int lastShown = Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).Select(c => c.DisplayIndex).DefaultIfEmpty(-1).Max();
+                foreach (DataGridViewColumn column in Columns.Cast<DataGridViewColumn>().Where(c => !c.Visible && c.DisplayIndex < lastShown).ToList())
+                {
+                    column.DisplayIndex = Columns.Count;
+                }
+            }
         }
 
         /// <summary>

@@ -1,5 +1,5 @@
 // Tests of the output database viewer, driven through its own dialogs: a column filter with a
-// sort, and find-and-replace writing to the file.
+// sort, find-and-replace writing to the file, and a reset of the sort on a converted output.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -10,6 +10,7 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using TorroTec;
+using TorroTec.DataManipulation;
 using TorroTec.DatabaseVisualizerFiltering;
 using Xunit;
 
@@ -145,6 +146,72 @@ namespace BacLink.Tests
             }
             Assert.Equal(new[] { "1|X|eco", "2|P1|kpn", "3|Q_12|sau", "4|Xx|eco", "5|R7|kpn" },
                 Sql($"SELECT * FROM [{DatabaseHelper.IsolatesTableName}] ORDER BY 1"));
+        }
+
+        /// <summary>
+        /// Converts three isolates (patient, organism, one MIC) as a batch run does, into converted.sqlite
+        /// beside the hand-made file.
+        /// </summary>
+        private string ConvertedOutput()
+        {
+            string app = MainModule.FixPath(AppDomain.CurrentDomain.BaseDirectory), dir = MainModule.FixPath(folder);
+            Globals.BatchMode = true;
+            Globals.ApplicationPath = app;
+            Globals.ApplicationCodePath = app + "Codes" + Path.DirectorySeparatorChar;
+            Globals.TemporaryFilesPath = dir;
+            if (Globals.CalnevioOrganisms == null)
+            {
+                CodeLookup.LoadAntibiotics(Globals.ApplicationCodePath, ref Globals.AntibioticsTable);
+                CodeLookup.LoadCountryTable(Globals.ApplicationCodePath, ref Globals.CountriesTable);
+                Organism[] custom = Array.Empty<Organism>();
+                CodeLookup.LoadOrganismLists(ref custom, ref Globals.OrganismsTable);
+                MainModule.SetupDefaults();
+            }
+            ImportRoutines.DefineStandardImportFields();
+            ImportRoutines.FindStandardExportFields();
+            Globals.BacLinkFields[Globals.FieldNumber.PatientNumber].ImportField.LocalFieldName = "PID";
+            Globals.BacLinkFields[Globals.FieldNumber.Organism].ImportField.LocalFieldName = "ORG";
+            var config = new Type_BacLinkConfiguration { CountryCode = "GBR", LaboratoryCode = "LAB", DictionaryFileCodePage = 65001 };
+            config.ImportFile.Initialize();
+            config.ImportFile.FileFormat = BacLinkInputFileFormats.TextDelimited;
+            config.ImportFile.FieldDelimiter = ",";
+            config.ImportFile.Header = true;
+            config.ImportFile.SingleRows = true;
+            config.ImportFile.CodePage = 65001;
+            config.ImportFile.MethodTested[1] = true;
+            config.OrganismDictionary = new DictionaryInfo { DictFilePath = dir, DictFileName = "CodeDict_Organism_LAB.txt", DictFileFormat = DictionaryFileFormats.Text_Tab, DictFieldName = CommonFields.Microbiology.Organism };
+            File.WriteAllText(dir + "CodeDict_Organism_LAB.txt", "CALNEVIO Organism Code\tLocal Organism Code\tOrganism Name\tCALNEVIO Organism Flag\r\neco\tECOLI\tEscherichia coli\t\r\nsau\tSTAAUR\tStaphylococcus aureus\t\r\n");
+            File.WriteAllText(dir + "input.txt", "PID,ORG,AMP\r\nP1,STAAUR,8\r\nP2,ECOLI,16\r\nP3,STAAUR,4\r\n");
+            BacLinkConfigurationLibrary.SaveConfigurationFile(config, Globals.BacLinkFields, new Criteria[1], new[] { new Type_ImportAntibioticFields(), new Type_ImportAntibioticFields { DrugResultField = "AMP", DrugCalnevioCode = "AMP", DrugTestMethod = 1 } }, dir + "lab.cfg");
+            Globals.BaclinkConfig = new Type_BacLinkConfiguration { ConfigurationFilePath = dir, ConfigurationFileName = "lab.cfg" };
+            CodeLookup.Reset();
+            string inputPath = dir, inputName = "input.txt", table = "", outputPath = dir, outputName = "converted.sqlite";
+            DateTime start = DateTime.MinValue, end = DateTime.MinValue;
+            ImportRoutines.ImportMain(ref inputPath, ref inputName, ref table, ref start, ref end, ref outputPath, ref outputName, null);
+            return dir + outputName;
+        }
+
+        [Fact]
+        public void ResetTableClearsTheSortAndItsHeaderGlyph()
+        {
+            string organism = CommonFields.Microbiology.Organism, patient = CommonFields.Origin.PatientID;
+            using (DatabaseVisualizer viewer = OpenViewer(ConvertedOutput(), out DataGridView grid))
+            {
+                WithDialog<EnumeratedFilterDialog>(() => ClickHeader(viewer, grid, organism), dialog =>
+                {
+                    Find<RadioButton>(dialog, "AscendingRadioButton").Checked = true;
+                    Find<Button>(dialog, "OKButton").PerformClick();
+                });
+                Assert.Equal(new[] { "P2", "P1", "P3" }, Shown(grid, patient));
+                Assert.Equal(SortOrder.Ascending, grid.Columns[organism].HeaderCell.SortGlyphDirection);
+
+                Button findButton = Find<Button>(viewer, "FindAndReplaceButton");
+                Find<Button>(viewer, "ResetTableButton").PerformClick();
+                Pump(() => findButton.Enabled);
+
+                Assert.Equal(new[] { "P1", "P2", "P3" }, Shown(grid, patient));
+                Assert.All(grid.Columns.Cast<DataGridViewColumn>(), c => Assert.Equal(SortOrder.None, c.HeaderCell.SortGlyphDirection));
+            }
         }
     }
 }

@@ -33,7 +33,14 @@ namespace TorroTec.DatabaseVisualizerFiltering
             }
             this.SelectAllCheckBox.Checked = this.ValuesCheckedListBox.CheckedItems.Count == this.ValuesCheckedListBox.Items.Count;
             this.SelectAllCheckBox.CheckedChanged += this.SelectAllCheckBox_CheckedChanged;
+            this.ValuesCheckedListBox.ItemCheck += this.ValuesCheckedListBox_ItemCheck;
         }
+
+        /// <summary>
+        /// True while the select-all box checks or clears the values, so that their changes do
+        /// not set the box back.
+        /// </summary>
+        private bool SettingAll { get; set; }
 
         /// <summary>
         /// Puts the select-all box above the value list in the filter area.
@@ -83,10 +90,27 @@ namespace TorroTec.DatabaseVisualizerFiltering
         /// </summary>
         private void SelectAllCheckBox_CheckedChanged(object sender, EventArgs e)
         {
+            if (this.SettingAll) { return; }
+            this.SettingAll = true;
             for (int i = 0; i < this.ValuesCheckedListBox.Items.Count; i++)
             {
                 this.ValuesCheckedListBox.SetItemChecked(i, this.SelectAllCheckBox.Checked);
             }
+            this.SettingAll = false;
+        }
+
+        /// <summary>
+        /// Keeps the select-all box checked exactly when every value is checked, counting the
+        /// value whose check is about to change.
+        /// </summary>
+        private void ValuesCheckedListBox_ItemCheck(object sender, ItemCheckEventArgs e)
+        {
+            if (this.SettingAll) { return; }
+            int checkedCount = this.ValuesCheckedListBox.CheckedItems.Count
+                + (e.NewValue == CheckState.Checked ? 1 : 0) - (e.CurrentValue == CheckState.Checked ? 1 : 0);
+            this.SettingAll = true;
+            this.SelectAllCheckBox.Checked = checkedCount == this.ValuesCheckedListBox.Items.Count;
+            this.SettingAll = false;
         }
 
         /// <summary>
