@@ -54,6 +54,7 @@ namespace BacLink
         /// </summary>
         private ConversionProgress _progress;
 
+        /// <summary>Builds the form's controls.</summary>
         public BacLinkMainForm()
         {
             InitializeComponent();
@@ -64,6 +65,7 @@ namespace BacLink
         /// </summary>
         private static string ConfigurationFilter => $"{Resources.ConfigurationFile} (*.cfg)|*.cfg|{Resources.AllFiles} (*.*)|*.*";
 
+        /// <summary>Puts the title and the localised texts on the group boxes, labels and buttons.</summary>
         protected override void ApplyTranslations()
         {
             Text = TorroTec.Properties.Resources.NonTranslatedResources.BacLink_SoftwareTitle;
@@ -211,6 +213,7 @@ namespace BacLink
             ShowConfiguration();
         }
 
+        /// <summary>Opens a configuration file chosen by the user, after offering to save a changed one.</summary>
         private void OpenConfigurationButton_Click(object sender, EventArgs e)
         {
             if (!ConfirmSaveChanges())
@@ -247,6 +250,7 @@ namespace BacLink
             ShowConfiguration();
         }
 
+        /// <summary>Saves the configuration and confirms it once written.</summary>
         private void SaveConfigurationButton_Click(object sender, EventArgs e)
         {
             if (SaveConfiguration())
@@ -402,6 +406,7 @@ namespace BacLink
             ShowCriteria();
         }
 
+        /// <summary>Edits the criterion of the field chosen in the list of fields.</summary>
         private void EditCriterionButton_Click(object sender, EventArgs e)
         {
             if (CriteriaFieldComboBox.SelectedIndex >= 0)
@@ -410,6 +415,7 @@ namespace BacLink
             }
         }
 
+        /// <summary>Edits the criterion double-clicked.</summary>
         private void CriteriaListBox_DoubleClick(object sender, EventArgs e)
         {
             int fieldNumber = CriteriaListBox.SelectedIndex >= 0 ? Globals.Criteria[CriteriaListBox.SelectedIndex + 1].VariableFieldNumber : 0;
@@ -419,6 +425,7 @@ namespace BacLink
             }
         }
 
+        /// <summary>Removes the selected criterion.</summary>
         private void DeleteCriterionButton_Click(object sender, EventArgs e)
         {
             int selected = CriteriaListBox.SelectedIndex + 1;
@@ -498,6 +505,7 @@ namespace BacLink
             SetDefaultOutputFile();
         }
 
+        /// <summary>Names the output after the newly chosen table or sheet.</summary>
         private void TableNameComboBox_SelectionChangeCommitted(object sender, EventArgs e)
         {
             SetDefaultOutputFile();
@@ -569,6 +577,7 @@ namespace BacLink
             ShowTableNames();
         }
 
+        /// <summary>Shows the log file.</summary>
         private void ViewLogButton_Click(object sender, EventArgs e)
         {
             using (frmViewTextFile logForm = new frmViewTextFile())
@@ -690,11 +699,13 @@ namespace BacLink
 
         #endregion
 
+        /// <summary>Closes the form.</summary>
         private void ExitButton_Click(object sender, EventArgs e)
         {
             Close();
         }
 
+        /// <summary>Keeps the form open while a conversion runs or when the user cancels saving changes.</summary>
         private void BacLinkMainForm_FormClosing(object sender, FormClosingEventArgs e)
         {
             if (ConversionWorker.IsBusy || !ConfirmSaveChanges())
@@ -703,6 +714,7 @@ namespace BacLink
             }
         }
 
+        /// <summary>Ends the program.</summary>
         private void BacLinkMainForm_FormClosed(object sender, FormClosedEventArgs e)
         {
             MainModule.CloseApplication(string.Empty);

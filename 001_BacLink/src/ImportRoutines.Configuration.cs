@@ -53,9 +53,13 @@ namespace BacLink
                     {
                         string message = TorroTec_Resources.Resources.ConfigurationProblem + "\r\n" + configurationFullName;
                         if (Globals.BatchMode)
+                        {
                             Console.Error.WriteLine(message);
+                        }
                         else
+                        {
                             MessageBox.Show(message, TorroTec_Resources.Resources.ConfigurationFile, MessageBoxButtons.OK);
+                        }
                     }
 
                     return false;
@@ -111,7 +115,9 @@ namespace BacLink
             try
             {
                 if (string.IsNullOrEmpty(theDictionary.DictFileName))
+                {
                     return;
+                }
 
                 string dictionaryFile = theDictionary.DictFilePath + theDictionary.DictFileName;
                 if (!File.Exists(dictionaryFile) && !CreateMissingDictionary(ref theDictionary))
@@ -200,7 +206,9 @@ namespace BacLink
                     foreach (string name in names)
                     {
                         if (!string.IsNullOrWhiteSpace(name) && string.Equals((theHeaders[i] ?? "").Trim(), name.Trim(), StringComparison.OrdinalIgnoreCase))
+                        {
                             return i;
+                        }
                     }
                 }
 
@@ -339,7 +347,7 @@ namespace BacLink
                 using (var connection = new SQLiteConnection(SQLite_Database.GetSQLiteConnectionString(dictionaryFile)))
                 {
                     connection.Open();
-                    using (var adapter = new SQLiteDataAdapter("SELECT * FROM [" + (theDictionary.DictFieldName ?? "").Replace("]", "]]") + "]", connection))
+                    using (var adapter = new SQLiteDataAdapter("SELECT * FROM " + SQLite_Database.QuoteName(theDictionary.DictFieldName ?? ""), connection))
                     {
                         adapter.Fill(table);
                     }
@@ -368,7 +376,9 @@ namespace BacLink
             // The text rewrites of UpdateDictionaries do not apply to a database.
             ifUpdateDictionary = false;
             if (ifValidDictionaryCheck || badDictionary)
+            {
                 return;
+            }
 
             int codeSize = CalnevioCodeSize(theDictionary);
             var d = theDictionary;
@@ -378,9 +388,13 @@ namespace BacLink
                 string code = Cell(row, d.DictFieldNumCalnevioCode);
                 string localCode = Cell(row, d.DictFieldNumLocalCode);
                 if (code.Length == 0 && localCode.Length == 0)
+                {
                     continue;
+                }
                 if (code != CodeListConstants.IgnoredCode)
+                {
                     code = Strings.Left(code, codeSize).Trim();
+                }
                 entries.Add(new DictionaryInfoEntry
                 {
                     DictCalnevioCode = code,
@@ -393,7 +407,9 @@ namespace BacLink
                     DictCalnevioOrganismFlags = Cell(row, d.DictFieldNumCalnevioOrganismFlag).ToUpperInvariant()
                 });
                 if (maximumCodes > 0 && entries.Count - 1 >= maximumCodes)
+                {
                     break;
+                }
             }
 
             theDictionaryCodes = entries.ToArray();
@@ -419,9 +435,13 @@ namespace BacLink
             {
                 int fieldNumber = theDictionary.DictFieldNumber;
                 if (fieldNumber <= 0 || fieldNumber >= fields.Length || fields[fieldNumber].ExportField.dbName != fieldName)
+                {
                     fieldNumber = Array.FindIndex(fields, f => f.ExportField.dbName == fieldName);
+                }
                 if (fieldNumber > 0)
+                {
                     size = Math.Max(size, fields[fieldNumber].ExportField.dbLength);
+                }
             }
 
             return size > 0 && size < int.MaxValue ? (int)size : int.MaxValue;
@@ -459,13 +479,19 @@ namespace BacLink
             string fileFormat = theDictionary.DictFileFormat ?? "";
             bool isText = fileFormat.Length == 0 || fileFormat == DictionaryFileFormats.Text_Tab || fileFormat == DictionaryFileFormats.Text_Comma;
             if (!isText || string.IsNullOrEmpty(theDictionary.DictFilePath) || !Directory.Exists(theDictionary.DictFilePath))
+            {
                 return false;
+            }
 
             if (CodeFileLibrary.BaseDictionaryFileExists(ref theDictionary))
+            {
                 return true;
+            }
 
             if (fileFormat.Length == 0)
+            {
                 theDictionary.DictFileFormat = DictionaryFileFormats.Text_Tab;
+            }
             string delimiter = theDictionary.DictFileFormat == DictionaryFileFormats.Text_Comma ? "," : "\t";
             File.WriteAllText(theDictionary.DictFilePath + theDictionary.DictFileName, string.Join(delimiter, header) + Environment.NewLine, Encoding.GetEncoding(Globals.BaclinkConfig.DictionaryFileCodePage));
             return true;

@@ -254,9 +254,9 @@ namespace BacLink
                 throw new InvalidOperationException(TorroTec.TorroTec_Resources.Resources.TheFileCouldNotBeCreated + " " + outputFile);
             }
 
-            string selectText = "SELECT " + string.Join(", ", sourceColumns.Select(QuoteColumn)) + " FROM " + QuoteColumn(TempOutputTableName) +
-                                " ORDER BY " + QuoteColumn(DatabaseHelper.RowIndexColumnName);
-            string insertText = "INSERT INTO " + QuoteColumn(DatabaseHelper.IsolatesTableName) + " (" + string.Join(", ", outputFields.Select(field => QuoteColumn(field.dbName))) +
+            string selectText = "SELECT " + string.Join(", ", sourceColumns.Select(SQLite_Database.QuoteName)) + " FROM " + SQLite_Database.QuoteName(TempOutputTableName) +
+                                " ORDER BY " + SQLite_Database.QuoteName(DatabaseHelper.RowIndexColumnName);
+            string insertText = "INSERT INTO " + SQLite_Database.QuoteName(DatabaseHelper.IsolatesTableName) + " (" + string.Join(", ", outputFields.Select(field => SQLite_Database.QuoteName(field.dbName))) +
                                 ") VALUES (" + string.Join(", ", outputFields.Select((field, p) => "@p" + p)) + ")";
 
             using (var sessionConnection = new SQLiteConnection(SQLite_Database.GetSQLiteConnectionString(sessionFile, false)))
@@ -286,14 +286,6 @@ namespace BacLink
                     transaction.Commit();
                 }
             }
-        }
-
-        /// <summary>
-        /// A table or column name in square brackets, a closing bracket in it doubled.
-        /// </summary>
-        private static string QuoteColumn(string name)
-        {
-            return "[" + name.Replace("]", "]]") + "]";
         }
     }
 }

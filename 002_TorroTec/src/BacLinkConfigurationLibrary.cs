@@ -279,25 +279,34 @@ namespace TorroTec
         /// </summary>
         private sealed class Section
         {
+            /// <summary>The section header without brackets.</summary>
             public readonly string Name;
+            /// <summary>The section's settings by key, the key case ignored.</summary>
             public readonly Dictionary<string, string> Values = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            /// <summary>The code lines of a code section, as written.</summary>
             public readonly List<string> Codes = new List<string>();
 
+            /// <summary>An empty section of the given name.</summary>
             public Section(string name)
             {
                 Name = name;
             }
 
+            /// <summary>Whether this is a code list or code dictionary section.</summary>
             public bool IsCodeSection =>
                 Name.StartsWith(CodeListSection.Trim(), StringComparison.OrdinalIgnoreCase) ||
                 Name.StartsWith(CodeDictionarySection.Trim(), StringComparison.OrdinalIgnoreCase);
 
+            /// <summary>The setting's text; "" when it is not set.</summary>
             public string Text(string key) => Values.TryGetValue(key, out var value) ? value : string.Empty;
 
+            /// <summary>The setting as an integer; 0 when not set or not a number.</summary>
             public int Number(string key) => int.TryParse(Text(key), NumberStyles.Integer, CultureInfo.InvariantCulture, out int n) ? n : 0;
 
+            /// <summary>Whether the setting is YES, TRUE or 1, in any case.</summary>
             public bool Flag(string key) => new[] { "YES", "TRUE", "1" }.Contains(Text(key).ToUpperInvariant());
 
+            /// <summary>The setting as a date; default when not set or not a date.</summary>
             public DateTime Date(string key) =>
                 DateTime.TryParse(Text(key), CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out var d) ? d : default;
         }

@@ -81,10 +81,13 @@ namespace TorroTec
         /// </summary>
         public class ColumnNames
         {
+            /// <summary>The local code column.</summary>
             public static string LocalCodeColumnHeader { get; private set; } = "LocalCode";
 
+            /// <summary>The standard code column.</summary>
             public static string CodeColumnHeader { get; private set; } = "Code";
 
+            /// <summary>The description column.</summary>
             public static string DescriptionColumnHeader { get; private set; } = "Description";
         }
 

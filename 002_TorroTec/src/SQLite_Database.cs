@@ -116,12 +116,13 @@ namespace TorroTec
         }
 
         /// <summary>
-        /// The names of the user tables of an open connection, in the order they were created.
+        /// The names of the user tables of an open connection (of an attached schema if given), in
+        /// the order they were created.
         /// </summary>
-        public static List<string> GetTables(SQLiteConnection connection)
+        public static List<string> GetTables(SQLiteConnection connection, string schema = "main")
         {
             var tables = new List<string>();
-            using (var command = new SQLiteCommand("SELECT name FROM sqlite_master WHERE type = 'table' AND name NOT LIKE 'sqlite\\_%' ESCAPE '\\' ORDER BY rowid", connection))
+            using (var command = new SQLiteCommand("SELECT name FROM " + schema + ".sqlite_master WHERE type = 'table' AND name NOT LIKE 'sqlite\\_%' ESCAPE '\\' ORDER BY rowid", connection))
             using (SQLiteDataReader reader = command.ExecuteReader())
             {
                 while (reader.Read()) tables.Add(reader.GetString(0));
@@ -165,21 +166,23 @@ namespace TorroTec
         }
 
         /// <summary>
-        /// Reads name and declared type of each column through PRAGMA table_info.
+        /// Reads name, declared type and primary key flag of each column of a table (in an attached
+        /// schema if given) through PRAGMA table_info.
         /// </summary>
-        private static List<ColumnDefinition> ReadColumns(SQLiteConnection connection, string tableName, bool excludeRowIndex)
+        internal static List<ColumnDefinition> ReadColumns(SQLiteConnection connection, string tableName, bool excludeRowIndex, string schema = "main")
         {
             var columns = new List<ColumnDefinition>();
-            using (var command = new SQLiteCommand("PRAGMA table_info(" + QuoteName(tableName) + ")", connection))
+            using (var command = new SQLiteCommand("PRAGMA " + schema + ".table_info(" + QuoteName(tableName) + ")", connection))
             using (SQLiteDataReader reader = command.ExecuteReader())
             {
                 int nameOrdinal = reader.GetOrdinal("name");
                 int typeOrdinal = reader.GetOrdinal("type");
+                int keyOrdinal = reader.GetOrdinal("pk");
                 while (reader.Read())
                 {
                     string name = reader.GetString(nameOrdinal);
                     if (excludeRowIndex && string.Equals(name, DatabaseHelper.RowIndexColumnName, StringComparison.OrdinalIgnoreCase)) continue;
-                    columns.Add(new ColumnDefinition(name, reader.IsDBNull(typeOrdinal) ? string.Empty : reader.GetString(typeOrdinal), false));
+                    columns.Add(new ColumnDefinition(name, reader.IsDBNull(typeOrdinal) ? string.Empty : reader.GetString(typeOrdinal), false, reader.GetInt64(keyOrdinal) > 0));
                 }
             }
             return columns;
@@ -236,7 +239,7 @@ namespace TorroTec
         /// <summary>
         /// An SQLite identifier in double quotes, with inner quotes doubled.
         /// </summary>
-        private static string QuoteName(string name)
+        public static string QuoteName(string name)
         {
             return "\"" + name.Replace("\"", "\"\"") + "\"";
         }
@@ -338,19 +341,22 @@ namespace TorroTec
         }
 
         /// <summary>
-        /// A column to create or one read back: name, declared SQLite type and whether to index it.
+        /// A column to create or one read back: name, declared SQLite type, whether to index it and
+        /// whether it is (part of) the primary key.
         /// </summary>
-        private sealed class ColumnDefinition
+        internal sealed class ColumnDefinition
         {
             public string Name { get; }
             public string SQLiteType { get; }
             public bool Indexed { get; }
+            public bool PrimaryKey { get; }
 
-            public ColumnDefinition(string name, string sqliteType, bool indexed)
+            public ColumnDefinition(string name, string sqliteType, bool indexed, bool primaryKey = false)
             {
                 Name = name;
                 SQLiteType = sqliteType;
                 Indexed = indexed;
+                PrimaryKey = primaryKey;
             }
         }
     }

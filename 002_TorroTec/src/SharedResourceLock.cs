@@ -37,10 +37,16 @@ namespace TorroTec
         /// </summary>
         public static string NormalizePath(string path)
         {
-            if (string.IsNullOrWhiteSpace(path)) throw new ArgumentException("A path is required.", nameof(path));
+            if (string.IsNullOrWhiteSpace(path))
+            {
+                throw new ArgumentException("A path is required.", nameof(path));
+            }
             string fullPath = Path.GetFullPath(FileHelper.ToLocalPath(path.Trim()));
             string root = Path.GetPathRoot(fullPath) ?? string.Empty;
-            if (fullPath.Length > root.Length) fullPath = fullPath.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
+            if (fullPath.Length > root.Length)
+            {
+                fullPath = fullPath.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
+            }
             return fullPath.ToUpperInvariant();
         }
 
@@ -75,15 +81,27 @@ namespace TorroTec
         /// </summary>
         public static IDisposable TryAcquireOrNull(string resourceKind, string key, TimeSpan timeout)
         {
-            if (string.IsNullOrEmpty(resourceKind)) throw new ArgumentException("A resource kind is required.", nameof(resourceKind));
-            if (key == null) throw new ArgumentNullException(nameof(key));
+            if (string.IsNullOrEmpty(resourceKind))
+            {
+                throw new ArgumentException("A resource kind is required.", nameof(resourceKind));
+            }
+            if (key == null)
+            {
+                throw new ArgumentNullException(nameof(key));
+            }
             string lockFile = LockFilePath(resourceKind, key);
             DateTime deadline = DateTime.UtcNow + (timeout < TimeSpan.Zero ? TimeSpan.Zero : timeout);
             while (true)
             {
                 Lease lease = TryTake(lockFile);
-                if (lease != null) return lease;
-                if (DateTime.UtcNow >= deadline) return null;
+                if (lease != null)
+                {
+                    return lease;
+                }
+                if (DateTime.UtcNow >= deadline)
+                {
+                    return null;
+                }
                 Thread.Sleep(RetryInterval);
             }
         }
@@ -95,7 +113,10 @@ namespace TorroTec
         {
             lock (Gate)
             {
-                if (HeldLockFiles.Contains(lockFile)) return null;
+                if (HeldLockFiles.Contains(lockFile))
+                {
+                    return null;
+                }
                 Directory.CreateDirectory(LockFolder);
                 FileStream stream = null;
                 try
@@ -123,9 +144,15 @@ namespace TorroTec
             {
                 byte[] hash = sha.ComputeHash(Encoding.UTF8.GetBytes(resourceKind + "\n" + key));
                 var name = new StringBuilder();
-                foreach (char c in resourceKind) name.Append(char.IsLetterOrDigit(c) ? c : '_');
+                foreach (char c in resourceKind)
+                {
+                    name.Append(char.IsLetterOrDigit(c) ? c : '_');
+                }
                 name.Append('-');
-                foreach (byte b in hash) name.Append(b.ToString("x2"));
+                foreach (byte b in hash)
+                {
+                    name.Append(b.ToString("x2"));
+                }
                 return Path.Combine(LockFolder, name.Append(".lock").ToString());
             }
         }
@@ -152,7 +179,10 @@ namespace TorroTec
             {
                 lock (Gate)
                 {
-                    if (_stream == null) return;
+                    if (_stream == null)
+                    {
+                        return;
+                    }
                     try
                     {
                         _stream.Unlock(0, 1);

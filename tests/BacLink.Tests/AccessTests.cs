@@ -1,4 +1,6 @@
-// Tests of reading and changing Access table layouts (the OleDb stand-in keeps each Access file as SQLite).
+/*
+ * Tests of reading and changing Access table layouts (the OleDb stand-in keeps each Access file as SQLite).
+ */
 using System;
 using System.Collections.Generic;
 using System.Data;

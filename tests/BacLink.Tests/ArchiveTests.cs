@@ -1,4 +1,6 @@
-// Tests of unpacking archives with 7-Zip (the 7za.exe stand-in beside the tests hands on to Debian's 7za).
+/*
+ * Tests of unpacking archives with 7-Zip (the 7za.exe stand-in beside the tests hands on to Debian's 7za).
+ */
 using System;
 using System.IO;
 using TorroTec;

@@ -1,6 +1,8 @@
-// Tests of the configuration file: what BacLinkConfigurationLibrary saves it reads back, the
-// code-list sections that CodeFileLibrary keeps in the same file survive a save, and a missing or
-// foreign file is reported as unreadable.
+/*
+ * Tests of the configuration file: what BacLinkConfigurationLibrary saves it reads back, the
+ * code-list sections that CodeFileLibrary keeps in the same file survive a save, and a missing or
+ * foreign file is reported as unreadable.
+ */
 using System;
 using System.IO;
 using System.Linq;

@@ -1,4 +1,6 @@
-// Tests of the default code lists and their override from the code folder.
+/*
+ * Tests of the default code lists and their override from the code folder.
+ */
 using System;
 using System.IO;
 using System.Linq;

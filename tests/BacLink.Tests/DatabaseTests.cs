@@ -1,4 +1,6 @@
-// Tests of the shared-resource lock, atomic report publication and the SQLite table helpers.
+/*
+ * Tests of the shared-resource lock, atomic report publication and the SQLite table helpers.
+ */
 using System;
 using System.CodeDom.Compiler;
 using System.Collections.Generic;

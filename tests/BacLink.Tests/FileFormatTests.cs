@@ -1,5 +1,7 @@
-// Tests of the file formats the library reads and writes: dBASE tables, Excel workbooks and the
-// merging of one database file into another.
+/*
+ * Tests of the file formats the library reads and writes: dBASE tables, Excel workbooks and the
+ * merging of one database file into another.
+ */
 using System;
 using System.Collections.Generic;
 using System.Data.SQLite;

@@ -1,4 +1,6 @@
-// Tests of the format-specific conversion steps that live in the library.
+/*
+ * Tests of the format-specific conversion steps that live in the library.
+ */
 using System;
 using System.IO;
 using TorroTec.ASIARS_Net_To_CALNEVIO;

@@ -1,6 +1,8 @@
-// Tests of the conversion engine (J4): one conversion per input kind through ImportRoutines.ImportMain,
-// started as a batch run starts it, with a configuration written by the library from the program's
-// standard field table; then the rules a conversion rests on (criteria, field code dictionaries).
+/*
+ * Tests of the conversion engine (J4): one conversion per input kind through ImportRoutines.ImportMain,
+ * started as a batch run starts it, with a configuration written by the library from the program's
+ * standard field table; then the rules a conversion rests on (criteria, field code dictionaries).
+ */
 using System;
 using System.Collections.Generic;
 using System.Data.SQLite;

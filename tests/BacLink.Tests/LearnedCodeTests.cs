@@ -1,5 +1,7 @@
-// Tests of the codes a conversion learns from the master dictionaries and saves back into a
-// laboratory's own dictionary file, in the dBASE and SQLite formats (J21).
+/*
+ * Tests of the codes a conversion learns from the master dictionaries and saves back into a
+ * laboratory's own dictionary file, in the dBASE and SQLite formats (J21).
+ */
 using System;
 using System.Data.SQLite;
 using System.IO;

@@ -1,4 +1,6 @@
-// Tests of the library's stand-alone jobs: report plans, archives, statistics and timing logs.
+/*
+ * Tests of the library's stand-alone jobs: report plans, archives, statistics and timing logs.
+ */
 using System;
 using System.IO;
 using System.IO.Compression;

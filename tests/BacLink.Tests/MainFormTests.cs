@@ -1,6 +1,8 @@
-// Test of the interactive session (J2): the main form opens on a configuration, and Begin
-// conversion runs ImportRoutines.BeginImport on its worker with the input and output files chosen
-// on the form, through the review of the first isolate and the completion message.
+/*
+ * Test of the interactive session (J2): the main form opens on a configuration, and Begin
+ * conversion runs ImportRoutines.BeginImport on its worker with the input and output files chosen
+ * on the form, through the review of the first isolate and the completion message.
+ */
 using System;
 using System.Collections.Generic;
 using System.Data.SQLite;

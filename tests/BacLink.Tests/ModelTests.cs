@@ -1,4 +1,6 @@
-// Tests of the rules the configuration data model carries for the conversion code that uses it.
+/*
+ * Tests of the rules the configuration data model carries for the conversion code that uses it.
+ */
 using TorroTec;
 using Xunit;
 

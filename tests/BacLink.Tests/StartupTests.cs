@@ -1,5 +1,7 @@
-// Tests of the program's start: the shipped reference tables loaded as Main loads them, the
-// language lists, and the settings transaction.
+/*
+ * Tests of the program's start: the shipped reference tables loaded as Main loads them, the
+ * language lists, and the settings transaction.
+ */
 using System;
 using System.Configuration;
 using System.Data;

@@ -1,5 +1,7 @@
-// Tests of the text rules the conversions rest on: splitting delimited lines, writing them back,
-// invariant numbers and dates, RowFilter escaping and organism lookups.
+/*
+ * Tests of the text rules the conversions rest on: splitting delimited lines, writing them back,
+ * invariant numbers and dates, RowFilter escaping and organism lookups.
+ */
 using System;
 using System.Data;
 using System.Globalization;

@@ -1,5 +1,7 @@
-// Tests of the output database viewer, driven through its own dialogs: a column filter with a
-// sort, find-and-replace writing to the file, and a reset of the sort on a converted output.
+/*
+ * Tests of the output database viewer, driven through its own dialogs: a column filter with a
+ * sort, find-and-replace writing to the file, and a reset of the sort on a converted output.
+ */
 using System;
 using System.Collections.Generic;
 using System.Data;

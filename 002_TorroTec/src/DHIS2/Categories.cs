@@ -17,14 +17,22 @@ namespace TorroTec.DHIS2
   /// </summary>
   public class Category : IHasUID
   {
+    /// <summary>The category's UID.</summary>
     public string id { get; set; }
+    /// <summary>The category's name.</summary>
     public string name { get; set; }
+    /// <summary>The category's short name.</summary>
     public string shortName { get; set; }
+    /// <summary>The category's code.</summary>
     public string code { get; set; }
+    /// <summary>A DataDimensionTypes string.</summary>
     public string dataDimensionType { get; set; }
+    /// <summary>Whether the category is offered as a data dimension.</summary>
     public bool dataDimension { get; set; }
+    /// <summary>References to the category's options, in order.</summary>
     public List<Identifier> categoryOptions { get; set; }
 
+    /// <summary>An empty category, for the JSON reader.</summary>
     public Category() { }
 
     /// <summary>
@@ -49,14 +57,21 @@ namespace TorroTec.DHIS2
   /// </summary>
   public class CategoryCombination : IHasUID
   {
+    /// <summary>The combination's UID.</summary>
     public string id { get; set; }
+    /// <summary>The combination's name.</summary>
     public string name { get; set; }
+    /// <summary>The combination's code.</summary>
     public string code { get; set; }
+    /// <summary>A DataDimensionTypes string.</summary>
     public string dataDimensionType { get; set; }
+    /// <summary>References to the combination's categories, in order.</summary>
     public List<Identifier> categories { get; set; }
 
+    /// <summary>An empty combination, for the JSON reader.</summary>
     public CategoryCombination() { }
 
+    /// <summary>dataDimensionType_ is a DataDimensionTypes string.</summary>
     public CategoryCombination(string id_, string name_, string code_, string dataDimensionType_
       , List<Identifier> categories_)
     {
@@ -73,13 +88,19 @@ namespace TorroTec.DHIS2
   /// </summary>
   public class CategoryOption : IHasUID
   {
+    /// <summary>The option's UID.</summary>
     public string id { get; set; }
+    /// <summary>The option's name.</summary>
     public string name { get; set; }
+    /// <summary>The option's short name, the same as its name.</summary>
     public string shortName { get; set; }
+    /// <summary>The option's code.</summary>
     public string code { get; set; }
 
+    /// <summary>An empty option, for the JSON reader.</summary>
     public CategoryOption() { }
 
+    /// <summary>An option with the given UID, name and code.</summary>
     public CategoryOption(string id_, string name_, string code_)
     {
       id = id_;
@@ -95,13 +116,19 @@ namespace TorroTec.DHIS2
   /// </summary>
   public class CategoryOptionCombination : IHasUID
   {
+    /// <summary>The option combination's UID.</summary>
     public string id { get; set; }
+    /// <summary>The option combination's name.</summary>
     public string name { get; set; }
+    /// <summary>Reference to the category combination it belongs to.</summary>
     public Identifier categoryCombo { get; set; }
+    /// <summary>References to its options, one per category of the combination.</summary>
     public List<Identifier> categoryOptions { get; set; }
 
+    /// <summary>An empty option combination, for the JSON reader.</summary>
     public CategoryOptionCombination() { }
 
+    /// <summary>An option combination of the given combination and option UIDs.</summary>
     public CategoryOptionCombination(string id_, string name_, string categoryComboId, List<string> categoryOptionIds)
     {
       id = id_;

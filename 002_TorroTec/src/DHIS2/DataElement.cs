@@ -16,15 +16,24 @@ namespace TorroTec.DHIS2
   /// </summary>
   public class DataElement : IHasUID
   {
+    /// <summary>The data element's UID.</summary>
     public string id { get; set; }
+    /// <summary>The data element's name.</summary>
     public string name { get; set; }
+    /// <summary>The data element's short name, the same as its name.</summary>
     public string shortName { get; set; }
+    /// <summary>The data element's code.</summary>
     public string code { get; set; }
+    /// <summary>A DataElementAggregationTypes string.</summary>
     public string aggregationType { get; set; }
+    /// <summary>A DataElementDomainTypes string.</summary>
     public string domainType { get; set; }
+    /// <summary>A DataElementValueTypes string.</summary>
     public string valueType { get; set; }
+    /// <summary>Reference to the category combination; null for the default one.</summary>
     public Identifier categoryCombo { get; set; }
 
+    /// <summary>An empty data element, for the JSON reader.</summary>
     public DataElement() { }
 
     /// <summary>

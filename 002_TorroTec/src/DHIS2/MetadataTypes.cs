@@ -11,9 +11,13 @@ namespace TorroTec.DHIS2
   /// </summary>
   public static class DataElementValueTypes
   {
+    /// <summary>A number.</summary>
     public static string Number { get; private set; } = "NUMBER";
+    /// <summary>Text.</summary>
     public static string Text { get; private set; } = "TEXT";
+    /// <summary>A date.</summary>
     public static string Date_ { get; private set; } = "DATE";
+    /// <summary>True or false.</summary>
     public static string Boolean_ { get; private set; } = "BOOLEAN";
   }
 
@@ -22,7 +26,9 @@ namespace TorroTec.DHIS2
   /// </summary>
   public static class DataElementDomainTypes
   {
+    /// <summary>An aggregate count of a data set.</summary>
     public static string Aggregate { get; private set; } = "AGGREGATE";
+    /// <summary>An event value of a program.</summary>
     public static string Tracker { get; private set; } = "TRACKER";
   }
 
@@ -32,7 +38,9 @@ namespace TorroTec.DHIS2
   /// </summary>
   public static class DataDimensionTypes
   {
+    /// <summary>Breaks down the data set as a whole.</summary>
     public static string Attribute { get; private set; } = "ATTRIBUTE";
+    /// <summary>Breaks down each data element.</summary>
     public static string Disaggregation { get; private set; } = "DISAGGREGATION";
   }
 }

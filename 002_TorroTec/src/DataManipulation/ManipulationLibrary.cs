@@ -151,8 +151,8 @@ namespace TorroTec.DataManipulation
 
       using (new AttachedOutput(connection, outputFile))
       {
-        var outputTables = GetTables(connection, TargetSchema);
-        foreach (string table in GetTables(connection, "main"))
+        var outputTables = SQLite_Database.GetTables(connection, TargetSchema);
+        foreach (string table in SQLite_Database.GetTables(connection))
         {
           if (!outputTables.Contains(table, StringComparer.OrdinalIgnoreCase))
           {
@@ -166,13 +166,13 @@ namespace TorroTec.DataManipulation
             continue;
           }
 
-          var outputColumns = GetColumns(connection, TargetSchema, table);
-          foreach (var column in GetColumns(connection, "main", table))
+          var outputColumns = SQLite_Database.ReadColumns(connection, table, false, TargetSchema);
+          foreach (var column in SQLite_Database.ReadColumns(connection, table, false))
           {
             if (!outputColumns.Any(c => Same(c.Name, column.Name)))
             {
               BeforeChange();
-              Execute(connection, $"ALTER TABLE {TargetSchema}.[{Quote(table)}] ADD COLUMN [{Quote(column.Name)}] {column.Type}");
+              Execute(connection, $"ALTER TABLE {TargetSchema}.{SQLite_Database.QuoteName(table)} ADD COLUMN {SQLite_Database.QuoteName(column.Name)} {column.SQLiteType}");
             }
           }
         }
@@ -206,18 +206,18 @@ namespace TorroTec.DataManipulation
       using (new AttachedOutput(connection, outputFile))
       using (var transaction = connection.BeginTransaction())
       {
-        var outputTables = GetTables(connection, TargetSchema);
-        foreach (string table in GetTables(connection, "main").Where(t => outputTables.Contains(t, StringComparer.OrdinalIgnoreCase)))
+        var outputTables = SQLite_Database.GetTables(connection, TargetSchema);
+        foreach (string table in SQLite_Database.GetTables(connection).Where(t => outputTables.Contains(t, StringComparer.OrdinalIgnoreCase)))
         {
-          var outputColumns = GetColumns(connection, TargetSchema, table);
-          var inputColumns = GetColumns(connection, "main", table);
-          var rowKey = inputColumns.Count(c => c.PrimaryKey) == 1 ? inputColumns.FirstOrDefault(c => c.PrimaryKey && Same(c.Type, "INTEGER")) : null;
+          var outputColumns = SQLite_Database.ReadColumns(connection, table, false, TargetSchema);
+          var inputColumns = SQLite_Database.ReadColumns(connection, table, false);
+          var rowKey = inputColumns.Count(c => c.PrimaryKey) == 1 ? inputColumns.FirstOrDefault(c => c.PrimaryKey && Same(c.SQLiteType, "INTEGER")) : null;
           string columns = string.Join(", ", inputColumns
             .Where(c => c != rowKey && outputColumns.Any(o => Same(o.Name, c.Name)))
-            .Select(c => $"[{Quote(c.Name)}]"));
+            .Select(c => SQLite_Database.QuoteName(c.Name)));
           if (columns.Length > 0)
           {
-            Execute(connection, $"INSERT INTO {TargetSchema}.[{Quote(table)}] ({columns}) SELECT {columns} FROM main.[{Quote(table)}]");
+            Execute(connection, $"INSERT INTO {TargetSchema}.{SQLite_Database.QuoteName(table)} ({columns}) SELECT {columns} FROM main.{SQLite_Database.QuoteName(table)}");
           }
         }
         transaction.Commit();
@@ -266,30 +266,6 @@ namespace TorroTec.DataManipulation
       }
     }
 
-    private sealed class Column
-    {
-      public string Name;
-      public string Type;
-      public bool PrimaryKey;
-    }
-
-    /// <summary>
-    /// The user tables of a schema of the connection.
-    /// </summary>
-    private static List<string> GetTables(SQLiteConnection connection, string schema)
-    {
-      var tables = new List<string>();
-      using (var command = new SQLiteCommand($"SELECT name FROM {schema}.sqlite_master WHERE type = 'table' AND name NOT LIKE 'sqlite%'", connection))
-      using (var reader = command.ExecuteReader())
-      {
-        while (reader.Read())
-        {
-          tables.Add(reader.GetString(0));
-        }
-      }
-      return tables;
-    }
-
     /// <summary>
     /// The CREATE statements of a main-schema table and of its indexes, the table first.
     /// </summary>
@@ -310,42 +286,12 @@ namespace TorroTec.DataManipulation
       return statements;
     }
 
-    /// <summary>
-    /// The columns of a table, in order, with declared type and primary key flag.
-    /// </summary>
-    private static List<Column> GetColumns(SQLiteConnection connection, string schema, string table)
-    {
-      var columns = new List<Column>();
-      using (var command = new SQLiteCommand($"PRAGMA {schema}.table_info([{Quote(table)}])", connection))
-      using (var reader = command.ExecuteReader())
-      {
-        while (reader.Read())
-        {
-          columns.Add(new Column
-          {
-            Name = Convert.ToString(reader["name"]),
-            Type = Convert.ToString(reader["type"]),
-            PrimaryKey = Convert.ToInt64(reader["pk"]) > 0
-          });
-        }
-      }
-      return columns;
-    }
-
     private static void Execute(SQLiteConnection connection, string sql)
     {
       using (var command = new SQLiteCommand(sql, connection))
       {
         command.ExecuteNonQuery();
       }
-    }
-
-    /// <summary>
-    /// Doubles closing brackets so a name stays inside the brackets placed around it.
-    /// </summary>
-    private static string Quote(string name)
-    {
-      return (name ?? "").Replace("]", "]]");
     }
 
     private static bool Same(string a, string b)
