@@ -1,6 +1,8 @@
-// Tests of the conversion engine (J4): one conversion per input kind through ImportRoutines.ImportMain,
-// started as a batch run starts it, with a configuration written by the library from the program's
-// standard field table; then the rules a conversion rests on (criteria, field code dictionaries).
+/*
+ * Tests of the conversion engine (J4): one conversion per input kind through ImportRoutines.ImportMain,
+ * started as a batch run starts it, with a configuration written by the library from the program's
+ * standard field table; then the rules a conversion rests on (criteria, field code dictionaries).
+ */
 using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
@@ -209,7 +211,7 @@ namespace BacLink.Tests
 
         private Type_BacLinkConfiguration NewConfiguration(string format, bool singleRows)
         {
-            var config = new Type_BacLinkConfiguration { CountryCode = "GBR", LaboratoryCode = "LAB", MaleCodes = "M", FemaleCodes = "F", DictionaryFileCodePage = 65001 };
+            var config = new Type_BacLinkConfiguration { CountryCode = "GBR", LaboratoryCode = "LAB", MaleCodes = "M", FemaleCodes = "F" };
             config.ImportFile.Initialize();
             config.ImportFile.FileFormat = format;
             config.ImportFile.FieldDelimiter = ",";
