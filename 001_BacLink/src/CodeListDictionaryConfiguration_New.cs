@@ -439,8 +439,10 @@ namespace BacLink
             }
 
             // The editor receives the file entries without their first element, the OEM encoding
-            // for the configured country code, and the temporary file locations.
-            var d = new CodeDictionaryEditor(_dictionaryInformation, Globals.TempFiles, Globals.TemporaryFilesPath, Globals.ApplicationCodePath, OriginalFileEntries.Skip(1).ToArray(), WindowsSystemDefaultOemEncoding(Globals.BaclinkConfig.CountryCode), Globals.BaclinkConfig);
+            // for the configured country code, the temporary file locations, and the lists its
+            // Edit dialogs offer.
+            var d = new CodeDictionaryEditor(_dictionaryInformation, Globals.TempFiles, Globals.TemporaryFilesPath, Globals.ApplicationCodePath, OriginalFileEntries.Skip(1).ToArray(), WindowsSystemDefaultOemEncoding(Globals.BaclinkConfig.CountryCode), Globals.BaclinkConfig,
+                Globals.BacLinkFields, Globals.AntibioticsTable, Globals.FieldNumber, Globals.CalnevioOrganisms, Globals.CalnevioSpecimens, Globals.Criteria, Globals.ImportFileDrugs);
             try
             {
                 FormHelper.ShowModalChild(this, d, false);

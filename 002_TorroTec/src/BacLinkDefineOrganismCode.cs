@@ -831,12 +831,12 @@ namespace TorroTec
                 OrganismsDataGrid.FirstDisplayedScrollingRowIndex = firstMatch;
             }
 
-            // With one row left, it is the first displayed row. Selecting it raises
+            // With one row left, it is the first visible row. Selecting it raises
             // SelectionChanged after the block is lifted, so it is matched to the local codes, and
             // focus moves to OK so Enter accepts it.
             if (matches == 1)
             {
-                OrganismsDataGrid.Rows[OrganismsDataGrid.Rows.GetFirstRow(DataGridViewElementStates.Displayed)].Selected = true;
+                OrganismsDataGrid.Rows[OrganismsDataGrid.Rows.GetFirstRow(DataGridViewElementStates.Visible)].Selected = true;
                 OkButton.Focus();
             }
             OrganismsDataGrid_Resize(OrganismsDataGrid, new EventArgs());

@@ -3,10 +3,14 @@
  * resize, and which tells its resize handlers how wide the cell area really is. A hidden grid gets
  * its handle when it is bound, so that Mono keeps the columns the form sets up after binding, and
  * under Mono hidden columns are kept behind the shown ones, so that the last columns can be
- * scrolled into view. Rows of a bound grid can be hidden while its binding is suspended, and a
- * grid made read-only keeps no cell in edit mode.
+ * scrolled into view. The header texts and visibility given to bound columns survive Mono's
+ * binding again when the handle is created. Rows of a bound grid can be hidden while its binding
+ * is suspended, a grid made read-only keeps no cell in edit mode, and under Mono the new row of a
+ * grid bound to a table gets one row of the table, which is dropped again if left empty.
  */
 using System;
+using System.Collections.Generic;
+using System.Data;
 using System.Linq;
 using System.Windows.Forms;
 
@@ -19,7 +23,7 @@ namespace TorroTec
     public class DoubleBufferedDataGridView : DataGridView
     {
         /// <summary>
-        /// True when running under Mono, whose grid needs the column order below.
+        /// True when running under Mono, whose grid needs the column order and the new rows below.
         /// </summary>
         private static readonly bool s_mono = Type.GetType("Mono.Runtime") != null;
 
@@ -29,6 +33,7 @@ namespace TorroTec
         public DoubleBufferedDataGridView()
         {
             DoubleBuffered = true;
+            RowTemplate = new HideableRow();
         }
 
         /// <summary>
@@ -47,6 +52,92 @@ namespace TorroTec
         }
 
         /// <summary>
+        /// The row added to the bound table for the new row the user entered, while it is empty.
+        /// </summary>
+        private DataRow _enteredRow;
+
+        /// <summary>
+        /// Under Mono, gives the new row the user enters in a grid bound to a table an empty row of
+        /// the table, at once and only one, and keeps the cell the user chose. Mono's grid adds
+        /// a row to the table, moves to its first column, enters the new row again and adds a
+        /// second one, and later new rows get no row of the table, so their cells cannot be
+        /// written. The added row is removed again if the user leaves it empty.
+        /// </summary>
+        protected override void OnUserAddedRow(DataGridViewRowEventArgs e)
+        {
+            DataView view = s_mono && DataSource != null && BindingContext != null ? ((CurrencyManager)BindingContext[DataSource, DataMember]).List as DataView : null;
+            if (view == null)
+            {
+                base.OnUserAddedRow(e);
+                return;
+            }
+            int column = CurrentCell?.ColumnIndex ?? 0;
+            DataRow row = view.Table.NewRow();
+            view.Table.Rows.Add(row);
+            for (int i = 0; i < view.Count; i++)
+            {
+                if (view[i].Row == row)
+                {
+                    CurrentCell = Rows[i].Cells[column];
+                }
+            }
+            _enteredRow = row;
+        }
+
+        /// <summary>
+        /// Once the current cell has moved on, removes the row added for the new row (see
+        /// <see cref="OnUserAddedRow"/>) if the user left it empty.
+        /// </summary>
+        protected override void OnRowLeave(DataGridViewCellEventArgs e)
+        {
+            base.OnRowLeave(e);
+            if (_enteredRow != null && IsHandleCreated)
+            {
+                BeginInvoke((Action)RemoveEnteredRowIfLeftEmpty);
+            }
+        }
+
+        /// <summary>
+        /// Removes the row added for the new row when it is no longer current and all its values
+        /// are empty; stops watching it once it has a value.
+        /// </summary>
+        private void RemoveEnteredRowIfLeftEmpty()
+        {
+            DataRow row = _enteredRow;
+            if (row == null || (CurrentRow?.DataBoundItem as DataRowView)?.Row == row)
+            {
+                return;
+            }
+            _enteredRow = null;
+            if (row.RowState == DataRowState.Added && row.ItemArray.All(v => Convert.ToString(v) == string.Empty))
+            {
+                row.Delete();
+            }
+        }
+
+        /// <summary>
+        /// Keeps the header texts and the visibility the form gave the bound columns when the
+        /// grid's handle is created: Mono's grid then binds again and generates the columns anew.
+        /// </summary>
+        protected override void OnHandleCreated(EventArgs e)
+        {
+            var kept = new Dictionary<string, DataGridViewColumn>();
+            foreach (DataGridViewColumn column in Columns)
+            {
+                kept[column.DataPropertyName ?? string.Empty] = column;
+            }
+            base.OnHandleCreated(e);
+            foreach (DataGridViewColumn column in Columns)
+            {
+                if (!string.IsNullOrEmpty(column.DataPropertyName) && kept.TryGetValue(column.DataPropertyName, out DataGridViewColumn old) && old != column)
+                {
+                    column.HeaderText = old.HeaderText;
+                    column.Visible = old.Visible;
+                }
+            }
+        }
+
+        /// <summary>
         /// Drops the edit of the current cell when the grid becomes read-only. Mono leaves a cell
         /// that went into edit mode on binding (EditOnEnter) editing, and its editing control would
         /// later write the old value back over whatever the form put in that cell.
@@ -61,23 +152,64 @@ namespace TorroTec
         }
 
         /// <summary>
-        /// The binding context, or none while the currency manager of the bound list is
-        /// suspended. A bound grid refuses to hide the row at the currency manager's position
-        /// unless binding is suspended, but Mono's grid checks that position even then; without a
-        /// context for that time its check is left out, as the framework's is.
+        /// True while a row hides itself with the grid's binding suspended (see
+        /// <see cref="HideableRow"/>).
+        /// </summary>
+        private bool _hidingRow;
+
+        /// <summary>
+        /// The binding context; none for the moment a row hides itself while the grid's binding
+        /// is suspended.
         /// </summary>
         public override BindingContext BindingContext
         {
             get
             {
-                // Mono also reports an empty list as suspended
-                BindingContext context = base.BindingContext;
-                BindingManagerBase manager = context != null && DataSource != null ? context[DataSource, DataMember] : null;
-                return manager != null && manager.Count > 0 && manager.IsBindingSuspended ? null : context;
+                return _hidingRow ? null : base.BindingContext;
             }
             set
             {
                 base.BindingContext = value;
+            }
+        }
+
+        /// <summary>
+        /// The row of these grids. A bound grid refuses to hide the row at its currency manager's
+        /// position unless binding is suspended, but Mono's grid checks that position even then;
+        /// the row therefore hides itself while its grid has no binding context, so that the
+        /// check is left out, as the framework's is.
+        /// </summary>
+        private class HideableRow : DataGridViewRow
+        {
+            /// <inheritdoc/>
+            public override bool Visible
+            {
+                get
+                {
+                    return base.Visible;
+                }
+                set
+                {
+                    var grid = DataGridView as DoubleBufferedDataGridView;
+                    // Mono also reports an empty list as suspended
+                    BindingManagerBase manager = !value && grid?.DataSource != null && grid.BindingContext != null ? grid.BindingContext[grid.DataSource, grid.DataMember] : null;
+                    grid = manager != null && manager.Count > 0 && manager.IsBindingSuspended ? grid : null;
+                    if (grid != null)
+                    {
+                        grid._hidingRow = true;
+                    }
+                    try
+                    {
+                        base.Visible = value;
+                    }
+                    finally
+                    {
+                        if (grid != null)
+                        {
+                            grid._hidingRow = false;
+                        }
+                    }
+                }
             }
         }
 

@@ -3,7 +3,7 @@
  * the program sets once for all forms (the screen font and the right-to-left reading order) and
  * gives each form one place, ApplyTranslations, where it puts its localised captions; that
  * method runs when the form loads and again when the language changes. On loading, a fixed-size
- * label shorter than a line of its text is made one line high, so that Mono shows its text.
+ * label shorter than one line of its text is made one line high, so that Mono shows its text.
  */
 using System;
 using System.Drawing;
@@ -59,17 +59,17 @@ namespace TorroTec
         }
 
         /// <summary>
-        /// Gives each label of a fixed size at least the height of one line of its text. Mono
-        /// scales the forms' heights by its own measure of the font, which leaves one-line labels
-        /// shorter than a line, and draws no line of a label that does not fit whole.
+        /// Gives each label of a fixed size at least its preferred height, that of one line of its
+        /// text. Mono draws no line of a label that does not fit whole, and its fonts and its
+        /// scaling of the forms' heights leave many one-line labels shorter than that.
         /// </summary>
         private static void ShowLabelText(Control parent)
         {
             foreach (Control control in parent.Controls)
             {
-                if (control is Label label && !label.AutoSize && label.Height < label.Font.Height)
+                if (control is Label label && !label.AutoSize && label.Height < label.PreferredHeight)
                 {
-                    label.Height = label.Font.Height;
+                    label.Height = label.PreferredHeight;
                 }
                 ShowLabelText(control);
             }

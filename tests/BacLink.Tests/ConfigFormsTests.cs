@@ -8,8 +8,10 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using TorroTec;
@@ -97,6 +99,29 @@ namespace BacLink.Tests
             return File.ReadAllLines(_folder + fileName);
         }
 
+        /// <summary>
+        /// Types values into a grid as the user does: a click on the new row, then each value
+        /// into the current cell followed by Tab, so that each row starts on a new row.
+        /// </summary>
+        private static void TypeRows(DataGridView grid, params string[] values)
+        {
+            Rectangle cell = grid.GetCellDisplayRectangle(0, grid.NewRowIndex, false);
+            var click = new MouseEventArgs(MouseButtons.Left, 1, cell.X + 5, cell.Y + 5, 0);
+            typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { click });
+            typeof(Control).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { click });
+            foreach (string value in values)
+            {
+                if (!grid.IsCurrentCellInEditMode)
+                {
+                    grid.BeginEdit(true);
+                }
+                grid.EditingControl.Text = value;
+                ((IDataGridViewEditingControl)grid.EditingControl).EditingControlValueChanged = true;
+                grid.NotifyCurrentCellDirty(true);
+                typeof(DataGridView).GetMethod("ProcessDataGridViewKey", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { new KeyEventArgs(Keys.Tab) });
+            }
+        }
+
         private static Control Find(Form form, string name)
         {
             return form.Controls.Find(name, true)[0];
@@ -116,10 +141,8 @@ namespace BacLink.Tests
                 "STAAUR",
                 dialog =>
                 {
-                    // The search hides the first listed organism; selecting one matches it to the local code
+                    // A search that leaves one organism (hiding the first listed) matches it to the local code
                     Find(dialog, "SearchTextBox").Text = "aur";
-                    var organismGrid = (DataGridView)Find(dialog, "OrganismsDataGrid");
-                    organismGrid.Rows.Cast<DataGridViewRow>().First(r => Equals(r.Cells["OrgCode"].Value, "sau")).Selected = true;
                     ((Button)Find(dialog, "OkButton")).PerformClick();
                 },
                 organisms: organisms);
@@ -271,9 +294,7 @@ namespace BacLink.Tests
             {
                 form.Show();
                 form.UseCodesFromTheTableBelowRadioButton.Checked = true;
-                var codes = (System.Data.DataTable)form.CodeTableDataGridView.DataSource;
-                codes.Rows.Add("Male", "m");
-                codes.Rows.Add("Female", "f");
+                TypeRows(form.CodeTableDataGridView, "Male", "m", "Female", "f");
                 form.OkButton.PerformClick();
             }
 
