@@ -3,13 +3,12 @@
  * resize, and which tells its resize handlers how wide the cell area really is. A hidden grid gets
  * its handle when it is bound, so that Mono keeps the columns the form sets up after binding, and
  * under Mono hidden columns are kept behind the shown ones, so that the last columns can be
- * scrolled into view. The header texts and visibility given to bound columns survive Mono's
- * binding again when the handle is created. Rows of a bound grid can be hidden while its binding
- * is suspended, a grid made read-only keeps no cell in edit mode, and under Mono the new row of a
- * grid bound to a table gets one row of the table, which is dropped again if left empty.
+ * scrolled into view. Header texts given to bound columns before the grid has a handle are kept
+ * when Mono binds again. Rows of a bound grid can be hidden while its binding is suspended, a grid
+ * made read-only keeps no cell in edit mode, and under Mono the new row of a grid bound to a table
+ * gets one row of the table, which is dropped again if left empty.
  */
 using System;
-using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
@@ -116,23 +115,20 @@ namespace TorroTec
         }
 
         /// <summary>
-        /// Keeps the header texts and the visibility the form gave the bound columns when the
-        /// grid's handle is created: Mono's grid then binds again and generates the columns anew.
+        /// Keeps the header texts a form gave the bound columns before the grid had a handle:
+        /// Mono's grid binds again when its handle is created and generates the columns anew,
+        /// headed by their names.
         /// </summary>
         protected override void OnHandleCreated(EventArgs e)
         {
-            var kept = new Dictionary<string, DataGridViewColumn>();
-            foreach (DataGridViewColumn column in Columns)
-            {
-                kept[column.DataPropertyName ?? string.Empty] = column;
-            }
+            var headers = Columns.Cast<DataGridViewColumn>().Where(c => !string.IsNullOrEmpty(c.DataPropertyName) && c.HeaderText != c.DataPropertyName)
+                .GroupBy(c => c.DataPropertyName).ToDictionary(g => g.Key, g => g.First().HeaderText);
             base.OnHandleCreated(e);
             foreach (DataGridViewColumn column in Columns)
             {
-                if (!string.IsNullOrEmpty(column.DataPropertyName) && kept.TryGetValue(column.DataPropertyName, out DataGridViewColumn old) && old != column)
+                if (column.HeaderText == column.DataPropertyName && headers.TryGetValue(column.DataPropertyName, out string header))
                 {
-                    column.HeaderText = old.HeaderText;
-                    column.Visible = old.Visible;
+                    column.HeaderText = header;
                 }
             }
         }
