@@ -103,7 +103,7 @@ namespace TorroTec
         private void RemoveEnteredRowIfLeftEmpty()
         {
             DataRow row = _enteredRow;
-            if (row == null || (CurrentRow?.DataBoundItem as DataRowView)?.Row == row)
+            if (row == null || IsDisposed || (CurrentRow?.DataBoundItem as DataRowView)?.Row == row)
             {
                 return;
             }
