@@ -1,5 +1,5 @@
 /*
- * Tests of the batch conversion (J1) and the rest of the engine's inputs (J4): the batch command
+ * Tests of the batch conversion and the rest of the engine's inputs: the batch command
  * line refuses an output file that another process is writing (exit code 3); and, with the
  * conversion harness of ImportTests, ImportMain converts an Access table and a NARMS database
  * (through the OleDb stand-in), keeps the last isolate of a dBASE file whose isolates span

@@ -1,10 +1,10 @@
 /*
  * The configuration forms, run under Xvfb as a user runs them, with a timer on the UI thread that
  * answers each modal dialog and closes each message box as they appear. The code dictionary editor
- * (J8) with its mapping dialogs (J9 and its siblings): a dictionary file is opened, a row is
+ * with its mapping dialogs (organism, location, specimen): a dictionary file is opened, a row is
  * selected, Edit opens the dialog of the dictionary's kind, the dialog is answered, and Save writes
- * the file. The input-file structure (J5) with its antibiotic questions and field mapping, the
- * field list (J6), the code validation of a field (J7) and the guideline codes (J10).
+ * the file. The input-file structure with its antibiotic questions and field mapping, the
+ * field list, the code validation of a field and the guideline codes.
  */
 using System;
 using System.Collections.Generic;

@@ -1,9 +1,9 @@
 /*
  * The dialogs the main form opens, driven from the main form under Xvfb as a user drives them,
  * with a timer on the UI thread that answers each modal window as it appears: the isolate
- * criteria (J11), the language choice (J12), the cancel of a running conversion with its partial
- * output kept or discarded and the log of the run (J13, J14, J19), and the choice of an input
- * workbook with its sheet and the default output name (J18, J33).
+ * criteria, the language choice, the cancel of a running conversion with its partial
+ * output kept or discarded and the log of the run, and the choice of an input
+ * workbook with its sheet and the default output name.
  */
 using System;
 using System.Collections.Generic;
@@ -143,8 +143,8 @@ namespace BacLink.Tests
                 // An age range
                 Edit(Globals.FieldNumber.Age, criteria =>
                 {
-                    criteria.txtStartTextRange.Text = "18";
-                    criteria.txtEndTextRange.Text = "2y";
+                    criteria.txtStartTextRange.Text = "2y";
+                    criteria.txtEndTextRange.Text = "18";
                     criteria.OkButton.PerformClick();
                 });
                 // The country has no code list: its code is typed
@@ -174,7 +174,7 @@ namespace BacLink.Tests
             Assert.Equal(Globals.FieldNumber.Sex, sex.VariableFieldNumber);
             Assert.Equal("\tm\t", sex.TextValues);
             Assert.Equal(Globals.FieldNumber.Age, age.VariableFieldNumber);
-            Assert.Equal(new[] { "18", "2" }, new[] { age.StartAge, age.EndAge });
+            Assert.Equal(new[] { "2", "18" }, new[] { age.StartAge, age.EndAge });
         }
 
         [Fact]

@@ -1,8 +1,9 @@
 /*
  * The built-in laboratory formats as the program joins them: choosing a format in the input-file
- * structure form (J5) loads that format's preset, and files in preset layouts are converted by the
- * batch command line (J1, J4) into the output database, a Vitek Observa export after its rows are
- * put in isolate order.
+ * structure form loads that format's preset, and files in preset layouts are converted by the
+ * batch command line into the output database: a Vitek Observa export after its rows are put in
+ * isolate order, an ASIARS-Net export after it is turned into one row per result, and a MicroScan
+ * LabPro export whose interpretation columns are paired with their results.
  */
 using System;
 using System.Collections.Generic;
@@ -128,6 +129,28 @@ namespace BacLink.Tests
             Assert.Equal(new object[] { "P1", "1", "8", "0.25" }, isolates[0]);
             Assert.Equal(new object[] { "P2", "1", "0.5", DBNull.Value }, isolates[1]);
             Assert.Equal(new object[] { "P2", "2", "4", DBNull.Value }, isolates[2]);
+        }
+
+        [Fact]
+        public void AsiarsNetExportIsConvertedFromOneRowPerResult()
+        {
+            ChooseFormat("ASIARS-Net (Delimited)");
+            Globals.BacLinkFields[Globals.FieldNumber.PatientNumber].ImportField.LocalFieldName = "PATIENT_ID";
+            Globals.BacLinkFields[Globals.FieldNumber.Organism].ImportField.LocalFieldName = "ORGANISM";
+            List<object[]> isolates = Convert("asiars.csv", new[] { "PATIENT_ID,ORGANISM,AMP_ND10,CIP_NM", "P1,E. coli,6,0.5", "P2,S. aureus,," }, "ORGANISM", "AMP_ND10", "CIP_NM");
+
+            Assert.Equal(new object[] { "P1", "eco", "6", "0.5" }, isolates[0]);
+            Assert.Equal(new object[] { "P2", "sau", DBNull.Value, DBNull.Value }, isolates[1]);
+        }
+
+        [Fact]
+        public void LabProInterpretationsArePairedWithTheirResults()
+        {
+            // An interpretation column is headed with nothing or with its antibiotic's code.
+            ChooseFormat("Microscan (Export)");
+            List<object[]> isolates = Convert("labpro.txt", new[] { "Patient ID\tOrganism\tAMP MIC\t\tCIP MIC\tCIP", "P1\tE. coli\t\tR\t0.5\tS" }, "AMP_NM", "CIP_NM");
+
+            Assert.Equal(new object[] { "P1", "R", "0.5" }, Assert.Single(isolates));
         }
     }
 }

@@ -1,5 +1,5 @@
 /*
- * Tests of the conversion engine (J4): one conversion per input kind through ImportRoutines.ImportMain,
+ * Tests of the conversion engine: one conversion per input kind through ImportRoutines.ImportMain,
  * started as a batch run starts it, with a configuration written by the library from the program's
  * standard field table; then the rules a conversion rests on (criteria, field code dictionaries).
  */

@@ -1,6 +1,6 @@
 /*
  * Tests of the codes a conversion learns from the master dictionaries and saves back into a
- * laboratory's own dictionary file, in the dBASE and SQLite formats (J21).
+ * laboratory's own dictionary file, in the dBASE and SQLite formats.
  */
 using System;
 using System.Data.SQLite;

@@ -1,7 +1,8 @@
 /*
- * Test of the interactive session (J2): the main form opens on a configuration, and Begin
+ * Test of the interactive session: the main form opens on a configuration, and Begin
  * conversion runs ImportRoutines.BeginImport on its worker with the input and output files chosen
- * on the form, through the review of the first isolate and the completion message.
+ * on the form, through the review of the first isolate (its fields with their local and converted
+ * values) and the completion message.
  */
 using System;
 using System.Collections.Generic;
@@ -90,16 +91,18 @@ namespace BacLink.Tests
             OpenConfiguration();
             File.WriteAllText(folder + "input.txt", "PID,SPEC,ORG\r\nP1,BLOOD,ECOLI\r\nP2,URINE,ECOLI\r\n");
             var dialogs = new List<string>();
-            // Answers the modal windows of the run: Next on the first isolate, Continue on the
-            // completion message; any other window (an error, a message) is recorded and closed.
+            // Answers the modal windows of the run: Next on the first isolate, whose fields read
+            // are recorded with their local and converted values, Continue on the completion
+            // message; any other window (an error, a message) is recorded and closed.
             var timer = new System.Windows.Forms.Timer { Interval = 50 };
             timer.Tick += (_, _) =>
             {
                 foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.Modal).ToList())
                 {
-                    if (dialog is SampleIsolateDisplay)
+                    if (dialog is SampleIsolateDisplay sample)
                     {
-                        dialogs.Add("first isolate");
+                        dialogs.Add(string.Join("|", sample.SampleDataGrid.Rows.Cast<DataGridViewRow>().Where(r => $"{r.Cells[1].Value}" != "")
+                            .Select(r => string.Join(":", r.Cells[0].Value, r.Cells[1].Value, r.Cells[2].Value))));
                         dialog.DialogResult = DialogResult.OK;
                     }
                     else if (dialog is ConversionCompletedForm completed)
@@ -128,7 +131,7 @@ namespace BacLink.Tests
                 timer.Dispose();
             }
 
-            Assert.Equal(new[] { "first isolate", Resources.TheConversionHasBeenCompleted + "\r\n\r\n" + Resources.Isolates + ": 2" }, dialogs);
+            Assert.Equal(new[] { "Identification number:P1:P1|Specimen type:BLOOD:bl|Organism:ECOLI:eco", Resources.TheConversionHasBeenCompleted + "\r\n\r\n" + Resources.Isolates + ": 2" }, dialogs);
             var isolates = new List<string>();
             using (var connection = new SQLiteConnection(SQLite_Database.GetSQLiteConnectionString(folder + "out.sqlite")))
             {

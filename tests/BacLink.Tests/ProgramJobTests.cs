@@ -1,8 +1,8 @@
 /*
  * Jobs of the program's own modules outside its forms: the error report of
- * MainModule.SystemErrorHandler (J22), written to ErrorLog_*.txt and ending a batch run with exit
+ * MainModule.SystemErrorHandler, written to ErrorLog_*.txt and ending a batch run with exit
  * code 1, or shown in the error dialog; and the upgrade of older laboratory dictionaries to the
- * current layout by ImportRoutines.UpdateDictionaries (J21), as the code list form runs it when
+ * current layout by ImportRoutines.UpdateDictionaries, as the code list form runs it when
  * ImportCodesFromFile reports an older layout.
  */
 using System;

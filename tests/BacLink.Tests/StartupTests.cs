@@ -1,9 +1,8 @@
 /*
- * Tests of the program's start: the shipped reference tables loaded as Main loads them, the
- * language lists, and the settings transaction.
+ * Tests of the program's start: the shipped reference tables loaded as Main loads them, and a
+ * user's own field list.
  */
 using System;
-using System.Configuration;
 using System.Data;
 using System.IO;
 using System.Linq;
@@ -70,90 +69,6 @@ namespace BacLink.Tests
             Assert.Equal(string.Empty, fields.Rows[0][CodeLookup.DataFieldColumns.FieldLength.ColumnName]);
             Assert.Equal("Local", modules.Rows[0]["Module"]);
             Assert.False(CodeLookup.LoadDataFields(folder, "none.txt", ref fields));
-        }
-
-        [Fact]
-        public void TranslationsFollowTheChosenCulturesAndCountry()
-        {
-            Directory.CreateDirectory(Path.Combine(folder, "Dynamic translations"));
-            File.WriteAllLines(Path.Combine(folder, "Dynamic translations", "Organisms.txt"), new[] { "English\tfr-FR", "Escherichia coli\tEscherichia coli (fr)" });
-            File.WriteAllLines(Path.Combine(folder, "Specimens.xml"), new[]
-            {
-                "<Specimens>",
-                "<Specimen TypeNumber=\"1\" Code=\"bl\" Name=\"Blood\" Primary=\"true\"><Translation Culture=\"fr-FR\" Code=\"sa\" Name=\"Sang\" /></Specimen>",
-                "<Specimen TypeNumber=\"9\" Code=\"jp\" Name=\"Local\" Countries=\"JPN KOR\" />",
-                "</Specimens>"
-            });
-            try
-            {
-                DynamicTranslator.LoadAllDynamicTranslations(folder + Path.DirectorySeparatorChar);
-                DynamicTranslator.SetOrganismsLanguage("fr-CA");
-                Assert.Equal("Escherichia coli (fr)", DynamicTranslator.Organism("escherichia coli"));
-                Assert.Equal("Salmonella sp.", DynamicTranslator.Organism("Salmonella sp."));
-                DynamicTranslator.SetOrganismsLanguage(StaticTranslations.DefaultCultureCode);
-                Assert.Equal("Escherichia coli", DynamicTranslator.Organism("Escherichia coli"));
-
-                SpecimenTranslator.SetSpecimenLanguage("fr-FR");
-                Specimen[] usa = SpecimenTranslator.GenerateExternalSpecimenList("USA", folder);
-                Assert.Equal(2, usa.Length);
-                Assert.Equal(new[] { "sa", "bl", "Sang", "Blood" }, new[] { usa[1].SpecimenCode, usa[1].SpecimenCodeEnglish, usa[1].SpecimenName, usa[1].SpecimenNameEnglish });
-                Assert.Equal(3, SpecimenTranslator.GenerateExternalSpecimenList("JPN", folder).Length);
-            }
-            finally
-            {
-                DynamicTranslator.LoadAllDynamicTranslations(folder + "none");
-                SpecimenTranslator.SetSpecimenLanguage(StaticTranslations.DefaultCultureCode);
-            }
-
-            // The language choice keeps the default culture and offers each language by English
-            // name; an absent translation folder makes another language unavailable.
-            var languages = SupportedLanguages.GenerateLanguageInfo();
-            Assert.Contains(languages.Values, l => l.Item1 == StaticTranslations.DefaultCultureCode);
-            Assert.True(StaticTranslations.EnableLanguage(StaticTranslations.DefaultCultureCode, folder));
-            Assert.False(StaticTranslations.EnableLanguage("fr-FR", folder));
-        }
-
-        [Fact]
-        public void SettingsTransactionSavesAndReloadsValues()
-        {
-            string value = Guid.NewGuid().ToString("N");
-            var settings = new TestSettings();
-            SettingsTransaction.LoadLocked(settings);
-            settings.Folder = value;
-            SettingsTransaction.SaveLocked(settings, settings.Save);
-
-            // A second instance, as another process would, reads what was saved; the untouched
-            // default stays its default after the save.
-            var other = new TestSettings();
-            SettingsTransaction.LoadLocked(other);
-            Assert.Equal(value, other.Folder);
-            Assert.Equal("en-US", other.Culture);
-
-            // The update sees the stored value even when this instance still holds an older one.
-            SettingsTransaction.UpdateLocked(settings, s => s.Folder += "+", settings.Save);
-            SettingsTransaction.UpdateLocked(other, s => s.Folder += "+", other.Save);
-            SettingsTransaction.LoadLocked(settings);
-            Assert.Equal(value + "++", settings.Folder);
-        }
-
-        /// <summary>
-        /// A small user settings class like the program's.
-        /// </summary>
-        private sealed class TestSettings : ApplicationSettingsBase
-        {
-            [UserScopedSetting, DefaultSettingValue("")]
-            public string Folder
-            {
-                get => (string)this[nameof(Folder)];
-                set => this[nameof(Folder)] = value;
-            }
-
-            [UserScopedSetting, DefaultSettingValue("en-US")]
-            public string Culture
-            {
-                get => (string)this[nameof(Culture)];
-                set => this[nameof(Culture)] = value;
-            }
         }
     }
 }

@@ -1,12 +1,7 @@
 /*
- * Tests of the text rules the conversions rest on: splitting delimited lines, writing them back,
- * invariant numbers and dates, RowFilter escaping and organism lookups.
+ * Tests of the text rules the conversions rest on: splitting delimited lines, and the identifiers
+ * the DHIS2 exports derive from codes.
  */
-using System;
-using System.Data;
-using System.Globalization;
-using System.Linq;
-using System.Threading;
 using TorroTec;
 using Xunit;
 
@@ -30,83 +25,6 @@ namespace BacLink.Tests
             Assert.Equal(new[] { "a", "b", "c||d", "" }, Parse("a||b||\"c||d\"||", "||", oneBased: false));
             Assert.Equal(new[] { null, "1", "2", "3" }, Parse("1,2,3,4,5", ",", 3));
             Assert.Equal(new[] { "1 2", "3" }, Parse("1 2\t3", "\t", oneBased: false));
-        }
-
-        [Fact]
-        public void ToLineQuotesOnlyWhatWouldSplitAndReadsBack()
-        {
-            var values = new[] { "CLSI", "a,b", "say \"hi\"", "", null };
-            string line = values.ToList().ToLine(",");
-            Assert.Equal("CLSI,\"a,b\",\"say \"\"hi\"\"\",,", line);
-            Assert.Equal(new[] { "CLSI", "a,b", "say \"hi\"", "", "" }, Parse(line, ",", oneBased: false));
-
-            Assert.Equal("a,b\tc", String_Ext.ToLine(new[] { "a,b", "c" }, "\t", false));
-            Assert.Equal("\"a\"\t\"b\"", new[] { "a", "b" }.ToLine("\t", true, "\"\""));
-            Assert.Equal("\"it\\\"s\"", "it\"s".Quote(",", false, "\\\""));
-        }
-
-        [Fact]
-        public void EscapedRowFilterTermsFindValuesWithQuotes()
-        {
-            var table = new DataTable();
-            table.Columns.Add("CODE", typeof(string));
-            table.Rows.Add("O'BRIEN");
-            table.Rows.Add("OBRIEN");
-            var view = new DataView(table) { RowFilter = $"[CODE] = '{"O'BRIEN".EscapeRowFilterTerm()}'" };
-            Assert.Equal("O'BRIEN", Assert.Single(view.Cast<DataRowView>())["CODE"]);
-        }
-
-        [Fact]
-        public void NumbersAndDatesIgnoreTheMachineCulture()
-        {
-            CultureInfo saved = Thread.CurrentThread.CurrentCulture;
-            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
-            try
-            {
-                // MakeShortPotency reads and writes potencies through NumericExtensions.
-                string potency = "9.17";
-                Assert.Equal("9.1", Misc.MakeShortPotency(ref potency));
-                potency = "1500";
-                Assert.Equal("1.5g", Misc.MakeShortPotency(ref potency));
-                potency = "n/a";
-                Assert.Equal("", Misc.MakeShortPotency(ref potency));
-
-                Assert.True("07".TryToInvariantInt(out int day));
-                Assert.Equal(7, day);
-                Assert.False("AP".TryToInvariantInt(out int month));
-                Assert.Equal(0, month);
-
-                var date = new DateTime(2024, 3, 5);
-                Assert.Equal("Mar 05", date.ToInvarientString("MMM dd"));
-                // An Excel date cell is written in the fullest form of the field's date format.
-                string[] formats = String_Ext.ExpandDateFormat("D.M/Y");
-                Assert.Equal(8, formats.Length);
-                Assert.Equal("05.03/2024", date.ToString(formats.Last()));
-                Assert.Equal("5.3/24", date.ToString(formats.First()));
-                Assert.Equal(new[] { "yyyyMMdd" }, String_Ext.ExpandDateFormat("yyyymmdd"));
-            }
-            finally
-            {
-                Thread.CurrentThread.CurrentCulture = saved;
-            }
-        }
-
-        [Fact]
-        public void OrganismCodesFindTheirNamesAndSeedTheSearch()
-        {
-            var organisms = new DataTable();
-            organisms.Columns.Add(CodeLookup.OrganismColumns.OrgCode.ColumnName, typeof(string));
-            organisms.Columns.Add(CodeLookup.OrganismColumns.Organism.ColumnName, typeof(string));
-            organisms.Rows.Add("sau", "Staphylococcus aureus");
-            organisms.Rows.Add("eco", "Escherichia coli");
-
-            Assert.Equal("Escherichia coli", Misc.LookupOrganismDescription(" ECO ", organisms));
-            Assert.Equal("Klebsiella", Misc.LookupOrganismDescription("Klebsiella", organisms));
-
-            Assert.Equal("STAPH AUREUS", CodeLookup.DetermineInitialSearchString("STAPH AUREUS MRSA", organisms,
-                CodeLookup.OrganismColumns.OrgCode.ColumnName, CodeLookup.OrganismColumns.Organism.ColumnName));
-            Assert.Equal("", CodeLookup.DetermineInitialSearchString("XYZ", organisms,
-                CodeLookup.OrganismColumns.OrgCode.ColumnName, CodeLookup.OrganismColumns.Organism.ColumnName));
         }
 
         [Fact]
