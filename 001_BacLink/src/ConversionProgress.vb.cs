@@ -153,7 +153,7 @@ namespace BacLink
 			Separator0.Text = " | ";
 			ConversionDuration.Name = "ConversionDuration";
 			ConversionDuration.Size = new Size(60, 17);
-			ConversionDuration.Text = "0 Seconds";
+			ConversionDuration.Text = "0 seconds";
 			Separator1.Name = "Separator1";
 			Separator1.Size = new Size(16, 17);
 			Separator1.Text = " | ";

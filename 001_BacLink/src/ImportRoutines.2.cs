@@ -267,7 +267,7 @@ namespace BacLink
 							_with6.Items.Add(string.Empty);
 							_with6.Items.Add("  " + TorroTec_Resources.Resources.Years + ":   1,2,3,...");
 							_with6.Items.Add("  " + TorroTec_Resources.Resources.Months + ":  1m,2m,3m,...,11m");
-							_with6.Items.Add("  " + TorroTec_Resources.Resources.Days + ":    1d,2d,3d,...,30d");
+							_with6.Items.Add("  " + StrConv(TorroTec_Resources.Resources.Days, VbStrConv.ProperCase) + ":    1d,2d,3d,...,30d");
 							_with6.Items.Add("  " + TorroTec_Resources.Resources.Weeks + ":   1w,2w,3w,...,51w");
 							_with6.Items.Add(string.Empty);
 							_with6.Items.Add("  [" + TorroTec.DynamicTranslator.DataField("Age") + "] = [" + TorroTec.DynamicTranslator.DataField("Specimen date") + "] - [" + TorroTec.DynamicTranslator.DataField("Date of birth") + "]");

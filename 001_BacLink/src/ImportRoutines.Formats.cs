@@ -6,7 +6,8 @@
  * in FileFormatDefaultConfigurations have it applied to the standard field table (the ASIARS-Net
  * export gets the antibiotic columns its converter writes), after which the standard field
  * numbers are found again, because a preset may rebuild or extend the table. This part also holds
- * the Japanese column headers of the MicroScan MAE and MIC 2000 exports.
+ * Japanese column headers assumed for the MicroScan MAE and MIC 2000 exports; they are worked out,
+ * not taken from an export, as no sample of either was at hand to confirm them.
  */
 using System;
 using System.Collections.Generic;
@@ -188,7 +189,8 @@ namespace BacLink
         private partial class FileFormatDefaultConfigurations
         {
             /// <summary>
-            /// Column headers of the MicroScan MAE export, by common field name.
+            /// Column headers assumed for the MicroScan MAE export, by common field name; worked out,
+            /// not confirmed by a sample export.
             /// </summary>
             private static readonly Dictionary<string, string> s_microscanMAEHeaders = new Dictionary<string, string>
             {
@@ -202,7 +204,8 @@ namespace BacLink
             };
 
             /// <summary>
-            /// Column headers of the MIC 2000 export, by common field name.
+            /// Column headers assumed for the MIC 2000 export, by common field name; worked out, not
+            /// confirmed by a sample export.
             /// </summary>
             private static readonly Dictionary<string, string> s_mic2000Headers = new Dictionary<string, string>
             {

@@ -455,7 +455,7 @@ namespace TorroTec
                 {
                     var p = c.Parameters;
 
-                    if (IgnoreMaxResistanceFor_sau_OXA_FOX)
+                    if (IgnoreMaxResistanceFor_sau_OXA_FOX || UseSpecialExclusionRules)
                     {
                         // Binds the two organism names that the OXA/FOX exception and the special
                         // exclusion fragments compare against.
