@@ -899,8 +899,10 @@ namespace BacLink
                             using (TextFieldParser localparser = localsr)
                             {
                                 // The configured delimiter also applies to the pipe-delimited text
-                                // variant, which had its delimiter changed above.
-                                localparser.SetDelimiters(Globals.BaclinkConfig.ImportFile.FieldDelimiter);
+                                // variant, which had its delimiter changed above; fixed-width lines
+                                // are read whole and have none.
+                                if ((Globals.BaclinkConfig.ImportFile.FileFormat ?? "") != (TorroTec.BacLinkInputFileFormats.TextFixedColumns ?? ""))
+                                    localparser.SetDelimiters(Globals.BaclinkConfig.ImportFile.FieldDelimiter);
                                 if (Globals.BaclinkConfig.ImportFile.Header == true)
                                 {
                                     // Reads lines until one holds more than one delimiter, and

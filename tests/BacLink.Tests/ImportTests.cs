@@ -99,6 +99,7 @@ namespace BacLink.Tests
             drugs[1].DrugResultField = "COLUMNS 14-16";
             var config = NewConfiguration(BacLinkInputFileFormats.TextFixedColumns, singleRows: true);
             config.ImportFile.Header = false;
+            config.ImportFile.FieldDelimiter = "";
             File.WriteAllText(folder + "input.txt", "P1 BLOODECOLI16 \r\nP2 URINEECOLI 4 \r\n");
 
             Assert.Equal(Tuple.Create(false, 2L), Convert(config, fields, drugs, "input.txt"));
