@@ -24,8 +24,8 @@ namespace BacLink
         /// Sets the format-specific properties of <paramref name="theConfiguration"/> from its input
         /// file format: the proprietary flags, the preset field and antibiotic columns of the format
         /// (written to Globals.BacLinkFields and Globals.ImportFileDrugs) and, for a proprietary
-        /// format with antibiotic results, whether the antibiotic dictionary is used. The standard
-        /// fields must be defined before the call.
+        /// format with antibiotic results, whether the antibiotic dictionary is used (a generic
+        /// format uses none). The standard fields must be defined before the call.
         /// </summary>
         /// <param name="theConfiguration">The configuration, usually Globals.BaclinkConfig itself.</param>
         /// <param name="initializeAntibiotics">True to give every antibiotic slot of the MicroScan
@@ -163,14 +163,19 @@ namespace BacLink
             // A preset may rebuild the table (NARMS), drop fields (SILAB) or append standard ones.
             FindStandardExportFields();
 
-            // Drug codes fixed by the preset need no dictionary. Drugs named in each record, or
-            // recognised from the header, are translated through the antibiotic dictionary.
+            // Drug codes fixed by the preset need no dictionary, and a generic format uses none.
+            // Drugs named in each record, or recognised from the header, are translated through
+            // the antibiotic dictionary.
             if (importFile.Proprietary && importFile.HasAntibioticResults)
             {
                 theConfiguration.UseAntibioticDictionary = importFile.VariableSequence
                     || Globals.ImportFileDrugs == null
                     || Globals.ImportFileDrugs.Length <= 1
                     || Globals.ImportFileDrugs.Skip(1).Any(drug => string.IsNullOrEmpty(drug.DrugCalnevioCode));
+            }
+            else if (genericFormat)
+            {
+                theConfiguration.UseAntibioticDictionary = false;
             }
         }
 

@@ -24,10 +24,10 @@ namespace BacLink.Tests
         public void Dispose() => Directory.Delete(folder, true);
 
         /// <summary>
-        /// Starts a new configuration as the main form does, then picks formatName in the
-        /// input-file structure form.
+        /// Starts a new configuration as the main form does, then picks each of formatNames in
+        /// turn in the input-file structure form.
         /// </summary>
-        private void ChooseFormat(string formatName)
+        private void ChooseFormat(params string[] formatNames)
         {
             Globals.ApplicationPath = MainModule.FixPath(AppContext.BaseDirectory);
             Globals.TemporaryFilesPath = folder;
@@ -40,7 +40,10 @@ namespace BacLink.Tests
             using (var form = new SourceFileStructure())
             {
                 form.Show();
-                form.cmbFileStructure.SelectedIndex = form.cmbFileStructure.Items.IndexOf(formatName);
+                foreach (string formatName in formatNames)
+                {
+                    form.cmbFileStructure.SelectedIndex = form.cmbFileStructure.Items.IndexOf(formatName);
+                }
                 form.Close();
             }
         }
@@ -92,6 +95,9 @@ namespace BacLink.Tests
             Assert.Equal("Numero du prelevement", Globals.BacLinkFields[Globals.FieldNumber.SpecimenNumber].ImportField.LocalFieldName);
             // SIRscan names its antibiotics in the header, so they are found through the dictionary.
             Assert.True(Globals.BaclinkConfig.UseAntibioticDictionary);
+            // Left for a generic format, the preset's flag is cleared.
+            ChooseFormat("SIRScan", "Microsoft Excel (.xlsx)");
+            Assert.False(Globals.BaclinkConfig.UseAntibioticDictionary);
         }
 
         [Fact]
