@@ -597,6 +597,12 @@ namespace BacLink
                                                 // that row.
                                                 while (localDataReader.Read())
                                                 {
+                                                    // A MIKRA database keeps only the specimens taken within the chosen
+                                                    // dates; the end date takes in the whole of its day.
+                                                    if (localFileFormat == DataFileFormats.BacLinkOnly.CroatiaMikraMDB && theInputStartDate != DateTime.MinValue &&
+                                                        !(localDataReader[Globals.BacLinkFields[Globals.FieldNumber.SpecimenDate].ImportField.LocalFieldNumber - 1] is DateTime localSpecimenDate &&
+                                                          localSpecimenDate >= theInputStartDate.Date && localSpecimenDate < theInputEndDate.Date.AddDays(1)))
+                                                        continue;
                                                     if (importSomeRecordsFlag == false)
                                                         importSomeRecordsFlag = true;
                                                     ProcessGeneric(ref localErrorFlag, string.Empty,

@@ -109,9 +109,9 @@ namespace BacLink
         /// Tells which variant of the MIKRA export the input is, returns it in theFormatString
         /// ("CROATIA-MIKRA-MDB" or "CROATIA-MIKRA-TXT") and loads that variant's column names.
         /// For the database it finds the table holding the specimen number, specimen date and
-        /// antibiotic name columns, and builds the count and select queries, limited to specimens
-        /// taken from theInputStartDate to theInputEndDate unless the start date is
-        /// DateTime.MinValue (dates then come from the file). Returns false, with the reason
+        /// antibiotic name columns, and builds the count and select queries (ImportReadFile keeps
+        /// the rows of specimens taken from theInputStartDate to theInputEndDate unless the start
+        /// date is DateTime.MinValue, when dates come from the file). Returns false, with the reason
         /// reported, when the database cannot be read or holds no such table.
         /// </summary>
         private static bool OpenCroatiaMikraFile(string theInputFilePath, string theInputFileName, ref DateTime theInputStartDate, ref DateTime theInputEndDate, ref string theFormatString, ref string theCountQuery, ref string theSelectQuery)
@@ -146,14 +146,7 @@ namespace BacLink
                     return false;
                 }
 
-                // The reader runs the two strings as they are, so the dates are written as Access
-                // date literals; the end date takes in the whole of its day.
-                string filter = string.Empty;
-                if (theInputStartDate != DateTime.MinValue)
-                {
-                    filter = string.Format(CultureInfo.InvariantCulture, " WHERE [{0}] BETWEEN #{1:MM/dd/yyyy}# AND #{2:MM/dd/yyyy} 23:59:59#", specimenDateColumn.Replace("]", "]]"), theInputStartDate, theInputEndDate);
-                }
-                string from = "[" + tableName.Replace("]", "]]") + "]" + filter;
+                string from = "[" + tableName.Replace("]", "]]") + "]";
                 theCountQuery = "SELECT COUNT(1) FROM " + from;
                 // Ordered by specimen, so the rows of one isolate, one per antibiotic, follow each
                 // other.

@@ -1,9 +1,10 @@
 /*
  * Tests of the batch conversion (J1) and the rest of the engine's inputs (J4): the batch command
  * line refuses an output file that another process is writing (exit code 3); and, with the
- * conversion harness of ImportTests, ImportMain converts an Access table and a NARMS database
- * (through the OleDb stand-in), keeps the last isolate of a dBASE file whose isolates span
- * several rows, and counts an unmatched code in the unmatched-code log for the run and in total.
+ * conversion harness of ImportTests, ImportMain converts an Access table, a NARMS database and
+ * the MIKRA database rows of a date window (through the OleDb stand-in), keeps the last isolate
+ * of a dBASE file whose isolates span several rows, and counts an unmatched code in the
+ * unmatched-code log for the run and in total.
  */
 using System;
 using System.Collections.Generic;
@@ -62,16 +63,9 @@ namespace BacLink.Tests
             var fields = StandardFields(("PID", f => f.PatientNumber), ("SPECDATE", f => f.SpecimenDate), ("ORG", f => f.Organism));
             // Access date columns reach the engine as yyyyMMdd text.
             ImportRoutines.DefineDateFormat("YYYYMMDD", ref fields[Globals.FieldNumber.SpecimenDate].ImportField.DateField, false);
-            // The OleDb stand-in keeps an Access file as an SQLite database.
-            using (var connection = new SQLiteConnection("Data Source=" + folder + "input.mdb"))
-            using (var command = new SQLiteCommand(
-                "CREATE TABLE Other (PID VARCHAR(10));" +
+            AccessFile("CREATE TABLE Other (PID VARCHAR(10));" +
                 "CREATE TABLE Isolates (PID VARCHAR(10), SPECDATE DATETIME, ORG VARCHAR(20), AMP VARCHAR(6));" +
-                "INSERT INTO Isolates VALUES ('P1', '2021-03-05', 'ECOLI', '16'), ('P2', '2021-03-06', 'S. aureus', NULL);", connection))
-            {
-                connection.Open();
-                command.ExecuteNonQuery();
-            }
+                "INSERT INTO Isolates VALUES ('P1', '2021-03-05', 'ECOLI', '16'), ('P2', '2021-03-06', 'S. aureus', NULL);");
 
             Assert.Equal(Tuple.Create(false, 2L), Convert(NewConfiguration(BacLinkInputFileFormats.Access, singleRows: true), fields, FixedDrugs("AMP"), "input.mdb", "Isolates"));
 
@@ -89,22 +83,40 @@ namespace BacLink.Tests
             config.AntibioticDictionary = Dictionary("CodeDict_Antibiotic_LAB.txt", "ANTIBIOTIC");
             StandardFields();
             ImportRoutines.GetImportFileFormatProperties(ref config, true);
-            using (var connection = new SQLiteConnection("Data Source=" + folder + "input.mdb"))
-            using (var command = new SQLiteCommand(
-                "CREATE TABLE _CalnevioExport (System TEXT, Study TEXT, Year TEXT, Lab_section TEXT, Sample_number TEXT, Isolate_number TEXT, " +
+            AccessFile("CREATE TABLE _CalnevioExport (System TEXT, Study TEXT, Year TEXT, Lab_section TEXT, Sample_number TEXT, Isolate_number TEXT, " +
                 "Genus TEXT, Species TEXT, Exclude TEXT, Date_collected TEXT, TESTTYPE TEXT, TEST TEXT, RSLT TEXT, CONCL TEXT);" +
                 "INSERT INTO _CalnevioExport VALUES ('H', 'S', '2021', 'A', 'N1', '1', 'Escherichia', 'coli', 'False', '03/05/2021', 'MIC', 'AMP', '16', 'R')," +
                 " ('H', 'S', '2021', 'A', 'N2', '1', 'Escherichia', 'coli', 'True', '04/02/2021', 'MIC', 'AMP', '8', 'S')," +
-                " ('H', 'S', '2021', 'A', 'N1', '1', 'Escherichia', 'coli', 'False', '03/05/2021', 'MIC', 'CIP', '0.25', 'S');", connection))
-            {
-                connection.Open();
-                command.ExecuteNonQuery();
-            }
+                " ('H', 'S', '2021', 'A', 'N1', '1', 'Escherichia', 'coli', 'False', '03/05/2021', 'MIC', 'CIP', '0.25', 'S');");
 
             Assert.Equal(Tuple.Create(false, 2L), Convert(config, Globals.BacLinkFields, Globals.ImportFileDrugs, "input.mdb", "2021"));
 
             Assert.Equal(new[] { "N1|2021-03-05|eco||16|0.25", "N2|2021-04-02|eco|X|8|" },
                          Isolates().Select(r => string.Join("|", r["PATIENT_ID"], ((DateTime)r["SPEC_DATE"]).ToString("yyyy-MM-dd"), r["ORGANISM"], r["EXCLUDE"], r["AMP_NM"], r["CIP_NM"])));
+        }
+
+        [Fact]
+        public void MikraDatabaseKeepsTheSpecimensOfTheDateWindow()
+        {
+            var config = NewConfiguration(BacLinkInputFileFormats.MIKRA_Croatia, singleRows: false);
+            StandardFields();
+            ImportRoutines.GetImportFileFormatProperties(ref config, true);
+            AccessFile("CREATE TABLE T (veza, broj, datum DATETIME, naziv); INSERT INTO T VALUES ('P1', 1, '2021-02-28', 'AMP'), ('P2', 2, '2021-03-31', 'AMP'), ('P3', 3, '2021-04-01', 'AMP');");
+
+            Convert(config, Globals.BacLinkFields, Globals.ImportFileDrugs, "input.mdb", start: new DateTime(2021, 3, 1), end: new DateTime(2021, 3, 31));
+
+            Assert.Equal(new[] { "P2" }, Isolates().Select(r => r["PATIENT_ID"]));
+        }
+
+        /// <summary>Writes input.mdb, which the OleDb stand-in keeps as an SQLite database.</summary>
+        private void AccessFile(string sql)
+        {
+            using (var connection = new SQLiteConnection("Data Source=" + folder + "input.mdb"))
+            using (var command = new SQLiteCommand(sql, connection))
+            {
+                connection.Open();
+                command.ExecuteNonQuery();
+            }
         }
 
         [Fact]

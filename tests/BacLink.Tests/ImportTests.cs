@@ -19,7 +19,7 @@ namespace BacLink.Tests
     public partial class ImportTests : IDisposable
     {
         private static readonly string s_app = MainModule.FixPath(AppDomain.CurrentDomain.BaseDirectory);
-        private readonly string folder = MainModule.FixPath(Path.Combine(Path.GetTempPath(), "baclink-import-" + Guid.NewGuid().ToString("N")));
+        internal readonly string folder = MainModule.FixPath(Path.Combine(Path.GetTempPath(), "baclink-import-" + Guid.NewGuid().ToString("N")));
 
         public ImportTests()
         {
@@ -188,7 +188,7 @@ namespace BacLink.Tests
         /// The program's standard field table with the given input columns, and the country and
         /// laboratory as fixed values, as the source-structure form stores them.
         /// </summary>
-        private static Type_ImportExportFields[] StandardFields(params (string Column, Func<Type_StandardFields, int> Field)[] columns)
+        internal static Type_ImportExportFields[] StandardFields(params (string Column, Func<Type_StandardFields, int> Field)[] columns)
         {
             ImportRoutines.DefineStandardImportFields();
             ImportRoutines.FindStandardExportFields();
@@ -203,14 +203,14 @@ namespace BacLink.Tests
         }
 
         /// <summary>One MIC result column per drug, named by its code.</summary>
-        private static Type_ImportAntibioticFields[] FixedDrugs(params string[] codes)
+        internal static Type_ImportAntibioticFields[] FixedDrugs(params string[] codes)
         {
             return new[] { new Type_ImportAntibioticFields() }
                 .Concat(codes.Select(code => new Type_ImportAntibioticFields { DrugResultField = code, DrugCalnevioCode = code, DrugTestMethod = 1 }))
                 .ToArray();
         }
 
-        private Type_BacLinkConfiguration NewConfiguration(string format, bool singleRows)
+        internal Type_BacLinkConfiguration NewConfiguration(string format, bool singleRows)
         {
             var config = new Type_BacLinkConfiguration { CountryCode = "GBR", LaboratoryCode = "LAB", MaleCodes = "M", FemaleCodes = "F" };
             config.ImportFile.Initialize();
@@ -237,13 +237,12 @@ namespace BacLink.Tests
         /// <summary>
         /// Saves the configuration and converts folder + inputName into folder + out.sqlite.
         /// </summary>
-        private Tuple<bool, long> Convert(Type_BacLinkConfiguration config, Type_ImportExportFields[] fields, Type_ImportAntibioticFields[] drugs, string inputName, string table = "", Criteria[] criteria = null)
+        internal Tuple<bool, long> Convert(Type_BacLinkConfiguration config, Type_ImportExportFields[] fields, Type_ImportAntibioticFields[] drugs, string inputName, string table = "", Criteria[] criteria = null, DateTime start = default, DateTime end = default)
         {
             BacLinkConfigurationLibrary.SaveConfigurationFile(config, fields, criteria ?? new Criteria[1], drugs, folder + "lab.cfg");
             Globals.BaclinkConfig = new Type_BacLinkConfiguration { ConfigurationFilePath = folder, ConfigurationFileName = "lab.cfg" };
             CodeLookup.Reset();
             string inputPath = folder, outputPath = folder, outputName = "out.sqlite";
-            DateTime start = DateTime.MinValue, end = DateTime.MinValue;
             return ImportRoutines.ImportMain(ref inputPath, ref inputName, ref table, ref start, ref end, ref outputPath, ref outputName, null);
         }
 

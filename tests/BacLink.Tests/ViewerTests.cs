@@ -151,46 +151,19 @@ namespace BacLink.Tests
         }
 
         /// <summary>
-        /// Converts three isolates (patient, organism, one MIC) as a batch run does, into converted.sqlite
-        /// beside the hand-made file.
+        /// Converts three isolates (patient, organism, one MIC) as a batch run does, with the
+        /// conversion harness of ImportTests, into converted.sqlite beside the hand-made file.
         /// </summary>
         private string ConvertedOutput()
         {
-            string app = MainModule.FixPath(AppDomain.CurrentDomain.BaseDirectory), dir = MainModule.FixPath(folder);
-            Globals.BatchMode = true;
-            Globals.ApplicationPath = app;
-            Globals.ApplicationCodePath = app + "Codes" + Path.DirectorySeparatorChar;
-            Globals.TemporaryFilesPath = dir;
-            if (Globals.CalnevioOrganisms == null)
+            using (var import = new ImportTests())
             {
-                CodeLookup.LoadAntibiotics(Globals.ApplicationCodePath, ref Globals.AntibioticsTable);
-                CodeLookup.LoadCountryTable(Globals.ApplicationCodePath, ref Globals.CountriesTable);
-                Organism[] custom = Array.Empty<Organism>();
-                CodeLookup.LoadOrganismLists(ref custom, ref Globals.OrganismsTable);
-                MainModule.SetupDefaults();
+                File.WriteAllText(import.folder + "input.txt", "PID,ORG,AMP\r\nP1,S. aureus,8\r\nP2,ECOLI,16\r\nP3,S. aureus,4\r\n");
+                import.Convert(import.NewConfiguration(BacLinkInputFileFormats.TextDelimited, singleRows: true), ImportTests.StandardFields(("PID", f => f.PatientNumber), ("ORG", f => f.Organism)),
+                               ImportTests.FixedDrugs("AMP"), "input.txt");
+                File.Copy(import.folder + "out.sqlite", Path.Combine(folder, "converted.sqlite"));
             }
-            ImportRoutines.DefineStandardImportFields();
-            ImportRoutines.FindStandardExportFields();
-            Globals.BacLinkFields[Globals.FieldNumber.PatientNumber].ImportField.LocalFieldName = "PID";
-            Globals.BacLinkFields[Globals.FieldNumber.Organism].ImportField.LocalFieldName = "ORG";
-            var config = new Type_BacLinkConfiguration { CountryCode = "GBR", LaboratoryCode = "LAB", DictionaryFileCodePage = 65001 };
-            config.ImportFile.Initialize();
-            config.ImportFile.FileFormat = BacLinkInputFileFormats.TextDelimited;
-            config.ImportFile.FieldDelimiter = ",";
-            config.ImportFile.Header = true;
-            config.ImportFile.SingleRows = true;
-            config.ImportFile.CodePage = 65001;
-            config.ImportFile.MethodTested[1] = true;
-            config.OrganismDictionary = new DictionaryInfo { DictFilePath = dir, DictFileName = "CodeDict_Organism_LAB.txt", DictFileFormat = DictionaryFileFormats.Text_Tab, DictFieldName = CommonFields.Microbiology.Organism };
-            File.WriteAllText(dir + "CodeDict_Organism_LAB.txt", "CALNEVIO Organism Code\tLocal Organism Code\tOrganism Name\tCALNEVIO Organism Flag\r\neco\tECOLI\tEscherichia coli\t\r\nsau\tSTAAUR\tStaphylococcus aureus\t\r\n");
-            File.WriteAllText(dir + "input.txt", "PID,ORG,AMP\r\nP1,STAAUR,8\r\nP2,ECOLI,16\r\nP3,STAAUR,4\r\n");
-            BacLinkConfigurationLibrary.SaveConfigurationFile(config, Globals.BacLinkFields, new Criteria[1], new[] { new Type_ImportAntibioticFields(), new Type_ImportAntibioticFields { DrugResultField = "AMP", DrugCalnevioCode = "AMP", DrugTestMethod = 1 } }, dir + "lab.cfg");
-            Globals.BaclinkConfig = new Type_BacLinkConfiguration { ConfigurationFilePath = dir, ConfigurationFileName = "lab.cfg" };
-            CodeLookup.Reset();
-            string inputPath = dir, inputName = "input.txt", table = "", outputPath = dir, outputName = "converted.sqlite";
-            DateTime start = DateTime.MinValue, end = DateTime.MinValue;
-            ImportRoutines.ImportMain(ref inputPath, ref inputName, ref table, ref start, ref end, ref outputPath, ref outputName, null);
-            return dir + outputName;
+            return Path.Combine(folder, "converted.sqlite");
         }
 
         [Fact]
