@@ -597,6 +597,12 @@ namespace BacLink
                                                 // that row.
                                                 while (localDataReader.Read())
                                                 {
+                                                    // A MIKRA database keeps only the specimens taken within the chosen
+                                                    // dates; the end date takes in the whole of its day.
+                                                    if (localFileFormat == DataFileFormats.BacLinkOnly.CroatiaMikraMDB && theInputStartDate != DateTime.MinValue &&
+                                                        !(localDataReader[Globals.BacLinkFields[Globals.FieldNumber.SpecimenDate].ImportField.LocalFieldNumber - 1] is DateTime localSpecimenDate &&
+                                                          localSpecimenDate >= theInputStartDate.Date && localSpecimenDate < theInputEndDate.Date.AddDays(1)))
+                                                        continue;
                                                     if (importSomeRecordsFlag == false)
                                                         importSomeRecordsFlag = true;
                                                     ProcessGeneric(ref localErrorFlag, string.Empty,
@@ -899,8 +905,10 @@ namespace BacLink
                             using (TextFieldParser localparser = localsr)
                             {
                                 // The configured delimiter also applies to the pipe-delimited text
-                                // variant, which had its delimiter changed above.
-                                localparser.SetDelimiters(Globals.BaclinkConfig.ImportFile.FieldDelimiter);
+                                // variant, which had its delimiter changed above; fixed-width lines
+                                // are read whole and have none.
+                                if ((Globals.BaclinkConfig.ImportFile.FileFormat ?? "") != (TorroTec.BacLinkInputFileFormats.TextFixedColumns ?? ""))
+                                    localparser.SetDelimiters(Globals.BaclinkConfig.ImportFile.FieldDelimiter);
                                 if (Globals.BaclinkConfig.ImportFile.Header == true)
                                 {
                                     // Reads lines until one holds more than one delimiter, and
