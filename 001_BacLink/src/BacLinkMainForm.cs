@@ -452,7 +452,8 @@ namespace BacLink
         }
 
         /// <summary>
-        /// Shows the table, worksheet, year or date range choice that the input format needs.
+        /// Shows the table, worksheet, year or date range choice that the input format needs. A
+        /// file that cannot be read is reported, and the form stays open.
         /// </summary>
         private void ShowTableNames()
         {
@@ -460,7 +461,15 @@ namespace BacLink
             bool ifConfig = false;
             bool fileMustExist = false;
             SelectDatesButton.Visible = false;
-            MainModule.EnableTableName(ref ifConfig, ref TableNameComboBox, ref TableNameLabel, ref path, ref name, ref fileMustExist);
+            try
+            {
+                MainModule.EnableTableName(ref ifConfig, ref TableNameComboBox, ref TableNameLabel, ref path, ref name, ref fileMustExist);
+            }
+            catch (Exception ex)
+            {
+                bool cancel = false;
+                MainModule.SystemErrorHandler(ex, nameof(ShowTableNames), ModuleName, false, ref cancel);
+            }
         }
 
         /// <summary>

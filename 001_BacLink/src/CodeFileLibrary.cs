@@ -394,9 +394,10 @@ namespace BacLink
                                 }
 
                                 // Location, specimen and organism fields then replace those
-                                // headers with fixed sets, whatever the mode. Location headers
-                                // gain the NHSN columns when the laboratory is an NHSN laboratory,
-                                // giving eight columns instead of six.
+                                // headers with fixed sets, whatever the mode, and the dictionary
+                                // keeps their names for its code, local code and description.
+                                // Location headers gain the NHSN columns when the laboratory is an
+                                // NHSN laboratory, giving eight columns instead of six.
                                 switch (TheDictionary.DictFieldName ?? "")
                                 {
                                     case var case6 when case6 == (CommonFields.Location.Ward ?? ""):
@@ -410,18 +411,27 @@ namespace BacLink
                                                 UserFields = new[] { "Local Location Code", "Local Location Name", "CALNEVIO Location Code", "CALNEVIO Institution Code", "CALNEVIO Department Code", "CALNEVIO Location Type" };
                                             }
 
+                                            TheDictionary.DictFieldNameCalnevioCode = UserFields[UserFields.Length - 4];
+                                            TheDictionary.DictFieldNameLocalCode = UserFields[0];
+                                            TheDictionary.DictFieldNameDescription = UserFields[1];
                                             break;
                                         }
 
                                     case var case7 when case7 == (CommonFields.Specimen.SpecimenType ?? ""):
                                         {
                                             UserFields = new[] { "CALNEVIO Specimen Code", "CALNEVIO Specimen Number", "Local Specimen Code", "Specimen Name" };
+                                            TheDictionary.DictFieldNameCalnevioCode = UserFields[0];
+                                            TheDictionary.DictFieldNameLocalCode = UserFields[2];
+                                            TheDictionary.DictFieldNameDescription = UserFields[3];
                                             break;
                                         }
 
                                     case var case8 when case8 == (CommonFields.Microbiology.Organism ?? ""):
                                         {
                                             UserFields = new[] { "CALNEVIO Organism Code", "Local Organism Code", "Organism Name", "CALNEVIO Organism Flag" };
+                                            TheDictionary.DictFieldNameCalnevioCode = UserFields[0];
+                                            TheDictionary.DictFieldNameLocalCode = UserFields[1];
+                                            TheDictionary.DictFieldNameDescription = UserFields[2];
                                             break;
                                         }
                                 }
@@ -618,35 +628,7 @@ namespace BacLink
 
                 {
                     // save and return
-                    switch (TheDictionary.DictFieldName ?? "")
-                    {
-                        // Only the four built-in dictionaries are written back into
-                        // Globals.BaclinkConfig. For other fields the new settings reach the
-                        // caller only through TheDictionary.
-                        case "ANTIBIOTIC":
-                            {
-                                Globals.BaclinkConfig.AntibioticDictionary = TheDictionary;
-                                break;
-                            }
-
-                        case var case14 when case14 == (CommonFields.Location.Ward ?? ""):
-                            {
-                                Globals.BaclinkConfig.LocationDictionary = TheDictionary;
-                                break;
-                            }
-
-                        case var case15 when case15 == (CommonFields.Specimen.SpecimenType ?? ""):
-                            {
-                                Globals.BaclinkConfig.SpecimenDictionary = TheDictionary;
-                                break;
-                            }
-
-                        case var case16 when case16 == (CommonFields.Microbiology.Organism ?? ""):
-                            {
-                                Globals.BaclinkConfig.OrganismDictionary = TheDictionary;
-                                break;
-                            }
-                    }
+                    SetConfigurationDictionary(TheDictionary);
 
                     // While the status is 'CONFIGURATION' nothing is saved here. Otherwise the
                     // whole configuration, field table, criteria and import drugs are written to
@@ -661,6 +643,43 @@ namespace BacLink
             // Also reached when DefaultFile is true. In that case only the path, name and saved
             // settings changed, and no file was built.
             return true;
+        }
+
+        /// <summary>
+        /// Makes TheDictionary the configuration's antibiotic, location, specimen or organism
+        /// dictionary, as its field name says; a dictionary of any other field is left out.
+        /// </summary>
+        public static void SetConfigurationDictionary(DictionaryInfo TheDictionary)
+        {
+            switch (TheDictionary.DictFieldName ?? "")
+            {
+                // Only the four built-in dictionaries are written back into
+                // Globals.BaclinkConfig. For other fields the new settings reach the
+                // caller only through TheDictionary.
+                case "ANTIBIOTIC":
+                    {
+                        Globals.BaclinkConfig.AntibioticDictionary = TheDictionary;
+                        break;
+                    }
+
+                case var case14 when case14 == (CommonFields.Location.Ward ?? ""):
+                    {
+                        Globals.BaclinkConfig.LocationDictionary = TheDictionary;
+                        break;
+                    }
+
+                case var case15 when case15 == (CommonFields.Specimen.SpecimenType ?? ""):
+                    {
+                        Globals.BaclinkConfig.SpecimenDictionary = TheDictionary;
+                        break;
+                    }
+
+                case var case16 when case16 == (CommonFields.Microbiology.Organism ?? ""):
+                    {
+                        Globals.BaclinkConfig.OrganismDictionary = TheDictionary;
+                        break;
+                    }
+            }
         }
 
         /// <summary>

@@ -401,9 +401,10 @@ namespace BacLink
 
         /// <summary>
         /// Opens the code editor on the chosen file. A file that does not exist yet is created
-        /// first; a failure is reported, but the import below still runs. Codes are then read from
-        /// the file, and the stored dictionaries are updated if the import reports that the file
-        /// changed. CodeDictionaryEditor is shown modally and disposed afterwards.
+        /// first and its columns offered; a failure is reported, but the import below still
+        /// runs. Codes are then read from the file, and the stored dictionaries are updated if the
+        /// import reports that the file changed. CodeDictionaryEditor is shown modally and
+        /// disposed afterwards.
         /// </summary>
         private void ViewCodesButton_Click(object s, EventArgs e)
         {
@@ -421,6 +422,11 @@ namespace BacLink
                 if (!localCreateUserCodeFile())
                 {
                     MessageBox.Show(TorroTec.TorroTec_Resources.Resources.TheFileCouldNotBeCreated);
+                }
+                else
+                {
+                    // The column selectors offer the columns of the file just made.
+                    CheckCodeFile();
                 }
             }
 
@@ -972,7 +978,8 @@ namespace BacLink
         /// <summary>
         /// Stores the chosen list type, plus the format, delimiter and column names when a file is
         /// used. It then turns the grid rows into a code array, writes the settings back to the
-        /// export field and saves the codes to the temporary code file. The grid rows are saved
+        /// export field (and a location, specimen or organism dictionary file to the
+        /// configuration) and saves the codes to the temporary code file. The grid rows are saved
         /// whatever list type is chosen.
         /// </summary>
         private void OkButton_Click(object s, EventArgs e)
@@ -1127,6 +1134,10 @@ namespace BacLink
                 case FormModes.CodeDictionary:
                     {
                         Globals.BacLinkFields[DataFieldNumber].ExportField.CodeDictionary = _dictionaryInformation;
+                        // A chosen file becomes the configuration's location, specimen or organism
+                        // dictionary, as one made by CreateUserCodeFile does.
+                        if (_dictionaryInformation.DictListType == "FILE")
+                            CodeFileLibrary.SetConfigurationDictionary(_dictionaryInformation);
                         break;
                     }
             }

@@ -127,7 +127,8 @@ namespace BacLink
 
         public static string[] IncludeExclude;
 
-        public static Type_Locations[] Locations;
+        // One empty slot until the criteria form loads the location dictionary, so the location list reads as empty.
+        public static Type_Locations[] Locations = new Type_Locations[1];
         public static Type_NHSNLocations[] NHSNLocationTypes;
 
         public static string[] Departments;

@@ -1,9 +1,10 @@
 /*
- * The dialogs the main form opens, driven from the main form under Xvfb as a user drives them,
- * with a timer on the UI thread that answers each modal window as it appears: the isolate
- * criteria (J11), the language choice (J12), the cancel of a running conversion with its partial
- * output kept or discarded and the log of the run (J13, J14, J19), and the choice of an input
- * workbook with its sheet and the default output name (J18, J33).
+ * The main form and the dialogs it opens, driven under Xvfb as a user drives them, with a timer
+ * on the UI thread that answers each modal window as it appears: Begin conversion through the
+ * first isolate and the completion message (J2), the isolate criteria (J11), the language choice
+ * (J12), the cancel of a running conversion with its partial output kept or discarded and the log
+ * of the run (J13, J14, J19), and the choice of an input workbook with its sheet and the default
+ * output name (J18, J33).
  */
 using System;
 using System.Collections.Generic;
@@ -114,9 +115,41 @@ namespace BacLink.Tests
         }
 
         [Fact]
+        public void BeginConversionConvertsTheChosenFileIntoTheChosenOutput()
+        {
+            OpenConfiguration(BacLinkInputFileFormats.TextDelimited, "input.txt");
+            File.WriteAllText(_folder + "CodeDict_Organism_LAB.txt", "CALNEVIO Organism Code\tLocal Organism Code\tOrganism Name\tCALNEVIO Organism Flag\r\neco\tECOLI\tEscherichia coli\t\r\n");
+            File.WriteAllText(_folder + "input.txt", "PID,SPEC,ORG\r\nP1,BLOOD,ECOLI\r\nP2,URINE,ECOLI\r\n");
+            var dialogs = new List<string>();
+            using (var form = new BacLinkMainForm())
+            {
+                form.Show();
+                Assert.Equal(_folder + "lab.cfg", form.ConfigurationFileTextBox.Text);
+                Assert.False(form.SelectDatesButton.Visible);
+                form.OutputFileTextBox.Text = _folder + "out.sqlite";
+                // Next on the first isolate, Continue on the completion message
+                WithDialogs(form, () => form.BeginConversionButton.PerformClick(), dialog =>
+                {
+                    dialogs.Add(dialog is ConversionCompletedForm completed ? completed.ConversionCompletionMessageLabel.Text : dialog.GetType().Name);
+                    dialog.DialogResult = dialog is SampleIsolateDisplay ? DialogResult.OK : DialogResult.Cancel;
+                });
+            }
+
+            Assert.Equal(new[] { nameof(SampleIsolateDisplay), Resources.TheConversionHasBeenCompleted + "\r\n\r\n" + Resources.Isolates + ": 2" }, dialogs);
+            using (var connection = new SQLiteConnection(SQLite_Database.GetSQLiteConnectionString(_folder + "out.sqlite")))
+            using (var command = new SQLiteCommand($"SELECT group_concat([PATIENT_ID] || '|' || [SPEC_TYPE] || '|' || [ORGANISM], ' ') FROM [{DatabaseHelper.IsolatesTableName}]", connection))
+            {
+                connection.Open();
+                Assert.Equal("P1|bl|eco P2|ur|eco", command.ExecuteScalar());
+            }
+        }
+
+        [Fact]
         public void CriteriaDefinedOnTheCriteriaFormAreKeptAndAnEmptiedOneIsRemoved()
         {
             OpenConfiguration(BacLinkInputFileFormats.TextDelimited, "input.txt");
+            File.WriteAllText(_folder + "CodeDict_Location_LAB.txt", "Local Location Code\tLocal Location Name\tCALNEVIO Location Code\r\nW12\tIntensive care\ticu2\r\n");
+            Globals.BaclinkConfig.LocationDictionary = new DictionaryInfo { DictFilePath = _folder, DictFileName = "CodeDict_Location_LAB.txt", DictFileFormat = DictionaryFileFormats.Text_Tab, DictFieldName = CommonFields.Location.Ward };
             using (var form = new BacLinkMainForm())
             {
                 form.Show();
@@ -124,13 +157,20 @@ namespace BacLink.Tests
                 void Edit(int number, Action<DefineIsolateCriteria> answer)
                 {
                     form.CriteriaFieldComboBox.SelectedItem = DynamicTranslator.DataField(Globals.BacLinkFields[number].ExportField.Description);
-                    bool answered = false;
+                    Form first = null;
                     WithDialogs(form, () => form.EditCriterionButton.PerformClick(), dialog =>
                     {
-                        answered = true;
-                        answer((DefineIsolateCriteria)dialog);
+                        first ??= dialog;
+                        if (dialog is DefineIsolateCriteria criteria)
+                        {
+                            answer(criteria);
+                        }
+                        else
+                        {
+                            dialog.Close();
+                        }
                     });
-                    Assert.True(answered);
+                    Assert.IsType<DefineIsolateCriteria>(first);
                 }
 
                 // A code chosen in the sex field's code list
@@ -155,7 +195,14 @@ namespace BacLink.Tests
                     criteria.MoveTextRightButton.PerformClick();
                     criteria.OkButton.PerformClick();
                 });
-                Assert.Equal(3, form.CriteriaListBox.Items.Count);
+                // A location chosen from the location dictionary
+                Edit(Globals.FieldNumber.Location, criteria =>
+                {
+                    criteria.TextValuesListBox.SelectedItem = "icu2\tIntensive care";
+                    criteria.MoveTextRightButton.PerformClick();
+                    criteria.OkButton.PerformClick();
+                });
+                Assert.Equal(4, form.CriteriaListBox.Items.Count);
 
                 // Opened again, the country's code is shown; emptied, the criterion goes
                 Edit(Globals.FieldNumber.Country, criteria =>
@@ -165,12 +212,13 @@ namespace BacLink.Tests
                     criteria.MoveTextLeftButton.PerformClick();
                     criteria.OkButton.PerformClick();
                 });
-                Assert.Equal(2, form.CriteriaListBox.Items.Count);
+                Assert.Equal(3, form.CriteriaListBox.Items.Count);
             }
 
             Criteria sex = Globals.Criteria[1];
             Criteria age = Globals.Criteria[2];
-            Assert.Equal(3, Globals.Criteria.Length);
+            Assert.Equal(4, Globals.Criteria.Length);
+            Assert.Equal("\ticu2\t", Globals.Criteria[3].TextValues);
             Assert.Equal(Globals.FieldNumber.Sex, sex.VariableFieldNumber);
             Assert.Equal("\tm\t", sex.TextValues);
             Assert.Equal(Globals.FieldNumber.Age, age.VariableFieldNumber);
@@ -298,10 +346,12 @@ namespace BacLink.Tests
             WriteWorkbook(_folder + "lab.xlsx", "Isolates 2023", "Isolates 2024");
             OpenConfiguration(BacLinkInputFileFormats.Excel, string.Empty);
             string[] offered = null;
+            string input = "lab.xlsx";
+            int errors = 0;
             using (var form = new BacLinkMainForm())
             {
                 form.Show();
-                WithDialogs(form, () => form.InputBrowseButton.PerformClick(), dialog =>
+                void Answer(Form dialog)
                 {
                     if (dialog is ExcelSheetSelection sheets)
                     {
@@ -309,19 +359,32 @@ namespace BacLink.Tests
                         sheets.WorksheetComboBox.SelectedItem = "Isolates 2024";
                         sheets.OK_Button.PerformClick();
                     }
+                    else if (dialog is ErrorDialog)
+                    {
+                        errors++;
+                        dialog.Close();
+                    }
                     else
                     {
                         // The file dialog: the workbook's name is typed and opened
-                        dialog.Controls.OfType<ComboBox>().Single(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = _folder + "lab.xlsx";
+                        dialog.Controls.OfType<ComboBox>().Single(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = _folder + input;
                         dialog.Controls.OfType<Button>().Single(b => b.Text == "Open").PerformClick();
                     }
-                });
+                }
+                WithDialogs(form, () => form.InputBrowseButton.PerformClick(), Answer);
 
                 Assert.Equal(new[] { "Isolates 2023", "Isolates 2024" }, offered);
                 Assert.Equal(_folder + "lab.xlsx", form.InputFileTextBox.Text);
                 Assert.Equal(offered, form.TableNameComboBox.Items.Cast<string>());
                 Assert.Equal("Isolates 2024", form.TableNameComboBox.SelectedItem);
                 Assert.Equal(_folder + "GBR-LAB-lab-Isolates 2024.sqlite", form.OutputFileTextBox.Text);
+
+                // An unreadable workbook is reported, and the form stays
+                input = "bad.xlsx";
+                File.WriteAllText(_folder + input, "not a workbook");
+                WithDialogs(form, () => form.InputBrowseButton.PerformClick(), Answer);
+                Assert.Equal(1, errors);
+                Assert.Equal(_folder + input, form.InputFileTextBox.Text);
             }
         }
 

@@ -1,7 +1,8 @@
 /*
  * Tests of the conversion engine (J4): one conversion per input kind through ImportRoutines.ImportMain,
  * started as a batch run starts it, with a configuration written by the library from the program's
- * standard field table; then the rules a conversion rests on (criteria, field code dictionaries).
+ * standard field table; then the rules a conversion rests on (criteria, field code dictionaries,
+ * an organism dictionary chosen in the field's code settings).
  */
 using System;
 using System.Collections.Generic;
@@ -10,6 +11,7 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Text;
+using System.Windows.Forms;
 using TorroTec;
 using TorroTec.DataManipulation;
 using Xunit;
@@ -181,6 +183,45 @@ namespace BacLink.Tests
             Convert(NewConfiguration(BacLinkInputFileFormats.TextDelimited, singleRows: true), fields, FixedDrugs("AMP"), "input.txt", criteria: criteria);
 
             Assert.Equal(new[] { "P1", "P5" }, Isolates().Select(r => (string)r["PATIENT_ID"]));
+        }
+
+        [Fact]
+        public void AnOrganismDictionaryChosenForTheFieldCodesTheOrganisms()
+        {
+            var fields = StandardFields(("PID", f => f.PatientNumber), ("ORG", f => f.Organism));
+            Globals.BaclinkConfig = NewConfiguration(BacLinkInputFileFormats.TextDelimited, singleRows: true);
+            Globals.BaclinkConfig.ConfigurationFilePath = Globals.TemporaryFilesPath;
+            File.WriteAllText(folder + "kpn.txt", "CALNEVIO Organism Code\tLocal Organism Code\tOrganism Name\r\nkpn\tKPN1\tKlebsiella pneumoniae\r\n");
+            File.WriteAllText(folder + "input.txt", "PID,ORG,AMP\r\nP1,KPN1,16\r\n");
+            using (var timer = new Timer { Interval = 50 })
+            using (var form = new CodeListDictionaryConfiguration(CodeListDictionaryConfiguration.FormModes.CodeDictionary, Globals.FieldNumber.Organism))
+            {
+                // The editor is closed; in the file dialog the existing dictionary is typed and opened
+                timer.Tick += (s, e) =>
+                {
+                    foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.Modal).ToList())
+                    {
+                        if (!(dialog is CodeDictionaryEditor))
+                        {
+                            dialog.Controls.OfType<ComboBox>().Single(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = folder + "kpn.txt";
+                            dialog.Controls.OfType<Button>().Single(b => b.Text == "Open").PerformClick();
+                        }
+                        dialog.Close();
+                    }
+                };
+                timer.Start();
+                form.Show();
+                form.UseCodesFromAFileRadioButton.Checked = true;
+                form.FileStructureComboBox.SelectedValue = DictionaryFileFormats.Text_Tab;
+                // The program makes the new dictionary the field is offered, then Browse chooses an existing one
+                form.ViewCodesButton.PerformClick();
+                Assert.Equal("Local Organism Code", form.OriginalFieldComboBox.Text);
+                form.BrowseForCodeFileButton.PerformClick();
+                form.OkButton.PerformClick();
+            }
+
+            Convert(Globals.BaclinkConfig, fields, FixedDrugs("AMP"), "input.txt");
+            Assert.Equal("kpn", Isolates().Single()["ORGANISM"]);
         }
 
         /// <summary>
