@@ -964,7 +964,7 @@ namespace BacLink
 
 										if (k == 0)
 										{
-											Globals.Departments = new string[Information.UBound(Globals.Departments, 1) + 1 + 1];
+											Array.Resize(ref Globals.Departments, Information.UBound(Globals.Departments, 1) + 1 + 1);
 											Globals.Departments[Information.UBound(Globals.Departments, 1)] = ImportDictionary[i].DictCalnevioDepartmentCode;
 										}
 									}
@@ -993,7 +993,7 @@ namespace BacLink
 
 										if (k == 0)
 										{
-											Globals.Institutions = new string[Information.UBound(Globals.Institutions, 1) + 1 + 1];
+											Array.Resize(ref Globals.Institutions, Information.UBound(Globals.Institutions, 1) + 1 + 1);
 											Globals.Institutions[Information.UBound(Globals.Institutions, 1)] = ImportDictionary[i].DictCalnevioInstitutionCode;
 										}
 									}

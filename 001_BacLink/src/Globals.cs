@@ -127,12 +127,13 @@ namespace BacLink
 
         public static string[] IncludeExclude;
 
-        // One empty slot until the criteria form loads the location dictionary, so the location list reads as empty.
+        // One empty slot until the criteria form loads the location dictionary, so the location,
+        // department and institution lists read as empty.
         public static Type_Locations[] Locations = new Type_Locations[1];
         public static Type_NHSNLocations[] NHSNLocationTypes;
 
-        public static string[] Departments;
-        public static string[] Institutions;
+        public static string[] Departments = new string[1];
+        public static string[] Institutions = new string[1];
 
         public static DataTable AntibioticsTable;
         public static DataTable CountriesTable;

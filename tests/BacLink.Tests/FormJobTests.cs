@@ -152,7 +152,7 @@ namespace BacLink.Tests
         public void CriteriaDefinedOnTheCriteriaFormAreKeptAndAnEmptiedOneIsRemoved()
         {
             OpenConfiguration(BacLinkInputFileFormats.TextDelimited, "input.txt");
-            File.WriteAllText(_folder + "CodeDict_Location_LAB.txt", "Local Location Code\tLocal Location Name\tCALNEVIO Location Code\r\nW12\tIntensive care\ticu2\r\n");
+            File.WriteAllText(_folder + "CodeDict_Location_LAB.txt", "Local Location Code\tLocal Location Name\tCALNEVIO Location Code\tCALNEVIO Institution Code\tCALNEVIO Department Code\tCALNEVIO Location Type\r\nW12\tIntensive care\ticu2\tH1\tmed\t\r\nW13\tSurgery\tsur\tH1\tsur\t\r\nW14\tMedicine\tmed2\tH1\tMED\t\r\n");
             Globals.BaclinkConfig.LocationDictionary = new DictionaryInfo { DictFilePath = _folder, DictFileName = "CodeDict_Location_LAB.txt", DictFileFormat = DictionaryFileFormats.Text_Tab, DictFieldName = CommonFields.Location.Ward };
             using (var form = new BacLinkMainForm())
             {
@@ -207,6 +207,12 @@ namespace BacLink.Tests
                     criteria.OkButton.PerformClick();
                 });
                 Assert.Equal(4, form.CriteriaListBox.Items.Count);
+                // The departments of the location dictionary are offered, each once
+                Edit(Array.FindIndex(Globals.BacLinkFields, f => f.ExportField.dbName == CommonFields.Location.Department), criteria =>
+                {
+                    Assert.Equal(new[] { "med", "sur" }, criteria.TextValuesListBox.Items.Cast<string>());
+                    criteria.OkButton.PerformClick();
+                });
 
                 // Opened again, the country's code is shown; emptied, the criterion goes
                 Edit(Globals.FieldNumber.Country, criteria =>
