@@ -670,12 +670,16 @@ namespace BacLink
 
         /// <summary>
         /// Ends the run: the messages are written to the log, and a conversion that was neither
-        /// refused nor cancelled reports its isolate count and offers its output database.
+        /// refused nor cancelled reports its isolate count and offers its output database; a
+        /// refused one leaves its messages in view.
         /// </summary>
         private void ConversionWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             ConnectProgress(false);
             Enabled = true;
+            // The engine narrows a MIKRA format to its variant for the run; the form keeps the
+            // format as chosen, as the configuration file names it.
+            Globals.BaclinkConfig.ImportFile.FileFormat = FileFormatLabel.Text;
             _progress.ConversionCompleted = true;
             _progress.GenerateMessageLog();
             if (e.Error != null)
@@ -701,8 +705,11 @@ namespace BacLink
                     }
                 }
             }
-            _progress.Close();
-            _progress.Dispose();
+            if (e.Cancelled || !Globals.SystemCancelConversion || Globals.UserCancelConversion)
+            {
+                _progress.Close();
+                _progress.Dispose();
+            }
             _progress = null;
         }
 

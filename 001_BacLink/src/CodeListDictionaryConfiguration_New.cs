@@ -401,8 +401,8 @@ namespace BacLink
 
         /// <summary>
         /// Opens the code editor on the chosen file. A file that does not exist yet is created
-        /// first and its columns offered; a failure is reported, but the import below still
-        /// runs. Codes are then read from the file, and the stored dictionaries are updated if the
+        /// first and its columns offered; a failure is reported and ends here. Codes are then
+        /// read from the file, and the stored dictionaries are updated if the
         /// import reports that the file changed. CodeDictionaryEditor is shown modally and
         /// disposed afterwards.
         /// </summary>
@@ -422,6 +422,7 @@ namespace BacLink
                 if (!localCreateUserCodeFile())
                 {
                     MessageBox.Show(TorroTec.TorroTec_Resources.Resources.TheFileCouldNotBeCreated);
+                    return;
                 }
                 else
                 {

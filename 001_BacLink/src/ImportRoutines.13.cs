@@ -79,6 +79,8 @@ namespace BacLink
                             Globals.BacLinkFields[withBlock.DateOfBirth].ImportField.LocalFieldName = "godina ro" + Strings.Chr(240).ToString() + "enja";
                             Globals.BacLinkFields[withBlock.SpecimenNumber].ImportField.LocalFieldName = "broj";
                             Globals.BacLinkFields[withBlock.SpecimenDate].ImportField.LocalFieldName = "datum";
+                            // Access date columns are read as year, month and day text.
+                            DefineDateFormat("YYYYMMDD", ref Globals.BacLinkFields[withBlock.SpecimenDate].ImportField.DateField, false);
                             Globals.BacLinkFields[withBlock.SpecimenType].ImportField.LocalFieldName = "materijal";
                             Globals.BacLinkFields[withBlock.Organism].ImportField.LocalFieldName = "IME";
                             Globals.BacLinkFields[withBlock.Comment].ImportField.LocalFieldName = "komentar";

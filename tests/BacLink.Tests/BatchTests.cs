@@ -105,7 +105,7 @@ namespace BacLink.Tests
 
             Convert(config, Globals.BacLinkFields, Globals.ImportFileDrugs, "input.mdb", start: new DateTime(2021, 3, 1), end: new DateTime(2021, 3, 31));
 
-            Assert.Equal(new[] { "P2" }, Isolates().Select(r => r["PATIENT_ID"]));
+            Assert.Equal(new[] { "P2|2021-03-31" }, Isolates().Select(r => string.Join("|", r["PATIENT_ID"], ((DateTime)r["SPEC_DATE"]).ToString("yyyy-MM-dd"))));
         }
 
         /// <summary>Writes input.mdb, which the OleDb stand-in keeps as an SQLite database.</summary>

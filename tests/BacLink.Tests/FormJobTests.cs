@@ -3,8 +3,9 @@
  * on the UI thread that answers each modal window as it appears: Begin conversion through the
  * review of the first isolate (its fields with their local and converted values) and the
  * completion message, the isolate criteria, the language choice, the cancel of a running
- * conversion with its partial output kept or discarded and the log of the run, and the choice of
- * an input workbook with its sheet and the default output name.
+ * conversion with its partial output kept or discarded and the log of the run, a MIKRA database
+ * refused and then converted for each date window chosen, and the choice of an input workbook with
+ * its sheet and the default output name.
  */
 using System;
 using System.Collections.Generic;
@@ -336,6 +337,76 @@ namespace BacLink.Tests
                     dialog.Close();
                 });
                 Assert.Contains(Resources.DataFile + "\t" + _folder + "input.txt", log);
+            }
+        }
+
+        [Fact]
+        public void AMikraDatabaseRefusedIsReportedAndEachDateWindowChosenIsConverted()
+        {
+            OpenConfiguration(BacLinkInputFileFormats.MIKRA_Croatia, "input.mdb");
+            // A file of several rows per isolate, with the format's preset, as the File structure form saves it
+            Globals.BaclinkConfig.ImportFile.SingleRows = false;
+            ImportRoutines.GetImportFileFormatProperties(ref Globals.BaclinkConfig, true);
+            BacLinkConfigurationLibrary.SaveConfigurationFile(Globals.BaclinkConfig, Globals.BacLinkFields, new Criteria[1], Globals.ImportFileDrugs, _folder + "lab.cfg");
+            // The OleDb stand-in keeps an Access database as SQLite; this one lacks the MIKRA columns
+            void Access(string sql)
+            {
+                using (var connection = new SQLiteConnection("Data Source=" + _folder + "input.mdb"))
+                using (var command = new SQLiteCommand(sql, connection))
+                {
+                    connection.Open();
+                    command.ExecuteNonQuery();
+                }
+            }
+            Access("CREATE TABLE A (x);");
+            using (var form = new BacLinkMainForm())
+            {
+                form.Show();
+                // The dates chosen in the Dates dialog, then Begin conversion with the first
+                // isolate and the completion message answered; the output's specimens
+                string Convert(string output, DateTime start, DateTime end)
+                {
+                    WithDialogs(form, () => form.SelectDatesButton.PerformClick(), dialog =>
+                    {
+                        dialog.Controls.OfType<CheckBox>().Single().Checked = false;
+                        DateTimePicker[] pickers = dialog.Controls.OfType<DateTimePicker>().ToArray();
+                        pickers[0].Value = start;
+                        pickers[1].Value = end;
+                        dialog.DialogResult = DialogResult.OK;
+                    });
+                    form.OutputFileTextBox.Text = _folder + output;
+                    WithDialogs(form, () => form.BeginConversionButton.PerformClick(), dialog => dialog.DialogResult = dialog is SampleIsolateDisplay ? DialogResult.OK : DialogResult.Cancel);
+                    if (!File.Exists(_folder + output))
+                    {
+                        return null;
+                    }
+                    using (var connection = new SQLiteConnection(SQLite_Database.GetSQLiteConnectionString(_folder + output)))
+                    using (var command = new SQLiteCommand($"SELECT [PATIENT_ID], [SPEC_DATE] FROM [{DatabaseHelper.IsolatesTableName}]", connection))
+                    {
+                        connection.Open();
+                        var specimens = new List<string>();
+                        using (SQLiteDataReader reader = command.ExecuteReader())
+                        {
+                            while (reader.Read())
+                            {
+                                specimens.Add(reader.GetString(0) + "|" + reader.GetDateTime(1).ToString("yyyy-MM-dd"));
+                            }
+                        }
+                        return string.Join(" ", specimens);
+                    }
+                }
+
+                // The refusal stays in view until the user closes it
+                Assert.Null(Convert("refused.sqlite", new DateTime(2021, 1, 1), new DateTime(2021, 12, 31)));
+                ConversionProgress progress = Application.OpenForms.OfType<ConversionProgress>().Single();
+                Assert.Contains(Resources.ThereWasAProblemReadingTheInputDataFile + " broj, datum, naziv", progress.OutputMessageTextBox.Text);
+                progress.Close();
+
+                Access("CREATE TABLE T (veza, broj, datum DATETIME, naziv); INSERT INTO T VALUES ('P1', 1, '2021-02-10', 'AMP'), ('P2', 2, '2021-03-15', 'AMP'), ('P3', 3, '2021-03-20', 'AMP');");
+                Assert.Equal("P1|2021-02-10", Convert("february.sqlite", new DateTime(2021, 2, 1), new DateTime(2021, 2, 28)));
+                Assert.Equal("P2|2021-03-15 P3|2021-03-20", Convert("march.sqlite", new DateTime(2021, 3, 1), new DateTime(2021, 3, 31)));
+                Assert.True(form.SelectDatesButton.Visible);
+                Assert.Equal(BacLinkInputFileFormats.MIKRA_Croatia, Globals.BaclinkConfig.ImportFile.FileFormat);
             }
         }
 

@@ -2,7 +2,7 @@
  * Tests of the conversion engine: one conversion per input kind through ImportRoutines.ImportMain,
  * started as a batch run starts it, with a configuration written by the library from the program's
  * standard field table; then the rules a conversion rests on (criteria, field code dictionaries,
- * an organism dictionary chosen in the field's code settings).
+ * an organism dictionary chosen in the field's code settings, and View codes without a file name).
  */
 using System;
 using System.Collections.Generic;
@@ -223,6 +223,36 @@ namespace BacLink.Tests
 
             Convert(Globals.BaclinkConfig, fields, FixedDrugs("AMP"), "input.txt");
             Assert.Equal("kpn", Isolates().Single()["ORGANISM"]);
+        }
+
+        [Fact]
+        public void ViewCodesWithoutAFileNameSaysSoAndKeepsTheDialog()
+        {
+            StandardFields();
+            Globals.BaclinkConfig = NewConfiguration(BacLinkInputFileFormats.TextDelimited, singleRows: true);
+            Globals.BatchMode = false;
+            var dialogs = new List<string>();
+            using (var timer = new Timer { Interval = 50 })
+            using (var form = new CodeListDictionaryConfiguration(CodeListDictionaryConfiguration.FormModes.CodeDictionary, Globals.FieldNumber.Organism))
+            {
+                timer.Tick += (s, e) =>
+                {
+                    foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.Modal).ToList())
+                    {
+                        dialogs.Add(dialog.GetType().Name);
+                        dialog.Close();
+                    }
+                };
+                timer.Start();
+                form.Show();
+                form.UseCodesFromAFileRadioButton.Checked = true;
+                form.FileNameTextBox.Text = string.Empty;
+                form.ViewCodesButton.PerformClick();
+                Assert.True(form.Visible);
+            }
+
+            // No new dictionary made, not a valid file name, and the file could not be created; no editor
+            Assert.Equal(new[] { "MessageBoxForm", "MessageBoxForm", "MessageBoxForm" }, dialogs);
         }
 
         /// <summary>
