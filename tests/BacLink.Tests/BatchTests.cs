@@ -63,7 +63,7 @@ namespace BacLink.Tests
             var fields = StandardFields(("PID", f => f.PatientNumber), ("SPECDATE", f => f.SpecimenDate), ("ORG", f => f.Organism));
             // Access date columns reach the engine as yyyyMMdd text.
             ImportRoutines.DefineDateFormat("YYYYMMDD", ref fields[Globals.FieldNumber.SpecimenDate].ImportField.DateField, false);
-            AccessFile("CREATE TABLE Other (PID VARCHAR(10));" +
+            AccessFile(folder, "CREATE TABLE Other (PID VARCHAR(10));" +
                 "CREATE TABLE Isolates (PID VARCHAR(10), SPECDATE DATETIME, ORG VARCHAR(20), AMP VARCHAR(6));" +
                 "INSERT INTO Isolates VALUES ('P1', '2021-03-05', 'ECOLI', '16'), ('P2', '2021-03-06', 'S. aureus', NULL);");
 
@@ -83,7 +83,7 @@ namespace BacLink.Tests
             config.AntibioticDictionary = Dictionary("CodeDict_Antibiotic_LAB.txt", "ANTIBIOTIC");
             StandardFields();
             ImportRoutines.GetImportFileFormatProperties(ref config, true);
-            AccessFile("CREATE TABLE _CalnevioExport (System TEXT, Study TEXT, Year TEXT, Lab_section TEXT, Sample_number TEXT, Isolate_number TEXT, " +
+            AccessFile(folder, "CREATE TABLE _CalnevioExport (System TEXT, Study TEXT, Year TEXT, Lab_section TEXT, Sample_number TEXT, Isolate_number TEXT, " +
                 "Genus TEXT, Species TEXT, Exclude TEXT, Date_collected TEXT, TESTTYPE TEXT, TEST TEXT, RSLT TEXT, CONCL TEXT);" +
                 "INSERT INTO _CalnevioExport VALUES ('H', 'S', '2021', 'A', 'N1', '1', 'Escherichia', 'coli', 'False', '03/05/2021', 'MIC', 'AMP', '16', 'R')," +
                 " ('H', 'S', '2021', 'A', 'N2', '1', 'Escherichia', 'coli', 'True', '04/02/2021', 'MIC', 'AMP', '8', 'S')," +
@@ -101,17 +101,17 @@ namespace BacLink.Tests
             var config = NewConfiguration(BacLinkInputFileFormats.MIKRA_Croatia, singleRows: false);
             StandardFields();
             ImportRoutines.GetImportFileFormatProperties(ref config, true);
-            AccessFile("CREATE TABLE T (veza, broj, datum DATETIME, naziv); INSERT INTO T VALUES ('P1', 1, '2021-02-28', 'AMP'), ('P2', 2, '2021-03-31', 'AMP'), ('P3', 3, '2021-04-01', 'AMP');");
+            AccessFile(folder, "CREATE TABLE T (veza, broj, datum DATETIME, naziv); INSERT INTO T VALUES ('P1', 1, '2021-02-28', 'AMP'), ('P2', 2, '2021-03-31', 'AMP'), ('P3', 3, '2021-04-01', 'AMP');");
 
             Convert(config, Globals.BacLinkFields, Globals.ImportFileDrugs, "input.mdb", start: new DateTime(2021, 3, 1), end: new DateTime(2021, 3, 31));
 
             Assert.Equal(new[] { "P2|2021-03-31" }, Isolates().Select(r => string.Join("|", r["PATIENT_ID"], ((DateTime)r["SPEC_DATE"]).ToString("yyyy-MM-dd"))));
         }
 
-        /// <summary>Writes input.mdb, which the OleDb stand-in keeps as an SQLite database.</summary>
-        private void AccessFile(string sql)
+        /// <summary>Writes input.mdb in the folder, which the OleDb stand-in keeps as an SQLite database.</summary>
+        internal static void AccessFile(string inputFolder, string sql)
         {
-            using (var connection = new SQLiteConnection("Data Source=" + folder + "input.mdb"))
+            using (var connection = new SQLiteConnection("Data Source=" + inputFolder + "input.mdb"))
             using (var command = new SQLiteCommand(sql, connection))
             {
                 connection.Open();

@@ -51,11 +51,12 @@ namespace BacLink.Tests
         }
 
         /// <summary>
-        /// Writes a configuration of the given input format whose input file is _folder + input,
-        /// with patient, specimen and organism columns and the output in _folder, and opens it
-        /// as the Open button does.
+        /// Writes a configuration of the given input format whose input file is _folder + input, in
+        /// single rows or several rows per isolate, with patient, specimen and organism columns, the
+        /// format's preset as the File structure form sets it, and the output in _folder, and
+        /// opens it as the Open button does.
         /// </summary>
-        private void OpenConfiguration(string format, string input)
+        private void OpenConfiguration(string format, string input, bool singleRows = true)
         {
             ImportRoutines.DefineStandardImportFields();
             ImportRoutines.FindStandardExportFields();
@@ -70,13 +71,14 @@ namespace BacLink.Tests
             config.ImportFile.FileFormat = format;
             config.ImportFile.FieldDelimiter = ",";
             config.ImportFile.Header = true;
-            config.ImportFile.SingleRows = true;
+            config.ImportFile.SingleRows = singleRows;
             config.ImportFile.CodePage = 65001;
             config.ImportFile.TestGuidelines = BacLinkGuidelineCodes.CLSI;
             config.ImportFile.DataFileLocation = _folder;
             config.ImportFile.DataFileName = input;
             config.ExportFile.Initialize();
             config.ExportFile.DataFileLocation = _folder;
+            ImportRoutines.GetImportFileFormatProperties(ref config, true);
             config.OrganismDictionary = new DictionaryInfo { DictFilePath = _folder, DictFileName = "CodeDict_Organism_LAB.txt", DictFileFormat = DictionaryFileFormats.Text_Tab, DictFieldName = CommonFields.Microbiology.Organism };
             BacLinkConfigurationLibrary.SaveConfigurationFile(config, fields, new Criteria[1], new Type_ImportAntibioticFields[1], _folder + "lab.cfg");
 
@@ -343,22 +345,9 @@ namespace BacLink.Tests
         [Fact]
         public void AMikraDatabaseRefusedIsReportedAndEachDateWindowChosenIsConverted()
         {
-            OpenConfiguration(BacLinkInputFileFormats.MIKRA_Croatia, "input.mdb");
-            // A file of several rows per isolate, with the format's preset, as the File structure form saves it
-            Globals.BaclinkConfig.ImportFile.SingleRows = false;
-            ImportRoutines.GetImportFileFormatProperties(ref Globals.BaclinkConfig, true);
-            BacLinkConfigurationLibrary.SaveConfigurationFile(Globals.BaclinkConfig, Globals.BacLinkFields, new Criteria[1], Globals.ImportFileDrugs, _folder + "lab.cfg");
-            // The OleDb stand-in keeps an Access database as SQLite; this one lacks the MIKRA columns
-            void Access(string sql)
-            {
-                using (var connection = new SQLiteConnection("Data Source=" + _folder + "input.mdb"))
-                using (var command = new SQLiteCommand(sql, connection))
-                {
-                    connection.Open();
-                    command.ExecuteNonQuery();
-                }
-            }
-            Access("CREATE TABLE A (x);");
+            OpenConfiguration(BacLinkInputFileFormats.MIKRA_Croatia, "input.mdb", singleRows: false);
+            // This database lacks the MIKRA columns
+            ImportTests.AccessFile(_folder, "CREATE TABLE A (x);");
             using (var form = new BacLinkMainForm())
             {
                 form.Show();
@@ -402,7 +391,7 @@ namespace BacLink.Tests
                 Assert.Contains(Resources.ThereWasAProblemReadingTheInputDataFile + " broj, datum, naziv", progress.OutputMessageTextBox.Text);
                 progress.Close();
 
-                Access("CREATE TABLE T (veza, broj, datum DATETIME, naziv); INSERT INTO T VALUES ('P1', 1, '2021-02-10', 'AMP'), ('P2', 2, '2021-03-15', 'AMP'), ('P3', 3, '2021-03-20', 'AMP');");
+                ImportTests.AccessFile(_folder, "CREATE TABLE T (veza, broj, datum DATETIME, naziv); INSERT INTO T VALUES ('P1', 1, '2021-02-10', 'AMP'), ('P2', 2, '2021-03-15', 'AMP'), ('P3', 3, '2021-03-20', 'AMP');");
                 Assert.Equal("P1|2021-02-10", Convert("february.sqlite", new DateTime(2021, 2, 1), new DateTime(2021, 2, 28)));
                 Assert.Equal("P2|2021-03-15 P3|2021-03-20", Convert("march.sqlite", new DateTime(2021, 3, 1), new DateTime(2021, 3, 31)));
                 Assert.True(form.SelectDatesButton.Visible);
