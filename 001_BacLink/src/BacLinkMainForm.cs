@@ -677,9 +677,11 @@ namespace BacLink
         {
             ConnectProgress(false);
             Enabled = true;
-            // The engine narrows a MIKRA format to its variant for the run; the form keeps the
-            // format as chosen, as the configuration file names it.
-            Globals.BaclinkConfig.ImportFile.FileFormat = FileFormatLabel.Text;
+            // The preset's changes for the run (a MIKRA format's variant, its column names and date
+            // layout) belong to the run: the configuration in memory is taken back from its file.
+            bool readOnly = false;
+            bool cantRead = false;
+            ImportRoutines.ReadBaclinkConfigurationFile(ref readOnly, ref cantRead, "IMPORT");
             _progress.ConversionCompleted = true;
             _progress.GenerateMessageLog();
             if (e.Error != null)

@@ -345,12 +345,15 @@ namespace BacLink.Tests
         [Fact]
         public void AMikraDatabaseRefusedIsReportedAndEachDateWindowChosenIsConverted()
         {
-            OpenConfiguration(BacLinkInputFileFormats.MIKRA_Croatia, "input.mdb", singleRows: false);
+            // Made as the File structure form makes it: the input is either variant
+            OpenConfiguration(BacLinkInputFileFormats.MIKRA_Croatia, "*.txt; *.mdb", singleRows: false);
+            string dateLayout = Globals.BacLinkFields[Globals.FieldNumber.SpecimenDate].ImportField.DateField.DateFormat;
             // This database lacks the MIKRA columns
             ImportTests.AccessFile(_folder, "CREATE TABLE A (x);");
             using (var form = new BacLinkMainForm())
             {
                 form.Show();
+                form.InputFileTextBox.Text = _folder + "input.mdb";
                 // The dates chosen in the Dates dialog, then Begin conversion with the first
                 // isolate and the completion message answered; the output's specimens
                 string Convert(string output, DateTime start, DateTime end)
@@ -396,6 +399,8 @@ namespace BacLink.Tests
                 Assert.Equal("P2|2021-03-15 P3|2021-03-20", Convert("march.sqlite", new DateTime(2021, 3, 1), new DateTime(2021, 3, 31)));
                 Assert.True(form.SelectDatesButton.Visible);
                 Assert.Equal(BacLinkInputFileFormats.MIKRA_Croatia, Globals.BaclinkConfig.ImportFile.FileFormat);
+                // The database's date layout was the run's; the configuration is the file's again
+                Assert.Equal(dateLayout, Globals.BacLinkFields[Globals.FieldNumber.SpecimenDate].ImportField.DateField.DateFormat);
             }
         }
 
