@@ -678,7 +678,8 @@ namespace BacLink
             ConnectProgress(false);
             Enabled = true;
             // The preset's changes for the run (a MIKRA format's variant, its column names and date
-            // layout) belong to the run: the configuration in memory is taken back from its file.
+            // layout) belong to the run: the configuration in memory is taken back from its file,
+            // quietly, as the run's own read has reported a file that can't be read.
             bool readOnly = false;
             bool cantRead = false;
             ImportRoutines.ReadBaclinkConfigurationFile(ref readOnly, ref cantRead, "IMPORT");

@@ -32,8 +32,8 @@ namespace BacLink
         /// to the temporary valid-entries file. Returns false, with cantRead set and the globals
         /// unchanged, when the file is missing or is not a configuration. forceReadOnly comes back
         /// true also when the file itself is read-only. Mode "IMPORT" is the read before a
-        /// conversion, whose caller reports a failure itself; other modes report it here, on the
-        /// error stream in batch mode.
+        /// conversion, whose caller reports a failure itself, or the main form's read after one;
+        /// other modes report it here, on the error stream in batch mode.
         /// </summary>
         public static bool ReadBaclinkConfigurationFile(ref bool forceReadOnly, ref bool cantRead, string mode)
         {
