@@ -53,7 +53,7 @@ namespace BacLink
             // Looks in three places in order and copies the first hit to DictFilePath +
             // DictFileName. The places are the machine path under the dictionary's own file name,
             // then the machine path under DictFileNameBase plus the text extension, then a
-            // base-named text file in the output folder. Returns true only when the target exists
+            // base-named text file in the application folder. Returns true only when the target exists
             // after the copy, and false when nothing is found or DictFileNameBase is empty.
             string outputPath = TheDictionary.DictFilePath;
             string outputFileName = TheDictionary.DictFileName;
@@ -103,10 +103,10 @@ namespace BacLink
             // if not, check for default file in local folder
             filePathThere = false;
             interactive = true;
-            // Third place: the existence test is made in the output folder, but the copy is taken
-            // from Globals.ApplicationPath under the same base name and written under the
+            // Third place: the existence test and the copy both use Globals.ApplicationPath under
+            // the same base name, and the copy is written under the
             // dictionary's file name.
-            if (modDatabaseRoutines.FileExists(outputPath, baseFileName + FileExtensions.Text, ref filePathThere, ref interactive))
+            if (modDatabaseRoutines.FileExists(Globals.ApplicationPath, baseFileName + FileExtensions.Text, ref filePathThere, ref interactive))
             {
                 CopyFile(Globals.ApplicationPath, baseFileName + FileExtensions.Text, outputPath, outputFileName);
                 filePathThere = false;
@@ -293,7 +293,10 @@ namespace BacLink
                 // The folder exists but the file does not, so the method first tries to fill it
                 // from a machine-specific or base file. If that works, DefaultFile is true and the
                 // copied file is used as it is.
-                DefaultFile = BaseDictionaryFileExists(ref TheDictionary);
+                var chosenDictionary = TheDictionary;
+                chosenDictionary.DictFilePath = FilePath;
+                chosenDictionary.DictFileName = FileName;
+                DefaultFile = BaseDictionaryFileExists(ref chosenDictionary);
             }
 
             // Every failure path above ends here with false, before TheDictionary or the
