@@ -1,7 +1,9 @@
 /*
  * A Windows Forms progress window for a conversion run. Its public handlers are attached to
  * ImportRoutines and CodeLogging events and are called from outside the UI thread, so each one
- * uses Invoke to run its update on the UI thread. Messages that arrive while the window is hidden
+ * runs its update on the UI thread: with Invoke, or with BeginInvoke in the two handlers that
+ * hold a lock, which the UI thread also takes when the window is shown. Messages that arrive
+ * while the window is hidden
  * are buffered and shown once it becomes visible. Unrecognised local codes are counted in a nested
  * dictionary and mirrored into two DataTables bound to the grids. Confirming cancellation detaches
  * every handler and sets the global cancel flag.
@@ -330,7 +332,8 @@ namespace BacLink
 
 		/// <summary>
 		/// The buffer is flushed before the new message so the original order is kept. An empty or
-		/// whitespace message only flushes the buffer.
+		/// whitespace message only flushes the buffer. BeginInvoke queues the update on the UI
+		/// thread, so the lock is not held while it runs.
 		/// </summary>
 		public void ConversionMessageHandler(string displayMessage)
 		{
@@ -338,7 +341,7 @@ namespace BacLink
 			{
 				if (Visible)
 				{
-					OutputMessageTextBox.Invoke((Action)delegate
+					OutputMessageTextBox.BeginInvoke((Action)delegate
 					{
 						// Past 30000 characters the box is cleared entirely rather than trimmed,
 						// so earlier messages also drop out of GenerateMessageLog.
@@ -378,14 +381,14 @@ namespace BacLink
 		}
 
 		/// <summary>
-		/// Invoke runs the delegate synchronously while the lock is held. While the form is hidden,
-		/// codes are neither counted nor previewed.
+		/// BeginInvoke queues the delegate on the UI thread, so the lock is not held while it runs.
+		/// While the form is hidden, codes are neither counted nor previewed.
 		/// </summary>
 		public void HandleNewCodeEvent(string variableName, string localCode, string specNum, string patientID)
 		{
 			lock (_syncObject)
 			{
-				NewCodesDataGridView.Invoke((Action)delegate
+				NewCodesDataGridView.BeginInvoke((Action)delegate
 				{
 					if (Visible)
 					{
