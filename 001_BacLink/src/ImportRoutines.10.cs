@@ -556,6 +556,8 @@ namespace BacLink
                                         workingString = workingString.Replace(BacLinkConfigurationLibrary.MultipleFieldOutputDelimiter, "");
                                         if (Conversion.Val(workingString) <= 130d)
                                             k = Convert.ToInt32(Conversion.Val(workingString));
+                                        else
+                                            k = int.MaxValue;
                                         ageUnit = string.Empty;
                                         // The unit is the first character, lowercased, that
                                         // s_lowercaseAtoZ matches. With no such character the unit

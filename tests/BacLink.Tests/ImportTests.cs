@@ -94,6 +94,20 @@ namespace BacLink.Tests
         }
 
         [Fact]
+        public void AnAgeInItsUnitIsKeptAndOnePastItsUnitsRangeIsLeftEmpty()
+        {
+            // Without dates of birth the age is read from its text: 200 days is past the range of
+            // days, as 200 is past that of years.
+            var fields = StandardFields(("PID", f => f.PatientNumber), ("AGE", f => f.Age), ("ORG", f => f.Organism));
+            File.WriteAllText(folder + "input.txt", "PID,AGE,ORG,AMP\r\nP1,40,ECOLI,4\r\nP2,10d,ECOLI,4\r\nP3,200d,ECOLI,4\r\nP4,200,ECOLI,4\r\n");
+
+            Tuple<bool, long> result = Convert(NewConfiguration(BacLinkInputFileFormats.TextDelimited, singleRows: true), fields, FixedDrugs("AMP"), "input.txt");
+
+            Assert.Equal(Tuple.Create(false, 4L), result);
+            Assert.Equal(new object[] { "40", "10d", DBNull.Value, DBNull.Value }, Isolates().Select(r => r["AGE"]));
+        }
+
+        [Fact]
         public void FixedWidthTextIsCutIntoItsColumns()
         {
             var fields = StandardFields(("COLUMNS 1-3", f => f.PatientNumber), ("COLUMNS 4-8", f => f.SpecimenType), ("COLUMNS 9-13", f => f.Organism));
