@@ -244,11 +244,11 @@ namespace BacLink
 				// so "18d". A negative value becomes empty.
 				case "WHOAFRO-BACTERIOLOGYLAB":
 					{
-						double wholeAge = Conversion.Int(Conversions.ToDouble(Globals.BacLinkFields[Globals.FieldNumber.Age].ImportField.CurrentLocalValue));
+						double wholeAge = Conversion.Int(Conversion.Val(Globals.BacLinkFields[Globals.FieldNumber.Age].ImportField.CurrentLocalValue));
 						if ((wholeAge.ToString() ?? "") != (Globals.BacLinkFields[Globals.FieldNumber.Age].ImportField.CurrentLocalValue ?? ""))
 						{
 							double ageValue = Conversion.Val(Globals.BacLinkFields[Globals.FieldNumber.Age].ImportField.CurrentLocalValue);
-							if (ageValue != Conversions.ToDouble(""))
+							if (string.IsNullOrEmpty(Globals.BacLinkFields[Globals.FieldNumber.Age].ImportField.CurrentLocalValue) == false)
 							{
 								if (ageValue != Conversions.ToDouble("0"))
 								{
@@ -261,7 +261,7 @@ namespace BacLink
 									if (ageValue >= 1.0)
 									{
 										ref var yearsField = ref Globals.BacLinkFields[Globals.FieldNumber.Age].ImportField;
-										wholeAge = Conversion.Int(Conversions.ToDouble(Globals.BacLinkFields[Globals.FieldNumber.Age].ImportField.CurrentLocalValue));
+										wholeAge = Conversion.Int(ageValue);
 										yearsField.CurrentLocalValue = wholeAge.ToString();
 										break;
 									}
@@ -271,12 +271,12 @@ namespace BacLink
 									if (ageValue >= 0.08493150684931507)
 									{
 										ref var monthsField = ref Globals.BacLinkFields[Globals.FieldNumber.Age].ImportField;
-										wholeAge = Conversion.Int(Conversions.ToDouble(Globals.BacLinkFields[Globals.FieldNumber.Age].ImportField.CurrentLocalValue) * 12.0);
+										wholeAge = Conversion.Int(ageValue * 12.0);
 										monthsField.CurrentLocalValue = wholeAge.ToString() + "m";
 										break;
 									}
 									ref var daysField = ref Globals.BacLinkFields[Globals.FieldNumber.Age].ImportField;
-									wholeAge = Conversion.Int(Conversions.ToDouble(Globals.BacLinkFields[Globals.FieldNumber.Age].ImportField.CurrentLocalValue) * 365.0);
+									wholeAge = Conversion.Int(ageValue * 365.0);
 									daysField.CurrentLocalValue = wholeAge.ToString() + "d";
 								}
 							}
