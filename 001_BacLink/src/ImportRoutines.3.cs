@@ -389,6 +389,7 @@ namespace BacLink
             for (int indexNonStrict = 1, lastCriteria = Information.UBound(theCriteria); indexNonStrict <= lastCriteria; indexNonStrict++)
             {
                 var criteriaEntry = theCriteria[indexNonStrict];
+                @in = string.Empty;
 
                 // The criterion's field number selects both the export definition (name and type)
                 // and the current import value in theDataFields.
