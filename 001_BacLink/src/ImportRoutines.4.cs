@@ -551,8 +551,9 @@ internal static partial class ImportRoutines
                     // mm is reset to 0, then the whole date text, not the month piece, goes to
                     // Conversions.ToDate, which parses by the current culture. A successful parse
                     // sets both mm and tempDateWindows, and DateFormatFix returns that date. A
-                    // failed parse throws, is swallowed, and leaves tempDateWindows as it was with
-                    // mm at 0.
+                    // failed parse leaves tempDateWindows as it was; for month text that is not
+                    // numeric and not blank mm becomes -1, so the caller's range check reports
+                    // the date as invalid, while a blank month stays missing at 0.
                     mm = 0;
                     // Missing a number in the month and not an English date
                     try
@@ -567,6 +568,10 @@ internal static partial class ImportRoutines
                     }
                     catch
                     {
+                        if (!string.IsNullOrWhiteSpace(month) && !IsNumeric(month))
+                        {
+                            mm = -1;
+                        }
                     }
 
                     break;

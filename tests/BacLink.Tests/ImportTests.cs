@@ -53,7 +53,7 @@ namespace BacLink.Tests
             File.WriteAllText(folder + "input.txt",
                 "PID,SEX,SPECDATE,SPEC,ORG,REASON,AMP,CIP\r\n" +
                 "P1,M,05/03/2021,BLOOD,ECOLI,clin,16,0.25\r\n" +
-                "P2,F,06/03/2021,URINE,ZZZ,SCREEN,4,R\r\n");
+                "P2,F,06/Abc/2021,URINE,ZZZ,SCREEN,4,R\r\n");
 
             Tuple<bool, long> result = Convert(NewConfiguration(BacLinkInputFileFormats.TextDelimited, singleRows: true), fields, FixedDrugs("AMP", "CIP"), "input.txt");
 
@@ -61,8 +61,9 @@ namespace BacLink.Tests
             var rows = Isolates();
             Assert.Equal(new object[] { "P1", "m", new DateTime(2021, 3, 5), "bl", "eco", "cl", "16", "0.25" },
                          new[] { "PATIENT_ID", "SEX", "SPEC_DATE", "SPEC_TYPE", "ORGANISM", "SPEC_REAS", "AMP_NM", "CIP_NM" }.Select(c => rows[0][c]));
-            Assert.Equal(new object[] { "P2", "f", "ur", DBNull.Value, DBNull.Value, "4", "R" },
-                         new[] { "PATIENT_ID", "SEX", "SPEC_TYPE", "ORGANISM", "SPEC_REAS", "AMP_NM", "CIP_NM" }.Select(c => rows[1][c]));
+            // A month that is neither a number nor a month's name leaves the date empty.
+            Assert.Equal(new object[] { "P2", "f", DBNull.Value, "ur", DBNull.Value, DBNull.Value, "4", "R" },
+                         new[] { "PATIENT_ID", "SEX", "SPEC_DATE", "SPEC_TYPE", "ORGANISM", "SPEC_REAS", "AMP_NM", "CIP_NM" }.Select(c => rows[1][c]));
             // The unmatched codes are logged for this run, and the specimen codes found in the
             // master dictionary are saved to the laboratory's dictionary.
             Assert.Equal(new[] { "SCREEN", "ZZZ" }, UnmatchedCodes());
