@@ -107,6 +107,7 @@ namespace BacLink
                     // this drug actually defines.
                     bool locSIRResultFieldFound = string.IsNullOrEmpty( Globals.ImportFileDrugs[ locCount ].DrugMicModifierFieldName );
                     bool locDrugQualResultFound = string.IsNullOrEmpty( Globals.ImportFileDrugs[ locCount ].DrugQualResultField );
+                    int locDrugSlot = locLocalDrugResultCount + 1;
                     for ( locI = 1; locI <= UBound( headerValue, 1 ); locI++ )
                     {
                         // The branches form an else-if chain, so for one drug a header column
@@ -148,16 +149,14 @@ namespace BacLink
                         else if ( string.Equals( headerValue[ locI ], Globals.ImportFileDrugs[ locCount ].DrugQualResultField, StringComparison.InvariantCultureIgnoreCase ) )
                         {
                             locDrugQualResultFound = true;
-                            // Qualitative and MIC modifier columns are written to the slot of the
-                            // most recently counted result column. Which drug they land on
-                            // therefore depends on that drug's result column coming earlier in the
-                            // header.
-                            sampleFileAntibioticFields[ locLocalDrugResultCount ].DrugQualResultField = headerValue[ locI ];
+                            // Qualitative and MIC modifier columns are written to the slot this
+                            // drug's result column takes, wherever it comes in the header.
+                            sampleFileAntibioticFields[ locDrugSlot ].DrugQualResultField = headerValue[ locI ];
                         }
                         else if ( string.Equals( headerValue[ locI ], Globals.ImportFileDrugs[ locCount ].DrugMicModifierFieldName, StringComparison.InvariantCultureIgnoreCase ))
                         {
                             locSIRResultFieldFound = true;
-                            sampleFileAntibioticFields[ locLocalDrugResultCount ].DrugMicModifierFieldName = headerValue[ locI ];
+                            sampleFileAntibioticFields[ locDrugSlot ].DrugMicModifierFieldName = headerValue[ locI ];
                         }
 
                         // Stops scanning the header once all of this drug's configured columns are
@@ -167,6 +166,11 @@ namespace BacLink
                             // All searched-for fields found for this Globals.ImportFileDrugs[ locCount ]
                             break;
                         }
+                    }
+                    if ( !locDrugResultFieldFound )
+                    {
+                        sampleFileAntibioticFields[ locDrugSlot ].DrugQualResultField = null;
+                        sampleFileAntibioticFields[ locDrugSlot ].DrugMicModifierFieldName = null;
                     }
                 }
 

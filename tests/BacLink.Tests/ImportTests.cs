@@ -75,21 +75,23 @@ namespace BacLink.Tests
         {
             var fields = StandardFields(("PID", f => f.PatientNumber), ("SPEC", f => f.SpecimenType), ("ORG", f => f.Organism));
             var drugs = new Type_ImportAntibioticFields[2];
-            drugs[1] = new Type_ImportAntibioticFields { DrugNameField = "DRUG", DrugResultField = "RESULT", DrugTestMethod = 1 };
+            drugs[1] = new Type_ImportAntibioticFields { DrugNameField = "DRUG", DrugResultField = "RESULT", DrugQualResultField = "SIR", DrugTestMethod = 1 };
             var config = NewConfiguration(BacLinkInputFileFormats.TextDelimited, singleRows: false);
             config.ImportFile.VariableSequence = true;
             config.UseAntibioticDictionary = true;
             config.AntibioticDictionary = Dictionary("CodeDict_Antibiotic_LAB.txt", "ANTIBIOTIC");
+            // The interpretation column comes before the result column, and CIP has only an
+            // interpretation.
             File.WriteAllText(folder + "input.txt",
-                "PID,SPEC,ORG,DRUG,RESULT\r\n" +
-                "P1,BLOOD,ECOLI,AMP,R\r\n" +
-                "P1,BLOOD,ECOLI,CIP,0.5\r\n" +
-                "P2,URINE,S. aureus,AMP,8\r\n");
+                "PID,SPEC,ORG,DRUG,SIR,RESULT\r\n" +
+                "P1,BLOOD,ECOLI,AMP,,R\r\n" +
+                "P1,BLOOD,ECOLI,CIP,S,\r\n" +
+                "P2,URINE,S. aureus,AMP,,8\r\n");
 
             Assert.Equal(Tuple.Create(false, 2L), Convert(config, fields, drugs, "input.txt"));
 
             var rows = Isolates();
-            Assert.Equal(new object[] { "P1", "eco", "R", "0.5" }, new[] { "PATIENT_ID", "ORGANISM", "AMP_NM", "CIP_NM" }.Select(c => rows[0][c]));
+            Assert.Equal(new object[] { "P1", "eco", "R", "S" }, new[] { "PATIENT_ID", "ORGANISM", "AMP_NM", "CIP_NM" }.Select(c => rows[0][c]));
             Assert.Equal(new object[] { "P2", "sau", "8", DBNull.Value }, new[] { "PATIENT_ID", "ORGANISM", "AMP_NM", "CIP_NM" }.Select(c => rows[1][c]));
             Assert.Contains("AMP10\tAMP\tAmpicillin", File.ReadAllLines(folder + "CodeDict_Antibiotic_LAB.txt"));
         }
