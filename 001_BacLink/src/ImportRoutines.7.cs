@@ -169,6 +169,7 @@ namespace BacLink
                                         int loopTo1 = Strings.Len(withBlock);
                                         for (J = 1; J <= loopTo1; J++)
                                         {
+                                            b1 = Conversions.ToByte(Strings.Asc(Strings.Mid(withBlock, J, 1)));
                                             FileSystem.FilePut(fnum1, b1, -1L);
                                         }
 
