@@ -464,7 +464,8 @@ namespace BacLink
                                     s_importAntibioticResults[localdrugcount].ResultTestResult = splitFields[1];
                                     s_importAntibioticResults[localdrugcount].ResultTestMethod = 1.ToString();
                                 }
-                                else if (splitFields[4] == "BETA")
+                                else if (splitFields[4] == "BETA" &&
+                                         localdrugcount < Information.UBound(s_importAntibioticResults, 1))
                                 {
                                     // A BETA row stores "BETA" as the drug code and takes
                                     // component 2 of field 4 as the result, with method text "-1".
