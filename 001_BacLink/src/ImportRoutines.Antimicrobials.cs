@@ -440,7 +440,8 @@ namespace BacLink
         /// false it checks the codes of the configured import drug columns. When true it walks the
         /// antibiotic dictionary, rebuilds the four mechanism code lists from it and stores the
         /// antibiotic name found for each code. Unrecognised codes are gathered in U, one per line,
-        /// and L holds the heading text. Any exception goes to the system error handler, whose
+        /// and L holds the heading text; outside batch mode both are shown in a message. Any
+        /// exception goes to the system error handler, whose
         /// cancel choice becomes Globals.UserCancelConversion.
         /// </summary>
         private static void CheckValidCalnevioDrugs(bool checkDictionary)
@@ -620,6 +621,13 @@ namespace BacLink
                     }
 
                     L = L + TorroTec.TorroTec_Resources.Resources.ReviewTheAntibioticConfigurationAndMakeAnyNeededCorrections + "\r\r";
+                }
+
+                // The unrecognised codes are shown under the heading, but not in batch mode,
+                // where no one is there to close the message.
+                if (!string.IsNullOrEmpty(U) && !Globals.BatchMode)
+                {
+                    Interaction.MsgBox(L + U, MsgBoxStyle.Exclamation);
                 }
 
                 // Whenever the check finishes without an exception, a dictionary whose DictVersion
