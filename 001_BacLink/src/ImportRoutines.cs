@@ -592,7 +592,7 @@ namespace BacLink
                 }
 
                 // This assignment is reached only when the rewrite finishes without an exception.
-                Globals.BaclinkConfig.LocationDictionary.DictNumFields = 7;
+                Globals.BaclinkConfig.LocationDictionary.DictNumFields = 6;
             }
             catch (Exception ex)
             {
