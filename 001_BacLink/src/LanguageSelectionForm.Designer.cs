@@ -581,7 +581,7 @@ namespace BacLink
 
 				TorroTec.SettingsTransaction.SaveLocked(Properties.Settings.Default, () => { Properties.Settings.Default.Save(); });
 
-				if ((Application.CurrentCulture.Name ?? "") != (messagesCultureCode ?? ""))
+				if (!string.IsNullOrEmpty(messagesCultureCode) && (Application.CurrentCulture.Name ?? "") != (messagesCultureCode ?? ""))
 				{
 					ChangeLanguage(messagesCultureCode, false);
 				}
@@ -607,7 +607,7 @@ namespace BacLink
 
 		private string GetCultureCode(object selectedItem)
 		{
-			return ((Tuple<string, string>)selectedItem).Item2;
+			return ((Tuple<string, string>)selectedItem)?.Item2;
 		}
 
 		private void frmLanguageSelection_Load(object eventSender, EventArgs eventArgs)

@@ -244,6 +244,9 @@ namespace BacLink.Tests
             Properties.Settings settings = Properties.Settings.Default;
             string organisms = settings.OrganismsCultureCode;
             string specimens = settings.SpecimensCultureCode;
+            string messages = settings.MessagesCultureCode;
+            // The messages' language is not installed, so its list opens with nothing chosen
+            settings.MessagesCultureCode = "fr-FR";
             CultureInfo culture = Thread.CurrentThread.CurrentCulture;
             CultureInfo uiCulture = Thread.CurrentThread.CurrentUICulture;
             try
@@ -266,12 +269,13 @@ namespace BacLink.Tests
 
                 // Read back from the stored settings
                 settings.Reload();
-                Assert.Equal(new[] { "fr-FR", "es-ES" }, new[] { settings.OrganismsCultureCode, settings.SpecimensCultureCode });
+                Assert.Equal(new[] { "fr-FR", "es-ES", "fr-FR" }, new[] { settings.OrganismsCultureCode, settings.SpecimensCultureCode, settings.MessagesCultureCode });
             }
             finally
             {
                 settings.OrganismsCultureCode = organisms;
                 settings.SpecimensCultureCode = specimens;
+                settings.MessagesCultureCode = messages;
                 SettingsTransaction.SaveLocked(settings, settings.Save);
                 MainModule.SetGlobalVariablesWithLanguage();
                 Application.CurrentCulture = culture;
