@@ -1034,7 +1034,8 @@ namespace BacLink
 		/// character. IncludeExclude holds an empty entry at index 0 and the translated "Exclude"
 		/// at index 1. The specimen language is set before the parallel loads because
 		/// LoadSpecimenList depends on it. The cultures are applied again after the translations
-		/// have been reloaded.
+		/// have been reloaded, and only then is the organism list, whose names are translated,
+		/// built.
 		/// </summary>
 		public static void SetGlobalVariablesWithLanguage()
 		{
@@ -1054,10 +1055,6 @@ namespace BacLink
 				},
 				delegate
 				{
-					LoadOrganismList();
-				},
-				delegate
-				{
 					LoadMasterDictionaries();
 				});
 			DynamicTranslator.SetDataFieldsCulture(Properties.Settings.Default.DataFieldsCultureCode);
@@ -1065,6 +1062,7 @@ namespace BacLink
 			DynamicTranslator.SetCountriesCulture(Properties.Settings.Default.CountriesCultureCode);
 			DynamicTranslator.SetOrganismsLanguage(Properties.Settings.Default.OrganismsCultureCode);
 			DynamicTranslator.SetCodeListLanguage(Properties.Settings.Default.CodeListsCultureCode);
+			LoadOrganismList();
 		}
 
 		/// <summary>
