@@ -249,7 +249,7 @@ namespace BacLink
                                                     // and code "abc", p = 1, y = 2, and Mid at position
                                                     // 5 gives "P".
                                                     y = Strings.InStr(legalOrganismFlags, "^" + organismFlags[x], CompareMethod.Binary) + 1;
-                                                    if (y != 1)
+                                                    if (y != 1 && Strings.Len(organismFlags[x]) >= 3)
                                                     {
                                                         antimicrobialTemp += Strings.Mid(legalOrganismFlags, y + 3, 1) + "^";
                                                     }
@@ -354,7 +354,7 @@ namespace BacLink
         {
             using (var sr = new StreamReader(dictionaryFile, Encoding.GetEncoding(Globals.BaclinkConfig.DictionaryFileCodePage)))
             {
-                var firstline = sr.ReadLine();
+                var firstline = sr.ReadLine() ?? string.Empty;
                 var commas = firstline.Count(c => c == ',');
                 var tabs = firstline.Count(c => c == "\t".First());
 
