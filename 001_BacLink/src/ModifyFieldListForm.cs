@@ -106,6 +106,7 @@ namespace BacLink
         private void LoadAvailableFields()
         {
 
+            lstModuleList.DataSource = null;
             lstModuleList.Items.Clear();
 
             var dv = new DataView(Globals.DistinctModulesTable);
