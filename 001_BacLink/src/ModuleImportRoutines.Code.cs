@@ -697,11 +697,12 @@ namespace BacLink
 							ref var newOrg = ref s_newOrganismsFromMasterDictionary[Information.UBound(s_newOrganismsFromMasterDictionary, 1)];
 
 							// The formatted code becomes the local code, and the standard code,
-							// full text and organism type are copied from the master entry.
+							// full text, organism type and organism flags are copied from the master entry.
 							newOrg.DictLocalCode = codeTemp;
 							newOrg.DictCalnevioCode = theMasterDictionaryCodes[idx].DictCalnevioCode;
 							newOrg.DictFullText = theMasterDictionaryCodes[idx].DictFullText;
 							newOrg.DictCalnevioOrganismType = theMasterDictionaryCodes[idx].DictCalnevioOrganismType;
+							newOrg.DictCalnevioOrganismFlags = theMasterDictionaryCodes[idx].DictCalnevioOrganismFlags;
 							localCodeFound = true;
 
 						}
