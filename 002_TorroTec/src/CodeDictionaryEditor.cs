@@ -462,9 +462,11 @@ namespace TorroTec
             if (System.Windows.Forms.MessageBox.Show(TorroTec_Resources.Resources.DoYouWantToDeleteThisRow, TorroTec_Resources.Resources.Delete, System.Windows.Forms.MessageBoxButtons.YesNo) == System.Windows.Forms.DialogResult.Yes)
             {
                 // Only the row of the first selected cell is removed, even when several are
-                // selected. Removing a bound row deletes its DataRow, which GetChanges then
-                // reports and which SaveFileFromGrid's AcceptChanges drops from the table.
-                TableDisplayGrid.Rows.Remove(TableDisplayGrid.SelectedCells[0].OwningRow);
+                // selected, and never the blank new row, which has no data to delete. Removing
+                // a bound row deletes its DataRow, which GetChanges then reports and which
+                // SaveFileFromGrid's AcceptChanges drops from the table.
+                if (!TableDisplayGrid.SelectedCells[0].OwningRow.IsNewRow)
+                    TableDisplayGrid.Rows.Remove(TableDisplayGrid.SelectedCells[0].OwningRow);
             }
         }
 
