@@ -40,8 +40,8 @@ namespace TorroTec.DataManipulation
     /// <summary>
     /// Reads the schema rows by position: 3 is the column name, 11 the type code passed to
     /// Map_dBASE_DataType, 13 the string length, and 15 and 16 the precision and scale. The casts
-    /// are unboxing, so those cells must hold exactly int or long. Any size that does not apply
-    /// stays 0.
+    /// on 11 and 13 are unboxing, so those cells must hold exactly int and long; 15 and 16 are
+    /// converted to long. Any size that does not apply stays 0.
     /// </summary>
     public static List<KeyValuePair<string, dBASE_Field>> GetTableSchema(OleDbConnection connection, string tableName)
     {
@@ -74,8 +74,8 @@ namespace TorroTec.DataManipulation
             // Precision and scale are used only when both are present; otherwise both stay 0.
             if (!(decimalPercisionVal is DBNull) && !(decimalScaleVal is DBNull))
             {
-              decimalPrecision = (long)decimalPercisionVal;
-              decimalScale = (long)decimalScaleVal;
+              decimalPrecision = Convert.ToInt64(decimalPercisionVal);
+              decimalScale = Convert.ToInt64(decimalScaleVal);
             }
           }
 
