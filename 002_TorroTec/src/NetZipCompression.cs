@@ -27,9 +27,9 @@ namespace TorroTec
                 foreach (var inputPath in Directory.EnumerateFiles(inputFolder, "*", SearchOption.AllDirectories))
                 {
                     numFiles++;
-                    // Entry names drop every occurrence of the folder text and then any outer
+                    // Entry names drop the leading folder text and then any outer
                     // backslashes: folder C:\in and file C:\in\sub\a.txt give sub\a.txt.
-                    var archivedName = inputPath.Replace(inputFolder, string.Empty).Trim('\\');
+                    var archivedName = inputPath.Substring(inputFolder.Length).Trim('\\');
                     archive.CreateEntryFromFile(inputPath, archivedName, CompressionLevel.Optimal);
                 }
             }
