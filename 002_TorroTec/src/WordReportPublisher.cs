@@ -62,7 +62,7 @@ namespace TorroTec
                     {
                         // File.Replace throws if finalPath is missing, and File.Move throws if it
                         // already exists.
-                        if (replaceExisting) File.Replace(temporaryPath, finalPath, null);
+                        if (replaceExisting && File.Exists(finalPath)) File.Replace(temporaryPath, finalPath, null);
                         else File.Move(temporaryPath, finalPath);
                     }
                     return true;

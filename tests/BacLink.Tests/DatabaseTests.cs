@@ -44,6 +44,11 @@ namespace BacLink.Tests
                     path => File.WriteAllText(path, "other"), path => { }, () => false, () => { }));
             }
             Assert.Equal("new final", File.ReadAllText(target));
+
+            // A first publication that is allowed to replace finds no document there yet.
+            string first = Path.Combine(folder, "first.docx");
+            Assert.True(WordReportPublisher.CreateAndPublish(first, true, path => File.WriteAllText(path, "first"), path => { }, () => false, () => { }));
+            Assert.Equal("first", File.ReadAllText(first));
         }
     }
 }
