@@ -507,7 +507,7 @@ namespace TorroTec
                     // a trailing empty field.
                     if (index + separatorLength == line.Length)
                     {
-                        AddLegacyField(line, fieldStart, line.Length - fieldStart - delimiter.Length,
+                        AddLegacyField(line, fieldStart, line.Length - fieldStart - separatorLength,
                             checkQuotes, badField, quoteCount, values);
                         values.Add(string.Empty);
                         return;

@@ -23,6 +23,8 @@ namespace BacLink.Tests
         {
             Assert.Equal(new[] { null, "x", "a,b", "say \"hi\"", "y" }, Parse("x,\"a,b\",\"say \"\"hi\"\"\",  y  ", ","));
             Assert.Equal(new[] { "a", "b", "c||d", "" }, Parse("a||b||\"c||d\"||", "||", oneBased: false));
+            // A line ending in the first half of the delimiter keeps the whole last field
+            Assert.Equal(new[] { "a", "bc", "" }, Parse("a||bc|", "||", oneBased: false));
             Assert.Equal(new[] { null, "1", "2", "3" }, Parse("1,2,3,4,5", ",", 3));
             Assert.Equal(new[] { "1 2", "3" }, Parse("1 2\t3", "\t", oneBased: false));
         }
