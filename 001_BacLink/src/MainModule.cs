@@ -325,9 +325,9 @@ namespace BacLink
 							// the current year selects 1 January to 31 December of that year, so
 							// "2015" gives 2015-01-01 to 2015-12-31. Any other value falls back to
 							// the current calendar year.
-							double num = Conversion.Val(commandLineArgs[4]);
+							double requestedYear = Conversion.Val(commandLineArgs[4]);
 							int year = Thread.CurrentThread.CurrentCulture.Calendar.GetYear(DateTime.Today);
-							if (num >= 1997.0 && num <= (double)year)
+							if (requestedYear >= 1997.0 && requestedYear <= year)
 							{
 								TheInputDataStartDate = new DateTime(int.Parse(commandLineArgs[4]), 1, 1);
 								TheInputDataEndDate = new DateTime(int.Parse(commandLineArgs[4]), 12, 31);
@@ -611,11 +611,11 @@ namespace BacLink
 					// Lists one entry per year from 1997 through the current year in the culture's
 					// calendar, matching the range GetParameters accepts for a NARMS year
 					// argument.
-					int num2 = 1997;
-					while (num2 <= year)
+					int listedYear = 1997;
+					while (listedYear <= year)
 					{
-						comboBox.Items.Add(num2.ToString());
-						num2++;
+						comboBox.Items.Add(listedYear.ToString());
+						listedYear++;
 					}
 					comboBox.SelectedIndex = comboBox.Items.Count - 1;
 					TheLabel.Text = "Years";
@@ -672,18 +672,18 @@ namespace BacLink
 								{
 									if (!string.IsNullOrEmpty(Globals.BaclinkConfig.ImportFile.DataTableName))
 									{
-										int num3 = 0;
+										int sheetIndex = 0;
 										// Selects the sheet whose name exactly matches the
 										// configured table name; the return skips the fallback
 										// below, which selects the first sheet.
-										while (num3 <= comboBox.Items.Count - 1)
+										while (sheetIndex <= comboBox.Items.Count - 1)
 										{
-											if ((comboBox.Items[num3].ToString() ?? "") == (Globals.BaclinkConfig.ImportFile.DataTableName ?? ""))
+											if ((comboBox.Items[sheetIndex].ToString() ?? "") == (Globals.BaclinkConfig.ImportFile.DataTableName ?? ""))
 											{
-												comboBox.SelectedIndex = num3;
+												comboBox.SelectedIndex = sheetIndex;
 												return;
 											}
-											num3++;
+											sheetIndex++;
 										}
 									}
 									comboBox.SelectedIndex = 0;
@@ -731,27 +731,27 @@ namespace BacLink
 		/// </summary>
 		public static void SystemErrorHandler(int errorNumber, string errorMessage, string SubName, string ModuleName, bool AskCancel, ref bool IfUserCancel)
 		{
-			string text = string.Join("\r\n", string.Format("Error number = {0}", errorNumber), string.Format("Subroutine = {0}", SubName), string.Format("Program file = {0}", ModuleName), string.Empty, string.Format("Error description = {0}", errorMessage), string.Empty, string.Format("{0} {1}", Resources.BuildNumber, SystemInfo.GetShortBuildNumber()), string.Empty, string.Format("{0} = {1}, {2}-bit", Resources.BuildDate, TorroTec.Properties.Resources.NonTranslatedResources.BuildDate, SystemInfo.GetSystemArchitecture()));
+			string errorText = string.Join("\r\n", string.Format("Error number = {0}", errorNumber), string.Format("Subroutine = {0}", SubName), string.Format("Program file = {0}", ModuleName), string.Empty, string.Format("Error description = {0}", errorMessage), string.Empty, string.Format("{0} {1}", Resources.BuildNumber, SystemInfo.GetShortBuildNumber()), string.Empty, string.Format("{0} = {1}, {2}-bit", Resources.BuildDate, TorroTec.Properties.Resources.NonTranslatedResources.BuildDate, SystemInfo.GetSystemArchitecture()));
 			if (!string.IsNullOrEmpty(Globals.BaclinkConfig.ConfigurationFilePath) && !string.IsNullOrEmpty(Globals.BaclinkConfig.ConfigurationFileName))
 			{
-				text = text + "\r\n" + string.Format("Configuration file: {0}", Globals.BaclinkConfig.ConfigurationFilePath + Globals.BaclinkConfig.ConfigurationFileName) + "\r\n\r\n";
+				errorText = errorText + "\r\n" + string.Format("Configuration file: {0}", Globals.BaclinkConfig.ConfigurationFilePath + Globals.BaclinkConfig.ConfigurationFileName) + "\r\n\r\n";
 			}
 			else
 			{
-				text += "\r\n";
+				errorText += "\r\n";
 			}
-			string text2 = string.Format("{0}ErrorLog_{1}.txt", Globals.ApplicationPath, DateTimeExtensions.ToInvarientString(DateTime.Now, "yyyyMMdd_HHmm"));
-			using (StreamWriter streamWriter = new StreamWriter(text2, append: true))
+			string errorLogFile = string.Format("{0}ErrorLog_{1}.txt", Globals.ApplicationPath, DateTimeExtensions.ToInvarientString(DateTime.Now, "yyyyMMdd_HHmm"));
+			using (StreamWriter streamWriter = new StreamWriter(errorLogFile, append: true))
 			{
-				streamWriter.WriteLine(text);
+				streamWriter.WriteLine(errorText);
 			}
 			// The support request and contact lines are added after the log is written, so they
 			// appear only in the dialog and not in the log file.
-			text = text + "\r\n" + Resources.IfYouContinueToEncounterThisErrorPleaseInformUsOfTheErrorDetails + "\r\n\r\n";
-			text += "Support Team, Support City\r\nhelp@support.example";
+			errorText = errorText + "\r\n" + Resources.IfYouContinueToEncounterThisErrorPleaseInformUsOfTheErrorDetails + "\r\n\r\n";
+			errorText += "Support Team, Support City\r\nhelp@support.example";
 			if (!Globals.BatchMode)
 			{
-				using (ErrorDialog errorDialog = new ErrorDialog(text, text2, DatabaseHelper.NullSafeString(Globals.BaclinkConfig.ConfigurationFilePath) + DatabaseHelper.NullSafeString(Globals.BaclinkConfig.ConfigurationFileName), AskCancel))
+				using (ErrorDialog errorDialog = new ErrorDialog(errorText, errorLogFile, DatabaseHelper.NullSafeString(Globals.BaclinkConfig.ConfigurationFilePath) + DatabaseHelper.NullSafeString(Globals.BaclinkConfig.ConfigurationFileName), AskCancel))
 				{
 					DialogResult dialogResult = errorDialog.ShowDialog();
 					// When AskCancel is set, OK means the user chose to cancel the running work;
@@ -828,16 +828,16 @@ namespace BacLink
 		/// </summary>
 		internal static Encoding WindowsSystemDefaultAnsiEncoding(string countryCode)
 		{
-			int num = CodeLookup.LookupDefaultANSICodePage(Globals.CountriesTable, countryCode);
-			if (num <= 1)
+			int codePage = CodeLookup.LookupDefaultANSICodePage(Globals.CountriesTable, countryCode);
+			if (codePage <= 1)
 			{
-				num = CultureInfo.CurrentCulture.TextInfo.ANSICodePage;
-				if (num <= 1)
+				codePage = CultureInfo.CurrentCulture.TextInfo.ANSICodePage;
+				if (codePage <= 1)
 				{
-					num = 1252;
+					codePage = 1252;
 				}
 			}
-			return Encoding.GetEncoding(num);
+			return Encoding.GetEncoding(codePage);
 		}
 
 		/// <summary>
@@ -845,16 +845,16 @@ namespace BacLink
 		/// </summary>
 		internal static Encoding WindowsSystemDefaultOemEncoding(string countryCode)
 		{
-			int num = CodeLookup.LookupDefaultOEMCodePage(Globals.CountriesTable, countryCode);
-			if (num <= 1)
+			int codePage = CodeLookup.LookupDefaultOEMCodePage(Globals.CountriesTable, countryCode);
+			if (codePage <= 1)
 			{
-				num = CultureInfo.CurrentCulture.TextInfo.OEMCodePage;
-				if (num <= 1)
+				codePage = CultureInfo.CurrentCulture.TextInfo.OEMCodePage;
+				if (codePage <= 1)
 				{
-					num = 437;
+					codePage = 437;
 				}
 			}
-			return Encoding.GetEncoding(num);
+			return Encoding.GetEncoding(codePage);
 		}
 
 		/// <summary>
@@ -915,36 +915,34 @@ namespace BacLink
 		{
 			int rowCount = Globals.OrganismsTable.Rows.Count;
 			Globals.CalnevioOrganisms = new Type_Organism[rowCount + 1];
-			int num2 = rowCount - 1;
-			int num3 = 0;
-			while (num3 <= num2)
+			int lastRow = rowCount - 1;
+			int rowIndex = 0;
+			while (rowIndex <= lastRow)
 			{
-				int num4 = num3 + 1;
-				DataRow dataRow = Globals.OrganismsTable.Rows[num3];
+				int organismIndex = rowIndex + 1;
+				DataRow dataRow = Globals.OrganismsTable.Rows[rowIndex];
 				if (string.IsNullOrWhiteSpace(DatabaseHelper.NullSafeString(dataRow[CodeLookup.OrganismColumns.ReplacedBy.ColumnName])))
 				{
-					Globals.CalnevioOrganisms[num4].CalnevioOrganismCode = DatabaseHelper.NullSafeString(dataRow[CodeLookup.OrganismColumns.OrgCode.ColumnName]);
+					Globals.CalnevioOrganisms[organismIndex].CalnevioOrganismCode = DatabaseHelper.NullSafeString(dataRow[CodeLookup.OrganismColumns.OrgCode.ColumnName]);
 				}
 				else
 				{
-					Globals.CalnevioOrganisms[num4].CalnevioOrganismCode = DatabaseHelper.NullSafeString(dataRow[CodeLookup.OrganismColumns.ReplacedBy.ColumnName]);
+					Globals.CalnevioOrganisms[organismIndex].CalnevioOrganismCode = DatabaseHelper.NullSafeString(dataRow[CodeLookup.OrganismColumns.ReplacedBy.ColumnName]);
 				}
-				Globals.CalnevioOrganisms[num4].CalnevioOrganismName = DynamicTranslator.Organism(DatabaseHelper.NullSafeString(dataRow[CodeLookup.OrganismColumns.Organism.ColumnName]));
-				Globals.CalnevioOrganisms[num4].CalnevioOrganismType = DatabaseHelper.NullSafeString(dataRow[CodeLookup.OrganismColumns.Gram.ColumnName]);
-				Globals.CalnevioOrganisms[num4].CalnevioOrganismGenus = DatabaseHelper.NullSafeString(dataRow[CodeLookup.OrganismColumns.GenusCode.ColumnName]);
-				Type_Organism[] calnevioOrganisms = Globals.CalnevioOrganisms;
-				int num5 = num4;
-				HashSet<string> hashSet = new HashSet<string>();
-				string[] array = DatabaseHelper.NullSafeString(dataRow[CodeLookup.OrganismColumns.OrganismGroup.ColumnName]).Split('|');
-				foreach (string text in array)
+				Globals.CalnevioOrganisms[organismIndex].CalnevioOrganismName = DynamicTranslator.Organism(DatabaseHelper.NullSafeString(dataRow[CodeLookup.OrganismColumns.Organism.ColumnName]));
+				Globals.CalnevioOrganisms[organismIndex].CalnevioOrganismType = DatabaseHelper.NullSafeString(dataRow[CodeLookup.OrganismColumns.Gram.ColumnName]);
+				Globals.CalnevioOrganisms[organismIndex].CalnevioOrganismGenus = DatabaseHelper.NullSafeString(dataRow[CodeLookup.OrganismColumns.GenusCode.ColumnName]);
+				HashSet<string> groups = new HashSet<string>();
+				string[] groupCodes = DatabaseHelper.NullSafeString(dataRow[CodeLookup.OrganismColumns.OrganismGroup.ColumnName]).Split('|');
+				foreach (string groupCode in groupCodes)
 				{
-					hashSet.Add(text);
+					groups.Add(groupCode);
 				}
-				calnevioOrganisms[num5].CalnevioOrganismGroups = hashSet;
-				Globals.CalnevioOrganisms[num4].CalnevioOrganismStatus = DatabaseHelper.NullSafeString(dataRow[CodeLookup.OrganismColumns.Status.ColumnName]);
-				Globals.CalnevioOrganisms[num4].CalnevioOrganismCommon = DatabaseHelper.NullSafeString(dataRow[CodeLookup.OrganismColumns.Common.ColumnName]) == "X";
-				Globals.CalnevioOrganisms[num4].CalnevioOrganismCommonCommensal = DatabaseHelper.NullSafeString(dataRow[CodeLookup.OrganismColumns.CommonCommensal.ColumnName]) == "X";
-				num3++;
+				Globals.CalnevioOrganisms[organismIndex].CalnevioOrganismGroups = groups;
+				Globals.CalnevioOrganisms[organismIndex].CalnevioOrganismStatus = DatabaseHelper.NullSafeString(dataRow[CodeLookup.OrganismColumns.Status.ColumnName]);
+				Globals.CalnevioOrganisms[organismIndex].CalnevioOrganismCommon = DatabaseHelper.NullSafeString(dataRow[CodeLookup.OrganismColumns.Common.ColumnName]) == "X";
+				Globals.CalnevioOrganisms[organismIndex].CalnevioOrganismCommonCommensal = DatabaseHelper.NullSafeString(dataRow[CodeLookup.OrganismColumns.CommonCommensal.ColumnName]) == "X";
+				rowIndex++;
 			}
 		}
 
@@ -962,18 +960,17 @@ namespace BacLink
 				if (inputString.Length * 2 > maxLength)
 				{
 					StringBuilder stringBuilder = new StringBuilder();
-					int num = 0;
-					string text = inputString;
-					for (int i = 0; i < text.Length; i++)
+					int usedBytes = 0;
+					for (int i = 0; i < inputString.Length; i++)
 					{
-						char c = text[i];
+						char c = inputString[i];
 						int byteCount = WindowsSystemDefaultOemEncoding(Globals.BaclinkConfig.CountryCode).GetByteCount(Conversions.ToString(c));
-						if (num + byteCount > maxLength)
+						if (usedBytes + byteCount > maxLength)
 						{
 							break;
 						}
 						stringBuilder.Append(c);
-						num += byteCount;
+						usedBytes += byteCount;
 					}
 					return stringBuilder.ToString();
 				}
@@ -991,16 +988,16 @@ namespace BacLink
 		/// </summary>
 		public static void GetDefaultCodeFileName(ref string TheFieldName, CodeListDictionaryConfiguration.FormModes TheCodeListOrDictionary, ref string TheDictFileFormat, ref string TheFilePath, ref string TheFileName)
 		{
-			string empty = string.Empty;
-			string empty2 = string.Empty;
+			string prefix = string.Empty;
+			string extension = string.Empty;
 			TheFilePath = Globals.BaclinkConfig.ConfigurationFilePath;
 			switch (TheCodeListOrDictionary)
 			{
 			case CodeListDictionaryConfiguration.FormModes.CodeList:
-				empty = "CodeList";
+				prefix = "CodeList";
 				break;
 			case CodeListDictionaryConfiguration.FormModes.CodeDictionary:
-				empty = "CodeDict";
+				prefix = "CodeDict";
 				break;
 			}
 			if (string.IsNullOrEmpty(TheDictFileFormat))
@@ -1012,21 +1009,21 @@ namespace BacLink
 			{
 				if (dictFileFormat == (DictionaryFileFormats.DBASE ?? ""))
 				{
-					empty2 = "dbf";
+					extension = "dbf";
 				}
 				else
 				{
 					if (dictFileFormat == (DictionaryFileFormats.SQLite ?? ""))
 					{
-						empty2 = "sqlite";
+						extension = "sqlite";
 					}
 				}
 			}
 			else
 			{
-				empty2 = "txt";
+				extension = "txt";
 			}
-			TheFileName = ((!string.IsNullOrEmpty(Globals.BaclinkConfig.LaboratoryCode)) ? (empty + "_" + TheFieldName + "_" + Globals.BaclinkConfig.LaboratoryCode + "." + empty2) : (empty + "_" + TheFieldName + "." + empty2));
+			TheFileName = ((!string.IsNullOrEmpty(Globals.BaclinkConfig.LaboratoryCode)) ? (prefix + "_" + TheFieldName + "_" + Globals.BaclinkConfig.LaboratoryCode + "." + extension) : (prefix + "_" + TheFieldName + "." + extension));
 		}
 
 		/// <summary>
@@ -1076,24 +1073,23 @@ namespace BacLink
 		internal static void LoadSpecimenList()
 		{
 			Globals.s_specimens = SpecimenTranslator.GenerateExternalSpecimenList(Globals.BaclinkConfig.CountryCode, Globals.ApplicationLanguagePath);
-			int num = Enumerable.Max(Enumerable.Skip(Globals.s_specimens, 1), (Specimen s) => int.Parse(s.SpecimenTypeNumber));
+			int maxTypeNumber = Enumerable.Max(Enumerable.Skip(Globals.s_specimens, 1), (Specimen s) => int.Parse(s.SpecimenTypeNumber));
 			Globals.SpecimenTypeNumberListPositions = new List<List<int>>();
-			for (int i = 0; i <= num; i++)
+			for (int i = 0; i <= maxTypeNumber; i++)
 			{
 				Globals.SpecimenTypeNumberListPositions.Add(new List<int>());
 			}
 			Globals.CalnevioSpecimens = new Type_Specimen[1];
 			Globals.CalnevioSpecimens = new Type_Specimen[Enumerable.Count(Globals.s_specimens)];
-			int num2 = 1;
-			int num3 = Enumerable.Count(Globals.s_specimens) - 1;
-			for (int j = num2; j <= num3; j++)
+			int lastSpecimen = Enumerable.Count(Globals.s_specimens) - 1;
+			for (int j = 1; j <= lastSpecimen; j++)
 			{
-				int num4 = int.Parse(Globals.s_specimens[j].SpecimenTypeNumber);
-				Globals.SpecimenTypeNumberListPositions[num4].Add(j);
+				int typeNumber = int.Parse(Globals.s_specimens[j].SpecimenTypeNumber);
+				Globals.SpecimenTypeNumberListPositions[typeNumber].Add(j);
 				Globals.CalnevioSpecimens[j].SpecimenTypeNumber = Globals.s_specimens[j].SpecimenTypeNumber;
-				if (Conversion.Val(Globals.CalnevioSpecimens[j].SpecimenTypeNumber) > (double)num)
+				if (Conversion.Val(Globals.CalnevioSpecimens[j].SpecimenTypeNumber) > maxTypeNumber)
 				{
-					num = Conversions.ToInteger(Globals.s_specimens[j].SpecimenTypeNumber);
+					maxTypeNumber = Conversions.ToInteger(Globals.s_specimens[j].SpecimenTypeNumber);
 				}
 				Globals.CalnevioSpecimens[j].SpecimenCode = Globals.s_specimens[j].SpecimenCode;
 				Globals.CalnevioSpecimens[j].SpecimenCodeEnglish = Globals.s_specimens[j].SpecimenCodeEnglish;
