@@ -285,7 +285,7 @@ namespace BacLink
                 {
                     localSingleRowFormat = true;
                     localBuffer = new string[TorroTec.CommonFields.MaximumSplitFieldCount + 1];
-                    int loopTo0 = Information.UBound((Array)localBuffer, 1);
+                    int loopTo0 = Information.UBound(localBuffer, 1);
                     for (int n = 0; n <= loopTo0; n++)
                         localBuffer[n] = string.Empty;
                 }
@@ -293,7 +293,7 @@ namespace BacLink
                 // The value array is pre-filled with empty strings, not nulls, before its first
                 // use; each reading branch later replaces it with an array of its own size.
                 localvalue = new string[TorroTec.CommonFields.MaximumSplitFieldCount + 1];
-                int loopTo = Information.UBound((Array)localvalue, 1);
+                int loopTo = Information.UBound(localvalue, 1);
                 for (int n = 0; n <= loopTo; n++)
                     localvalue[n] = string.Empty;
 
@@ -422,7 +422,7 @@ namespace BacLink
                                     theInputTableName = "_CalnevioExport";
                                     localSelectThisQuery = $"SELECT COUNT(1) FROM [{theInputTableName}]";
                                     localSQLString = $"SELECT * FROM [{theInputTableName}] ORDER BY System, Study, Year, Lab_section, Sample_number, Isolate_number";
-                                    var loopTo1 = Information.UBound((Array)Globals.BacLinkFields, 1);
+                                    var loopTo1 = Information.UBound(Globals.BacLinkFields, 1);
                                     // Searches the mapped fields for local names GENUS, SPECIES
                                     // and EXCLUDE, compared in upper case, and records their
                                     // 1-based positions. A name that is never found leaves its
@@ -654,7 +654,7 @@ namespace BacLink
 
                             // The value array is reset to one slot per BacLinkFields entry once
                             // reading ends, before the final isolate check.
-                            localvalue = new string[Information.UBound((Array)Globals.BacLinkFields, 1) + 1];
+                            localvalue = new string[Information.UBound(Globals.BacLinkFields, 1) + 1];
                         }
                         else if (localFileFormat == (TorroTec.BacLinkInputFileFormats.Excel ?? "") ||
                                  localFileFormat == (TorroTec.BacLinkInputFileFormats.QUARIVAN_Excel ?? "") ||
@@ -952,7 +952,7 @@ namespace BacLink
                                     // With a header the value array is resized to BacLinkFields
                                     // before field names are matched; without one it keeps its
                                     // pre-filled size until the first ReadFields.
-                                    localvalue = new string[Information.UBound((Array)Globals.BacLinkFields, 1) + 1];
+                                    localvalue = new string[Information.UBound(Globals.BacLinkFields, 1) + 1];
                                     MatchDataFieldNamesWithHeader(localImportFields);
                                 }
                                 else

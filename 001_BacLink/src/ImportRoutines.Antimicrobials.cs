@@ -58,7 +58,7 @@ namespace BacLink
                     if (!Globals.BaclinkConfig.ImportFile.VariableSequence)
                     {
                         // Look for result if sequence is defined
-                        J = (I - 1) % Information.UBound((Array)Globals.ImportFileDrugs, 1) + 1;
+                        J = (I - 1) % Information.UBound(Globals.ImportFileDrugs, 1) + 1;
 
                         // BR#35006: adding variable sequence checks
                         switch (Globals.ImportFileDrugs[J].DrugCalnevioCode ?? "")
@@ -471,7 +471,7 @@ namespace BacLink
                     U = string.Empty;
                     // The configured drug list is walked from index 1 to its upper bound, so
                     // element 0 is never checked.
-                    for (int I = 1, loopTo = Information.UBound((Array)Globals.ImportFileDrugs, 1); I <= loopTo; I++)
+                    for (int I = 1, loopTo = Information.UBound(Globals.ImportFileDrugs, 1); I <= loopTo; I++)
                     {
                         switch (Globals.ImportFileDrugs[I].DrugCalnevioCode ?? "")
                         {
@@ -532,7 +532,7 @@ namespace BacLink
                     Array.Resize(ref s_carbapenemaseCodes, 1);
                     // Dictionary entries are read from index 1, so element 0 of
                     // s_antibioticDictionaryEntries is not considered.
-                    for (int I = 1, loopTo1 = Information.UBound((Array)s_antibioticDictionaryEntries, 1); I <= loopTo1; I++)
+                    for (int I = 1, loopTo1 = Information.UBound(s_antibioticDictionaryEntries, 1); I <= loopTo1; I++)
                     {
                         switch (s_antibioticDictionaryEntries[I].DictCalnevioCode ?? "")
                         {
@@ -851,7 +851,7 @@ namespace BacLink
                 // R, I, S, SDD, NS, WT and NWT in that order. The first match replaces the value
                 // with that category and sets NORESULT, which stops the later lists from being
                 // searched. Each loop runs from index 0 to the list's upper bound.
-                for (Count = 0; Count <= Information.UBound((Array)s_resistantCodes, 1); Count++)
+                for (Count = 0; Count <= Information.UBound(s_resistantCodes, 1); Count++)
                 {
                     if (StringComparer.InvariantCultureIgnoreCase.Equals(Test, s_resistantCodes[Count]))
                     {
@@ -863,7 +863,7 @@ namespace BacLink
 
                 if (!NORESULT)
                 {
-                    for (Count = 0; Count <= Information.UBound((Array)s_intermediateCodes, 1); Count++)
+                    for (Count = 0; Count <= Information.UBound(s_intermediateCodes, 1); Count++)
                     {
                         if (StringComparer.InvariantCultureIgnoreCase.Equals(Test, s_intermediateCodes[Count]))
                         {
@@ -876,7 +876,7 @@ namespace BacLink
 
                 if (!NORESULT)
                 {
-                    for (Count = 0; Count <= Information.UBound((Array)s_susceptibleCodes, 1); Count++)
+                    for (Count = 0; Count <= Information.UBound(s_susceptibleCodes, 1); Count++)
                     {
                         if (StringComparer.InvariantCultureIgnoreCase.Equals(Test, s_susceptibleCodes[Count]))
                         {
@@ -889,7 +889,7 @@ namespace BacLink
 
                 if (!NORESULT)
                 {
-                    for (Count = 0; Count <= Information.UBound((Array)s_susceptibleDoseDependentCodes, 1); Count++)
+                    for (Count = 0; Count <= Information.UBound(s_susceptibleDoseDependentCodes, 1); Count++)
                     {
                         if (StringComparer.InvariantCultureIgnoreCase.Equals(Test, s_susceptibleDoseDependentCodes[Count]))
                         {
@@ -902,7 +902,7 @@ namespace BacLink
 
                 if (!NORESULT)
                 {
-                    for (Count = 0; Count <= Information.UBound((Array)s_nonSusceptibleCodes, 1); Count++)
+                    for (Count = 0; Count <= Information.UBound(s_nonSusceptibleCodes, 1); Count++)
                     {
                         if (StringComparer.InvariantCultureIgnoreCase.Equals(Test, s_nonSusceptibleCodes[Count]))
                         {
@@ -915,7 +915,7 @@ namespace BacLink
                 // Appendix U, RIS work for v5.0.0
                 if (!NORESULT)
                 {
-                    for (Count = 0; Count <= Information.UBound((Array)s_wildTypeCodes, 1); Count++)
+                    for (Count = 0; Count <= Information.UBound(s_wildTypeCodes, 1); Count++)
                     {
                         if (StringComparer.InvariantCultureIgnoreCase.Equals(Test, s_wildTypeCodes[Count]))
                         {
@@ -929,7 +929,7 @@ namespace BacLink
                 // Appendix U, RIS work for v5.0.0
                 if (!NORESULT)
                 {
-                    for (Count = 0; Count <= Information.UBound((Array)s_nonWildTypeCodes, 1); Count++)
+                    for (Count = 0; Count <= Information.UBound(s_nonWildTypeCodes, 1); Count++)
                     {
                         if (StringComparer.InvariantCultureIgnoreCase.Equals(Test, s_nonWildTypeCodes[Count]))
                         {
@@ -944,7 +944,7 @@ namespace BacLink
                 {
                     // A value found in the ignored list is blanked, so the slot receives an empty
                     // result and GetDrugResultValue is not called.
-                    for (Count = 0; Count <= Information.UBound((Array)s_ignoredInterpretationCodes, 1); Count++)
+                    for (Count = 0; Count <= Information.UBound(s_ignoredInterpretationCodes, 1); Count++)
                     {
                         if (StringComparer.InvariantCultureIgnoreCase.Equals(Test, s_ignoredInterpretationCodes[Count]))
                         {
