@@ -5,37 +5,37 @@
  */
 namespace BacLink
 {
-    /// <summary>Configuration routines imported by ImportRoutines.11.cs.</summary>
+    /// <summary>Configuration routines imported by ImportRoutines.ProcessNonHierarchicalRecord.cs.</summary>
     internal static class ConfigRoutines
     {
     }
 
-    /// <summary>File format routines imported by ImportRoutines.11.cs.</summary>
+    /// <summary>File format routines imported by ImportRoutines.ProcessNonHierarchicalRecord.cs.</summary>
     internal static class FileFormatRoutines
     {
     }
 
-    /// <summary>Form configuration routines imported by ImportRoutines.19.cs.</summary>
+    /// <summary>Form configuration routines imported by ImportRoutines.Presets.SILAB.cs.</summary>
     internal static class FormConfigurations_Lib
     {
     }
 
-    /// <summary>Global routines imported by ImportRoutines.11.cs.</summary>
+    /// <summary>Global routines imported by ImportRoutines.ProcessNonHierarchicalRecord.cs.</summary>
     internal static class GlobalRoutines
     {
     }
 
-    /// <summary>Loading routines imported by ImportRoutines.19.cs.</summary>
+    /// <summary>Loading routines imported by ImportRoutines.Presets.SILAB.cs.</summary>
     internal static class LoadRoutines
     {
     }
 
-    /// <summary>Zambia LIS conversion routines imported by ImportRoutines.7.cs.</summary>
+    /// <summary>Zambia LIS conversion routines imported by ImportRoutines.BeginImport.cs.</summary>
     internal static class Microbiology_Zambia_LIS_Conversion_Routines
     {
     }
 
-    /// <summary>Main module routines imported by ImportRoutines.15.cs.</summary>
+    /// <summary>Main module routines imported by ImportRoutines.Presets.InFARMAndSirScan.cs.</summary>
     internal static class modMain
     {
     }

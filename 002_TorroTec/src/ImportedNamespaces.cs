@@ -2,7 +2,7 @@
  * Namespaces and static classes that first-commit files name only in using directives, with no
  * member of theirs called: TorroTec.Extensions (misc.cs), AMRIE.Library with its Extensions and
  * AMRIE_Application classes (DatabaseVisualizer.cs, DHIS2/Library.cs and several program files),
- * AMRIE_Library (CodeDictionaryEditor.cs, ImportRoutines.18.cs) and AdvancedAMR_Operations
+ * AMRIE_Library (CodeDictionaryEditor.cs, ImportRoutines.Presets.NARMSOpenLDRLabBookBLISSENAITE.cs) and AdvancedAMR_Operations
  * (DatabaseVisualizer.cs). The extension methods those files call live in TorroTec (String_Ext,
  * NumericExtensions, DateTimeExtensions), which every caller already imports.
  */
@@ -39,7 +39,7 @@ namespace AMRIE.Library
 namespace AMRIE_Library
 {
     /// <summary>
-    /// Keeps the namespace that CodeDictionaryEditor.cs and ImportRoutines.18.cs import.
+    /// Keeps the namespace that CodeDictionaryEditor.cs and ImportRoutines.Presets.NARMSOpenLDRLabBookBLISSENAITE.cs import.
     /// </summary>
     public static class ImportedNamespace
     {
