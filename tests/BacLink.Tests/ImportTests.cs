@@ -111,6 +111,21 @@ namespace BacLink.Tests
         }
 
         [Fact]
+        public void AnOrganismFoundInTheMasterDictionaryGivesItsMarkerEachTime()
+        {
+            // MRSA is not in the laboratory's dictionary; the master dictionary codes it as sau
+            // with the marker MRSA(+), also for the isolates after the first.
+            var fields = StandardFields(("PID", f => f.PatientNumber), ("ORG", f => f.Organism));
+            File.WriteAllText(folder + "input.txt", "PID,ORG,AMP\r\nP1,MRSA,4\r\nP2,MRSA,8\r\nP3,ECOLI,2\r\n");
+
+            var config = NewConfiguration(BacLinkInputFileFormats.TextDelimited, singleRows: true);
+            config.BetaPositiveCodes = "+";
+            Convert(config, fields, FixedDrugs("AMP"), "input.txt");
+
+            Assert.Equal(new[] { "sau:+", "sau:+", "eco:" }, Isolates().Select(r => r["ORGANISM"] + ":" + r[CommonFields.Microbiology.MRSA]));
+        }
+
+        [Fact]
         public void FixedWidthTextIsCutIntoItsColumns()
         {
             var fields = StandardFields(("COLUMNS 1-3", f => f.PatientNumber), ("COLUMNS 4-8", f => f.SpecimenType), ("COLUMNS 9-13", f => f.Organism));
