@@ -105,7 +105,7 @@ namespace BacLink
                     // A MIC modifier or qualitative column that is not configured counts as
                     // already found. That way the early break below waits only for the columns
                     // this drug actually defines.
-                    bool locSIRResultFieldFound = string.IsNullOrEmpty( Globals.ImportFileDrugs[ locCount ].DrugMicModifierFieldName );
+                    bool locDrugMicModifierFieldFound = string.IsNullOrEmpty( Globals.ImportFileDrugs[ locCount ].DrugMicModifierFieldName );
                     bool locDrugQualResultFound = string.IsNullOrEmpty( Globals.ImportFileDrugs[ locCount ].DrugQualResultField );
                     int locDrugSlot = locLocalDrugResultCount + 1;
                     for ( locI = 1; locI <= UBound( headerValue, 1 ); locI++ )
@@ -155,13 +155,13 @@ namespace BacLink
                         }
                         else if ( string.Equals( headerValue[ locI ], Globals.ImportFileDrugs[ locCount ].DrugMicModifierFieldName, StringComparison.InvariantCultureIgnoreCase ))
                         {
-                            locSIRResultFieldFound = true;
+                            locDrugMicModifierFieldFound = true;
                             sampleFileAntibioticFields[ locDrugSlot ].DrugMicModifierFieldName = headerValue[ locI ];
                         }
 
                         // Stops scanning the header once all of this drug's configured columns are
                         // seen; otherwise the scan runs to the last column.
-                        if (locDrugNameFieldFound && locDrugResultFieldFound && locSIRResultFieldFound && locDrugQualResultFound)
+                        if (locDrugNameFieldFound && locDrugResultFieldFound && locDrugMicModifierFieldFound && locDrugQualResultFound)
                         {
                             // All searched-for fields found for this Globals.ImportFileDrugs[ locCount ]
                             break;

@@ -376,11 +376,11 @@ namespace BacLink
         // to see if they meet the criteria 
         private static void CheckTextAndDateCriteria(TorroTec.Criteria[] theCriteria, bool theOrCriteria, TorroTec.Type_ImportExportFields[] theDataFields, ref bool ifMeetsTextAndDateCriteria, float theAgeStartValue, float theAgeEndValue)
         {
-            // @in holds the record's value for the current criterion, and importColOffset records
+            // @in holds the record's value for the current criterion, and valueMeetsCriterion records
             // whether that value matched the criterion. Both are reset for every criterion from
             // index 1 to the last.
             var @in = string.Empty;
-            var importColOffset = false;
+            var valueMeetsCriterion = false;
 
             // The running verdict starts from the passed-in flag and is then updated per
             // criterion, according to AND or OR mode.
@@ -439,7 +439,7 @@ namespace BacLink
                 // then depends on ExcludeIsolate below.
                 if (string.IsNullOrEmpty(@in))
                 {
-                    importColOffset = false;
+                    valueMeetsCriterion = false;
                 }
                 else
                 {
@@ -486,11 +486,11 @@ namespace BacLink
                                     // "12m" (1.0 year) matches and "13m" does not.
                                     if (Age_Years >= theAgeStartValue && Age_Years <= theAgeEndValue)
                                     {
-                                        importColOffset = true;
+                                        valueMeetsCriterion = true;
                                     }
                                     else
                                     {
-                                        importColOffset = false;
+                                        valueMeetsCriterion = false;
                                     }
                                 }
                                 else if (Strings.InStr(criteriaEntry.TextValues, "*", CompareMethod.Binary) == 0)
@@ -501,11 +501,11 @@ namespace BacLink
                                     // "URIN".
                                     if (Strings.InStr(Strings.UCase(criteriaEntry.TextValues), "\t" + Strings.UCase(@in) + "\t", CompareMethod.Binary) != 0)
                                     {
-                                        importColOffset = true;
+                                        valueMeetsCriterion = true;
                                     }
                                     else
                                     {
-                                        importColOffset = false;
+                                        valueMeetsCriterion = false;
                                     }
                                 }
                                 else
@@ -515,7 +515,7 @@ namespace BacLink
                                     // the leading tab and after the trailing tab. The first item
                                     // that matches ends the loop.
                                     var criteriaValues = Strings.Split(criteriaEntry.TextValues, "\t", -1, CompareMethod.Binary);
-                                    importColOffset = false;
+                                    valueMeetsCriterion = false;
                                     for (int ficolloopNonStrict = 1, lastValue = Information.UBound(criteriaValues) - 1; ficolloopNonStrict <= lastValue; ficolloopNonStrict += 1)
                                     {
                                         if (!string.IsNullOrEmpty(criteriaValues[ficolloopNonStrict]))
@@ -531,7 +531,7 @@ namespace BacLink
                                             {
                                                 if (Strings.InStr(Strings.UCase(criteriaValues[ficolloopNonStrict]), Strings.UCase(@in), CompareMethod.Binary) != 0)
                                                 {
-                                                    importColOffset = true;
+                                                    valueMeetsCriterion = true;
                                                     break;
                                                 }
                                             }
@@ -562,7 +562,7 @@ namespace BacLink
                                                         subString = Strings.Mid(criteriaValues[ficolloopNonStrict], 2, Strings.Len(criteriaValues[ficolloopNonStrict]) - 2);
                                                         if (Strings.InStr(Strings.UCase(@in), Strings.UCase(subString), CompareMethod.Binary) != 0)
                                                         {
-                                                            importColOffset = true;
+                                                            valueMeetsCriterion = true;
                                                             break;
                                                         }
                                                     }
@@ -578,7 +578,7 @@ namespace BacLink
                                                             continue;
                                                         }
 
-                                                        importColOffset = true;
+                                                        valueMeetsCriterion = true;
                                                         break;
                                                     }
                                                 }
@@ -589,7 +589,7 @@ namespace BacLink
                                                     subString = Strings.Left(criteriaValues[ficolloopNonStrict], Strings.Len(criteriaValues[ficolloopNonStrict]) - 1);
                                                     if (StringComparer.InvariantCultureIgnoreCase.Equals(Strings.Left(@in, Strings.Len(subString)), subString))
                                                     {
-                                                        importColOffset = true;
+                                                        valueMeetsCriterion = true;
                                                         break;
                                                     }
                                                 }
@@ -607,11 +607,11 @@ namespace BacLink
                                 // EndDate, with both ends inclusive.
                                 if (theDataFields[criteriaEntry.VariableFieldNumber].ImportField.CurrentCalnevioDate != DateTime.MinValue && theDataFields[theCriteria[indexNonStrict].VariableFieldNumber].ImportField.CurrentCalnevioDate >= theCriteria[indexNonStrict].StartDate & theDataFields[theCriteria[indexNonStrict].VariableFieldNumber].ImportField.CurrentCalnevioDate <= theCriteria[indexNonStrict].EndDate)
                                 {
-                                    importColOffset = true;
+                                    valueMeetsCriterion = true;
                                 }
                                 else
                                 {
-                                    importColOffset = false;
+                                    valueMeetsCriterion = false;
                                 }
 
                                 break;
@@ -623,11 +623,11 @@ namespace BacLink
                                 // tab-delimited match as plain text.
                                 if (Strings.InStr(Strings.UCase(criteriaEntry.TextValues), "\t" + Strings.UCase(@in) + "\t", CompareMethod.Binary) != 0)
                                 {
-                                    importColOffset = true;
+                                    valueMeetsCriterion = true;
                                 }
                                 else
                                 {
-                                    importColOffset = false;
+                                    valueMeetsCriterion = false;
                                 }
 
                                 break;
@@ -639,7 +639,7 @@ namespace BacLink
                 // when it does not match and is an inclusion. The loop stops at the first failure.
                 if (!theOrCriteria)
                 {
-                    if (importColOffset)
+                    if (valueMeetsCriterion)
                     {
                         if (criteriaEntry.ExcludeIsolate)
                         {
@@ -661,7 +661,7 @@ namespace BacLink
                     // OR mode: a criterion is satisfied when it matches and is not an exclusion,
                     // or when it does not match and is an exclusion. The loop stops at the first
                     // satisfied criterion, so the verdict reflects the last criterion evaluated.
-                    if (importColOffset)
+                    if (valueMeetsCriterion)
                     {
                         if (criteriaEntry.ExcludeIsolate)
                         {

@@ -573,10 +573,10 @@ namespace BacLink
 					Properties.Settings.Default.CodeListsCultureCode = codeListCultureCode;
 				}
 
-				string organisnsCultureCode = GetCultureCode(OrganismsDropDown.SelectedItem);
-				if (!string.IsNullOrEmpty(organisnsCultureCode))
+				string organismsCultureCode = GetCultureCode(OrganismsDropDown.SelectedItem);
+				if (!string.IsNullOrEmpty(organismsCultureCode))
 				{
-					Properties.Settings.Default.OrganismsCultureCode = organisnsCultureCode;
+					Properties.Settings.Default.OrganismsCultureCode = organismsCultureCode;
 				}
 
 				TorroTec.SettingsTransaction.SaveLocked(Properties.Settings.Default, () => { Properties.Settings.Default.Save(); });

@@ -68,13 +68,13 @@ namespace TorroTec.DataManipulation
           }
           else if (fieldTypeInfo == typeof(Decimal))
           {
-            object decimalPercisionVal = dr[15];
+            object decimalPrecisionVal = dr[15];
             object decimalScaleVal = dr[16];
 
             // Precision and scale are used only when both are present; otherwise both stay 0.
-            if (!(decimalPercisionVal is DBNull) && !(decimalScaleVal is DBNull))
+            if (!(decimalPrecisionVal is DBNull) && !(decimalScaleVal is DBNull))
             {
-              decimalPrecision = Convert.ToInt64(decimalPercisionVal);
+              decimalPrecision = Convert.ToInt64(decimalPrecisionVal);
               decimalScale = Convert.ToInt64(decimalScaleVal);
             }
           }
