@@ -244,10 +244,10 @@ namespace BacLink
 				// so "18d". A negative value becomes empty.
 				case "WHOAFRO-BACTERIOLOGYLAB":
 					{
-						double wholeAge = Conversion.Int(Conversion.Val(Globals.BacLinkFields[Globals.FieldNumber.Age].ImportField.CurrentLocalValue));
+						double ageValue = Conversion.Val(Globals.BacLinkFields[Globals.FieldNumber.Age].ImportField.CurrentLocalValue);
+						double wholeAge = Conversion.Int(ageValue);
 						if ((wholeAge.ToString() ?? "") != (Globals.BacLinkFields[Globals.FieldNumber.Age].ImportField.CurrentLocalValue ?? ""))
 						{
-							double ageValue = Conversion.Val(Globals.BacLinkFields[Globals.FieldNumber.Age].ImportField.CurrentLocalValue);
 							if (string.IsNullOrEmpty(Globals.BacLinkFields[Globals.FieldNumber.Age].ImportField.CurrentLocalValue) == false)
 							{
 								if (ageValue != Conversions.ToDouble("0"))

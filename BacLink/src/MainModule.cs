@@ -961,10 +961,11 @@ namespace BacLink
 				{
 					StringBuilder stringBuilder = new StringBuilder();
 					int usedBytes = 0;
+					Encoding oemEncoding = WindowsSystemDefaultOemEncoding(Globals.BaclinkConfig.CountryCode);
 					for (int i = 0; i < inputString.Length; i++)
 					{
 						char c = inputString[i];
-						int byteCount = WindowsSystemDefaultOemEncoding(Globals.BaclinkConfig.CountryCode).GetByteCount(Conversions.ToString(c));
+						int byteCount = oemEncoding.GetByteCount(Conversions.ToString(c));
 						if (usedBytes + byteCount > maxLength)
 						{
 							break;
