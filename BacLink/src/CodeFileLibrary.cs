@@ -53,8 +53,8 @@ namespace BacLink
             // Looks in three places in order and copies the first hit to DictFilePath +
             // DictFileName. The places are the machine path under the dictionary's own file name,
             // then the machine path under DictFileNameBase plus the text extension, then a
-            // base-named text file in the application folder. Returns true only when the target exists
-            // after the copy, and false when nothing is found or DictFileNameBase is empty.
+            // base-named text file in the application folder. Returns true only when the target
+            // exists after the copy, and false when nothing is found or DictFileNameBase is empty.
             string outputPath = TheDictionary.DictFilePath;
             string outputFileName = TheDictionary.DictFileName;
             string machinePath = Globals.ApplicationMachinePath;
@@ -104,8 +104,7 @@ namespace BacLink
             filePathThere = false;
             interactive = true;
             // Third place: the existence test and the copy both use Globals.ApplicationPath under
-            // the same base name, and the copy is written under the
-            // dictionary's file name.
+            // the same base name, and the copy is written under the dictionary's file name.
             if (modDatabaseRoutines.FileExists(Globals.ApplicationPath, baseFileName + FileExtensions.Text, ref filePathThere, ref interactive))
             {
                 CopyFile(Globals.ApplicationPath, baseFileName + FileExtensions.Text, outputPath, outputFileName);

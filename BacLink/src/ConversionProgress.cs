@@ -3,10 +3,9 @@
  * ImportRoutines and CodeLogging events and are called from outside the UI thread, so each one
  * runs its update on the UI thread: with Invoke, or with BeginInvoke in the two handlers that
  * hold a lock, which the UI thread also takes when the window is shown. Messages that arrive
- * while the window is hidden
- * are buffered and shown once it becomes visible. Unrecognised local codes are counted in a nested
- * dictionary and mirrored into two DataTables bound to the grids. Confirming cancellation detaches
- * every handler and sets the global cancel flag.
+ * while the window is hidden are buffered and shown once it becomes visible. Unrecognised local
+ * codes are counted in a nested dictionary and mirrored into two DataTables bound to the grids.
+ * Confirming cancellation detaches every handler and sets the global cancel flag.
  */
 using System;
 using System.Collections.Generic;

@@ -441,8 +441,8 @@ namespace BacLink
         /// antibiotic dictionary, rebuilds the four mechanism code lists from it and stores the
         /// antibiotic name found for each code. Unrecognised codes are gathered in U, one per line,
         /// and L holds the heading text; outside batch mode both are shown in a message. Any
-        /// exception goes to the system error handler, whose
-        /// cancel choice becomes Globals.UserCancelConversion.
+        /// exception goes to the system error handler, whose cancel choice becomes
+        /// Globals.UserCancelConversion.
         /// </summary>
         private static void CheckValidCalnevioDrugs(bool checkDictionary)
         {

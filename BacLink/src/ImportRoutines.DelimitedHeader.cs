@@ -167,6 +167,8 @@ namespace BacLink
                             break;
                         }
                     }
+                    // A drug whose result column is not in the header takes no slot, so the
+                    // columns written to the slot it would have taken are cleared for the next drug.
                     if ( !locDrugResultFieldFound )
                     {
                         sampleFileAntibioticFields[ locDrugSlot ].DrugQualResultField = null;

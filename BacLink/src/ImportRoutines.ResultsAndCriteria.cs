@@ -376,9 +376,9 @@ namespace BacLink
         // to see if they meet the criteria 
         private static void CheckTextAndDateCriteria(TorroTec.Criteria[] theCriteria, bool theOrCriteria, TorroTec.Type_ImportExportFields[] theDataFields, ref bool ifMeetsTextAndDateCriteria, float theAgeStartValue, float theAgeEndValue)
         {
-            // @in holds the record's value for the current criterion, and valueMeetsCriterion records
-            // whether that value matched the criterion. Both are reset for every criterion from
-            // index 1 to the last.
+            // @in holds the record's value for the current criterion, and valueMeetsCriterion
+            // records whether that value matched the criterion. Both are reset for every criterion
+            // from index 1 to the last.
             var @in = string.Empty;
             var valueMeetsCriterion = false;
 
