@@ -49,6 +49,7 @@ namespace TorroTec
             InitializeComponent();
 
             _bacLinkConfig = bacLinkConfig_;
+            ValidEntriesFile = _bacLinkConfig.ConfigurationFilePath + _bacLinkConfig.ConfigurationFileName;
             _fieldNumbers = fieldNumbers_;
             // Appends the ignore entry after the given organisms. LoadOrganismGrid and
             // EnableAssociatedOrganismFlags both skip element 0 of this combined array, so the
@@ -163,6 +164,10 @@ namespace TorroTec
         /// </summary>
         private bool Initialized { get; set; }
 
+        /// <summary>
+        /// The configuration file that AddFieldToConfiguration saves to; the conversion reads its
+        /// fields from that file.
+        /// </summary>
         private string ValidEntriesFile { get; set; }
 
         #region Column Names

@@ -143,12 +143,22 @@ namespace BacLink.Tests
                 {
                     // A search that leaves one organism (hiding the first listed) matches it to the local code
                     Find(dialog, "SearchTextBox").Text = "aur";
+                    // The configuration has no MRSA field yet: the first Positive adds it and saves the configuration
+                    ((ComboBox)Find(dialog, "MrsaComboBox")).SelectedIndex = 1;
                     ((Button)Find(dialog, "OkButton")).PerformClick();
                 },
+                config: new Type_BacLinkConfiguration { ConfigurationFilePath = _folder, ConfigurationFileName = "lab.cfg" },
+                fields: new Type_ImportExportFields[2],
                 organisms: organisms);
 
-            Assert.Equal("sau\tSTAAUR\tStaphylococcus aureus\t", saved[2]);
+            Assert.Equal("sau\tSTAAUR\tStaphylococcus aureus\tMRSA(+)", saved[2]);
             Assert.Equal("\tECOLI\t\t", saved[1]);
+            var fields = new Type_ImportExportFields[1];
+            var criteria = new Criteria[1];
+            var drugs = new Type_ImportAntibioticFields[1];
+            var config = default(Type_BacLinkConfiguration);
+            Assert.True(BacLinkConfigurationLibrary.ReadConfigurationFile(_folder + "lab.cfg", ref config, ref fields, ref criteria, ref drugs));
+            Assert.Contains(fields, f => f.ExportField.dbName == CommonFields.Microbiology.MRSA);
         }
 
         [Fact]
