@@ -823,9 +823,12 @@ namespace TorroTec
                 ushort localRecordLen = 0;
                 int localNumFields = 0;
                 // The new file reuses the old file's field definitions, so names, types and
-                // lengths are kept; the file must therefore exist when saving, and the table's
-                // column names must match its fields.
-                var dbf_fields_Old = ManipulationLibrary.ConvertDataFieldRepresentation(dBASE_Library.GetSchema(_codeDictionary.DictFilePath + _codeDictionary.DictFileName, ref localNumFields, ref localRecordLen));
+                // lengths are kept, and the table's column names must match its fields. A
+                // dictionary opened before its file existed gets its columns as text of 100
+                // characters, the width of the code files' local code and description.
+                var dbf_fields_Old = File.Exists(_codeDictionary.DictFilePath + _codeDictionary.DictFileName)
+                    ? ManipulationLibrary.ConvertDataFieldRepresentation(dBASE_Library.GetSchema(_codeDictionary.DictFilePath + _codeDictionary.DictFileName, ref localNumFields, ref localRecordLen))
+                    : DataColumnNames.Select(c => new KeyValuePair<string, dBASE_Field>(c, new dBASE_Field(typeof(string), 100))).ToList();
 
                 // We need to generate the file using a temp file name
                 // Pass the result to get the output file name because if caps are not necessary, they will be removed

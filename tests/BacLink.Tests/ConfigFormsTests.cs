@@ -207,6 +207,24 @@ namespace BacLink.Tests
             Assert.Equal("ur\t5\tURINE\tUrine", saved[1]);
         }
 
+        [Fact]
+        public void RowsTypedIntoADbaseDictionaryNotYetOnDiskAreSaved()
+        {
+            var dictionary = new DictionaryInfo { DictFileFormat = DictionaryFileFormats.DBASE, DictFilePath = _folder, DictFileName = "CodeDict_Sex.dbf", DictFieldName = CommonFields.Origin.Sex };
+            using (var editor = new CodeDictionaryEditor(dictionary, new Dictionary<string, bool>(), _folder, _folder, new[] { "WHONETCODE", "LOCALCODE", "DESCRPTION" }, Encoding.GetEncoding(437)))
+            {
+                editor.Show();
+                TypeRows((DataGridView)Find(editor, "TableDisplayGrid"), "m", "M", "Male");
+                Assert.Equal(1, WithDialogs(() => ((Button)Find(editor, "SaveChangesButton")).PerformClick()));
+            }
+
+            using (var reader = new dBASE_Library.Reader(_folder + "CodeDict_Sex.dbf", Encoding.GetEncoding(437)))
+            {
+                var record = reader.GetNextRecord();
+                Assert.Equal(new[] { "m", "M", "Male" }, new[] { "WHONETCODE", "LOCALCODE", "DESCRPTION" }.Select(k => record[k].ToString().Trim()));
+            }
+        }
+
         /// <summary>
         /// Starts a new configuration as the main form does, in this test's folder.
         /// </summary>
