@@ -470,7 +470,7 @@ namespace BacLink
 										TabChar = TabChar + textValue + "\t";
 
 										// record English version if coded value
-										if ((TorroTec.CommonFields.Specimen.SpecimenType ?? "") == (TorroTec.CommonFields.Specimen.SpecimenType ?? ""))
+										if ((_criteriaFieldName ?? "") == (TorroTec.CommonFields.Specimen.SpecimenType ?? ""))
 										{
 											valueDescription = ImportRoutines.GetSpecimenCodeLanguage("ENGLISH", textValue);
 										}
